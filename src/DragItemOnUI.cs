@@ -1,0 +1,46 @@
+using UnityEngine;
+using UnityEngine.Assertions;
+using UnityEngine.EventSystems;
+[RequireComponent(typeof(ItemOnUI))]
+public class DragItemOnUI : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+{
+    public DropSlotValue dropSlotValue;
+
+    public ItemOnUIValue dragItemOnUIValue;
+
+    private ItemOnUI itemOnUI;
+    void Awake()
+    {
+        itemOnUI=GetComponent<ItemOnUI>();
+    }
+
+    public void OnBeginDrag(PointerEventData eventData)
+    {
+        // The source slot is recorded only when the item sits inside a DropSlot. Otherwise the
+        // previous value stays.
+        DropSlot slot = GetComponentInParent<DropSlot>();
+        if (slot != null)
+        {
+            dropSlotValue.prop.Value = slot;
+        }
+
+        // DropSlot.OnDrop reads this shared value to find which item landed.
+        dragItemOnUIValue.prop.Value = itemOnUI;
+
+        //最上面是backing 然后是mask 然后是dragItem
+        transform.SetParent(transform.parent.parent);
+    }
+
+    /// <summary>
+    /// Follows the pointer in screen space, which fits a screen-space canvas.
+    /// </summary>
+    public void OnDrag(PointerEventData eventData)
+    {
+        transform.position = eventData.position;
+    }
+
+    public void OnEndDrag(PointerEventData eventData)
+    {
+
+    }
+}

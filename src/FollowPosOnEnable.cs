@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class FollowPosOnEnable : MonoBehaviour
+{
+    public PositionValue posStream;
+    void OnEnable()
+    {
+        transform.position = posStream.prop.Value;
+    }
+}

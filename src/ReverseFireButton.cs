@@ -1,0 +1,142 @@
+using UniRx;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// Virtual Joystick
+/// </summary>
+public class ReverseFireButton : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointerDownHandler
+{
+    [Tooltip("Should the Base image move along with the finger without any constraints?")]
+    public bool MoveBase = true;
+    [Tooltip("Should the joystick be hidden on release?")]
+    [Space(15)]
+    public bool HideOnRelease;
+    [Tooltip("Should the joystick snap to finger? If it's FALSE, the MoveBase checkbox logic will be ommited")]
+    public bool SnapsToFinger = true;
+    [Tooltip("Image of the joystick base")]
+    public Image JoystickBase;
+    [Tooltip("Image of the stick itself")]
+    public Image Stick;
+    [Tooltip("Touch Zone transform")]
+    public RectTransform TouchZone;
+
+    /// <summary>
+    /// _intermediateStickPosition is the stick's rest point for the current touch, and the aim is
+    /// measured from it.
+    /// </summary>
+    Vector2 _initialStickPosition;
+    Vector2 _intermediateStickPosition;
+    Vector2 _initialBasePosition;
+    RectTransform _baseTransform;
+    RectTransform _stickTransform;
+
+    public float MovementRange = 50f;
+    public string HorizontalAxisName = "Horizontal";
+    public string VerticalAxisName = "Vertical";
+    public Camera CurrentEventCamera { get; set; }
+
+    public Vector2Value playerFireAxis;
+    public BoolValue firePress;
+    public BoolValue handFocusValue;
+
+
+    /// <summary>
+    /// Stores the layout positions so OnPointerUp can restore them.
+    /// </summary>
+    void Awake()
+    {
+        _stickTransform = Stick.GetComponent<RectTransform>();
+        _baseTransform = JoystickBase.GetComponent<RectTransform>();
+        _initialStickPosition = _stickTransform.anchoredPosition;
+        _intermediateStickPosition = _initialStickPosition;
+        _initialBasePosition = _baseTransform.anchoredPosition;
+        _stickTransform.anchoredPosition = _initialStickPosition;
+        _baseTransform.anchoredPosition = _initialBasePosition;
+        if (HideOnRelease)
+            Hide(true);
+    }
+
+    void Hide(bool isHidden)
+    {
+        JoystickBase.gameObject.SetActive(!isHidden);
+        Stick.gameObject.SetActive(!isHidden);
+    }
+
+    public void OnDrag(PointerEventData eventData)
+    {
+        CurrentEventCamera = eventData.pressEventCamera ?? CurrentEventCamera;
+        Vector3 localWorldPos;
+        RectTransformUtility.ScreenPointToWorldPointInRectangle(_stickTransform, eventData.position, CurrentEventCamera, out localWorldPos);
+        _stickTransform.position = localWorldPos;
+        Vector2 clampedPos = _stickTransform.anchoredPosition;
+        _stickTransform.anchoredPosition = clampedPos;
+        Vector2 diff = (new Vector2(clampedPos.x, clampedPos.y) - _intermediateStickPosition);
+        float distance = diff.magnitude;
+        // trimmedDiff is NaN when distance is zero, but it is only read once distance exceeds
+        // MovementRange.
+        Vector2 trimmedDiff = diff / distance;
+        // Example: with MovementRange 50 and the finger 80 away, MoveBase with SnapsToFinger
+        // shifts base and rest point 30 toward the finger. Otherwise the stick is pinned 50 out.
+        if (distance > MovementRange)
+        {
+            if (MoveBase && SnapsToFinger)
+            {
+                float baseDistance = diff.magnitude - MovementRange;
+                Vector2 baseDir = trimmedDiff * baseDistance;
+                _baseTransform.anchoredPosition += baseDir;
+                _intermediateStickPosition += baseDir;
+            }
+            else
+                _stickTransform.anchoredPosition = _intermediateStickPosition + trimmedDiff * MovementRange;
+        }
+
+        if (handFocusValue.prop.Value)
+        {
+            Vector2 result = _stickTransform.anchoredPosition;
+            Vector2 fireDir = new Vector2(result.x, result.y) - _intermediateStickPosition;
+            // Aim points opposite the drag. A plain Value write notifies only when the direction
+            // changes.
+            playerFireAxis.prop.Value = -fireDir.normalized;
+        }
+    }
+
+    public void OnPointerDown(PointerEventData eventData)
+    {
+        // show the joystick if it was hidden
+        if (HideOnRelease)
+            Hide(false);
+        // Snapping puts base and stick under the finger, so the first aim comes from the drag that
+        // follows.
+        if (SnapsToFinger)
+        {
+            CurrentEventCamera = eventData.pressEventCamera ?? CurrentEventCamera;
+            Vector3 localWorldPos;
+            Vector3 localWorldPos2;
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(_stickTransform, eventData.position, CurrentEventCamera, out localWorldPos);
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(_baseTransform, eventData.position, CurrentEventCamera, out localWorldPos2);
+            _baseTransform.position = localWorldPos2;
+            _stickTransform.position = localWorldPos;
+            _intermediateStickPosition = _stickTransform.anchoredPosition;
+        }
+        else
+            OnDrag(eventData);
+        // A plain Value write, so listeners hear only changes of the pressed state.
+        firePress.prop.Value = true;
+    }
+
+    /// <summary>
+    /// Restores the layout positions and rest point so the next touch starts from them.
+    /// </summary>
+    public void OnPointerUp(PointerEventData eventData)
+    {
+        _baseTransform.anchoredPosition = _initialBasePosition;
+        _stickTransform.anchoredPosition = _initialStickPosition;
+        _intermediateStickPosition = _initialStickPosition;
+        if (HideOnRelease)
+            Hide(true);
+        firePress.prop.Value = false;
+    }
+
+}
