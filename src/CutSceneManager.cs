@@ -27,7 +27,7 @@ public class CutSceneManager : MonoBehaviour {
         }
         else {
             // Without an ad the scene just waits durationTime seconds before ending.
-            UniRx.IObservable<long> ob = Observable.Timer(TimeSpan.FromSeconds(durationTime));
+            IObservable<long> ob = Observable.Timer(TimeSpan.FromSeconds(durationTime));
             ob.Subscribe(_ => OnEnd());
         }
     }
@@ -39,7 +39,7 @@ public class CutSceneManager : MonoBehaviour {
             if (AnalyticManager.Instance != null) {
                 AnalyticManager.Instance.AdFinish(AdsType.end);
             }
-            UniRx.IObservable<long> ob = Observable.Timer(TimeSpan.FromSeconds(durationTime));
+            IObservable<long> ob = Observable.Timer(TimeSpan.FromSeconds(durationTime));
             ob.Subscribe(_ => OnEnd());
         }
     }

@@ -1,7 +1,7 @@
 using UniRx;
 using UnityEngine;
 
-public abstract class ItemCfg : ScriptableObject
+public abstract class ItemCfg : SpawnableBase
 {
     public int id;
     public string nameKey;
@@ -37,6 +37,10 @@ public abstract class ItemCfg : ScriptableObject
     {
         var item = itemPool.Rent();
         item.Init(this, num, position, player, map);
+    }
+    public override void PutOnMap(Vector3 pos, Transform parent, MapManager map)
+    {
+        PutItem(pos, MainPlayer.Instance?.player, 1, map);
     }
     public virtual void ReturnItem(ItemOnMap item)
     {

@@ -206,7 +206,7 @@ public class MenuUI : MonoBehaviour
         MainManager.Instance.BgmAudioSource.Play();
     }
 
-    UniRx.IObservable<long> WaitTimeLine(UnityEngine.Playables.PlayableAsset timeline)
+    IObservable<long> WaitTimeLine(UnityEngine.Playables.PlayableAsset timeline)
     {
         return Observable.Timer(TimeSpan.FromSeconds(timeline.duration));
     }

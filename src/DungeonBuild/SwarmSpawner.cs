@@ -180,6 +180,8 @@ namespace DungeonBuild
         /// </summary>
         public static List<int> walls = new List<int> { 8, 9, 10, 11 };
         public static int noSpawnFloor = 12;
+        public static int floor = 1;
+        public static int corridor = 3;
 
         public void Generate()
         {

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of an item config; map items show their frame only for Effect items.
+/// </summary>
+public enum ItemType
+{
+    Effect, Gold, Food, Oil, Key, Pet, Weapon
+}

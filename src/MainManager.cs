@@ -1,0 +1,166 @@
+using UnityEngine;
+
+/// <summary>
+/// The start of the game in the menu scene: initialises the shared assets and the saves, and runs
+/// the flow between menu, maps and cut scenes. GameManager sets up each map it is handed.
+/// </summary>
+public class MainManager : MonoBehaviour
+{
+    public static MainManager Instance;
+
+    public BoolValue isSingleMode;
+    public AudioSource BgmAudioSource;
+    public BindObjs bindObjs;
+    public GameObject menuObj;
+
+    public GameStatus gameStatus;
+    public ItemDic itemDic;
+    public WeaponDic weaponDic;
+    public I18n i18nDic;
+    public LevelModel levelModel;
+    public LocalPlayerValue localPlayer;
+    public DataStore dataStoreTemplate;
+    public DataStoreLogin dataStoreLoginTemplate;
+
+    MapManager currentMap;
+    MapManager nextSceneMap;
+
+    void Awake()
+    {
+        Instance = this;
+        // The saves load before anything reads DataStore.Instance or DataStoreLogin.Instance.
+        DataStore.LoadFromJSONorDefault(dataStoreTemplate);
+        DataStoreLogin.LoadFromJSONorDefault(dataStoreLoginTemplate);
+        gameStatus.Init();
+        itemDic.Init();
+        weaponDic.Init();
+        i18nDic.Init();
+        levelModel.Init();
+    }
+
+    /// <summary>
+    /// New game: level 0, exp 0, chapter 0, and the gold of the claimed login prizes. The weapon
+    /// frames are read from DataStoreLogin by the UI.
+    /// </summary>
+    public void InitStart()
+    {
+        var player = SetUpPlayer(0, 0);
+        player.playerMoney.Value = DataStoreLogin.Instance.initGold;
+        // Forced, so the boss count is zeroed even when the chapter already is 0.
+        levelModel.chapterNum.SetValueAndForceNotify(0);
+        EnterMap(levelModel.GetGameMap());
+    }
+
+    /// <summary>
+    /// Restores the saved game. The pet entry is saved last; the chapter goes in before the boss
+    /// count because a chapter change zeroes the count.
+    /// </summary>
+    public void InitContinue()
+    {
+        var save = DataStore.Instance;
+        var player = SetUpPlayer(save.level, save.exp);
+        player.playerMoney.Value = save.money;
+        levelModel.chapterNum.Value = save.chapterNum;
+        levelModel.travelBossCount.Value = save.travelTime;
+        var saved = save.itemIdNumArray;
+        int n = saved == null ? 0 : saved.Length;
+        for (int i = 0; i < n - 1; i++)
+        {
+            var cfg = itemDic.GetCfg(saved[i].id) ?? weaponDic.GetCfg(saved[i].id);
+            if (cfg is WeaponCfg w) player.weaponManager.AddWeapon(w, saved[i].num);
+            else if (cfg != null) player.playerItem.AddItem(cfg, saved[i].num);
+        }
+        if (n > 0)
+        {
+            var pet = itemDic.GetCfg(saved[n - 1].id);
+            if (pet != null) pet.OnEatItem(player, saved[n - 1].num);
+            else player.playerItem.SetPetNum(saved[n - 1].num);
+        }
+        EnterMap(levelModel.GetGameMap());
+    }
+
+    /// <summary>
+    /// There is no game server: the named scene is the given lobby map, entered by InitMultiStart.
+    /// </summary>
+    public void SwitchScene(string name, MapManager map)
+    {
+        nextSceneMap = map;
+    }
+
+    /// <summary>
+    /// Plays the lobby alone with the saved level.
+    /// </summary>
+    public void InitMultiStart()
+    {
+        SetUpPlayer(DataStore.Instance.level, DataStore.Instance.exp);
+        EnterMap(nextSceneMap);
+    }
+
+    /// <summary>
+    /// A cover door counts the level (and saves), then shows the door's cover map; its cut scene
+    /// calls OnCutSceneEnd.
+    /// </summary>
+    public void EnterSceneDoor(MapDoorCfg cfg)
+    {
+        levelModel.ChangeTravelTime();
+        var cover = cfg.RandomMap();
+        if (cover == null) OnCutSceneEnd();
+        else EnterMap(cover);
+    }
+
+    /// <summary>
+    /// Enters the next level's map, or after the last chapter saves the finished round and goes back
+    /// to the menu.
+    /// </summary>
+    public void OnCutSceneEnd()
+    {
+        if (levelModel.IsEnd())
+        {
+            DataStore.Instance.SaveAtFinish(levelModel, MainPlayer.Instance.player);
+            SwitchMenu();
+        }
+        else
+        {
+            EnterMap(levelModel.GetGameMap());
+        }
+    }
+
+    /// <summary>
+    /// Back to the menu after a restart: the map is dropped and the HUD hidden.
+    /// </summary>
+    public void SwitchMenu()
+    {
+        GameManager.Instance.mapDispatch.Reset();
+        if (currentMap != null) Destroy(currentMap.gameObject);
+        GameManager.Instance.gameUI.gameObject.SetActive(false);
+        menuObj.SetActive(true);
+        gameStatus.gameState.Value = GameState.Pause;
+    }
+
+    PlayerControl SetUpPlayer(int level, int exp)
+    {
+        var player = MainPlayer.Instance.player;
+        // Drops what a previous run left on the player.
+        player.Reset();
+        MainPlayer.Instance.Init(level, exp);
+        return player;
+    }
+
+    /// <summary>
+    /// Makes and generates the map (so its born point is set), replaces the previous one and hands
+    /// it to GameManager, which enters it a frame later and sets InLevel.
+    /// </summary>
+    void EnterMap(MapManager prefab)
+    {
+        gameStatus.gameState.Value = GameState.PreLoading;
+        menuObj.SetActive(false);
+        if (currentMap != null) Destroy(currentMap.gameObject);
+        currentMap = Instantiate(prefab);
+        currentMap.GenerateMap();
+        var player = MainPlayer.Instance.player;
+        player.ChangeTo(currentMap.cfg.playerMoveType);
+        localPlayer.prop.Value = player;
+        GameManager.Instance.StartWith(currentMap);
+        gameStatus.gameState.Value = GameState.PostLoading;
+    }
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+
+/// <summary>
+/// Knows the map the player is on: entering a map shows it (hiding the previous one), places the
+/// player and tells the map's IAfterEnter components.
+/// </summary>
+[CreateAssetMenu(fileName = "MapDispatch", menuName = "Map/MapDispatch", order = 0)]
+public class MapDispatch : ScriptableObject
+{
+    [System.NonSerialized]
+    public MapManager current;
+
+    /// <summary>
+    /// A zero pos puts the player on the map's born point.
+    /// </summary>
+    public void EnterMap(MapManager target, Vector3 pos)
+    {
+        if (current != null && current != target) current.gameObject.SetActive(false);
+        current = target;
+        target.gameObject.SetActive(true);
+        MainPlayer.Instance.transform.position = pos == Vector3.zero ? target.bornPt.position : pos;
+        foreach (var a in target.GetComponentsInChildren<IAfterEnter>()) a.AfterEnter(target);
+    }
+
+    public void Reset()
+    {
+        current = null;
+    }
+
+    /// <summary>
+    /// True when the current map's floor tilemap has a tile in the cell of worldPos.
+    /// </summary>
+    public bool IsFloor(Vector3 worldPos)
+    {
+        if (current == null) return false;
+        var brush = current.brush as DungeonBrush;
+        var grid = current.GetComponent<Grid>();
+        if (brush == null || brush.floor == null || grid == null) return false;
+        return brush.floor.HasTile(grid.WorldToCell(worldPos));
+    }
+}

@@ -1,0 +1,162 @@
+// Stand-in for DOTween (DG.Tweening, with its UI and TMP modules; not rebuilt): linear tweens advanced by the engine loop.
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DG.Tweening
+{
+    public delegate void TweenCallback();
+
+    public enum PathType { Linear, CatmullRom }
+
+    // Reads its start value when made; each frame sets the value for the elapsed part of the duration,
+    // the exact end value at the end, then calls OnComplete. Stops if its target is destroyed.
+    public class Tween
+    {
+        internal Object target;
+        internal float duration, elapsed;
+        internal System.Action<float> apply;
+        internal TweenCallback onComplete;
+        internal bool killed, complete;
+
+        public bool IsActive() => !killed && !complete;
+        public bool IsComplete() => complete;
+
+        public void Kill(bool complete = false)
+        {
+            if (!IsActive()) return;
+            if (complete) Finish();
+            else killed = true;
+        }
+
+        internal void Step(float dt)
+        {
+            if (!IsActive()) return;
+            if (target == null) { killed = true; return; }
+            elapsed += dt;
+            if (elapsed < duration - 1e-5f) apply(elapsed / duration);   // the tolerance absorbs float sums of frame times
+            else Finish();
+        }
+
+        void Finish()
+        {
+            apply(1f);
+            complete = true;
+            onComplete?.Invoke();
+        }
+    }
+
+    public class Tweener : Tween { }
+
+    public class Sequence : Tween { }
+
+    internal static class Tweens
+    {
+        static readonly List<Tween> running = new List<Tween>();
+
+        static Tweens()
+        {
+            EngineLoop.Ticked += dt =>
+            {
+                foreach (var t in running.ToArray())
+                {
+                    try { t.Step(dt); }
+                    catch (System.Exception e) { t.killed = true; Debug.LogError(e.ToString()); }
+                }
+                running.RemoveAll(t => !t.IsActive());
+            };
+            EngineLoop.Resetting += () =>
+            {
+                foreach (var t in running) t.killed = true;
+                running.Clear();
+            };
+        }
+
+        internal static T Start<T>(T tween, Object target, float duration, System.Action<float> apply) where T : Tween
+        {
+            tween.target = target;
+            tween.duration = duration;
+            tween.apply = apply;
+            running.Add(tween);
+            return tween;
+        }
+
+        internal static float Lerp(float a, float b, float p) => p >= 1 ? b : a + (b - a) * p;
+        internal static Vector3 Lerp(Vector3 a, Vector3 b, float p) => p >= 1 ? b : a + (b - a) * p;
+    }
+
+    public static class ShortcutExtensions
+    {
+        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration)
+        {
+            var from = t.position;
+            return Tweens.Start(new Tweener(), t, duration, p => t.position = Tweens.Lerp(from, endValue, p));
+        }
+
+        public static Tweener DOMoveY(this Transform t, float endValue, float duration)
+        {
+            float from = t.position.y;
+            return Tweens.Start(new Tweener(), t, duration, p =>
+            {
+                var v = t.position;
+                v.y = Tweens.Lerp(from, endValue, p);
+                t.position = v;
+            });
+        }
+
+        public static Tweener DOScale(this Transform t, Vector3 endValue, float duration)
+        {
+            var from = t.localScale;
+            return Tweens.Start(new Tweener(), t, duration, p => t.localScale = Tweens.Lerp(from, endValue, p));
+        }
+
+        // Moves straight to endValue while hopping numJumps parabolic arcs of height jumpPower.
+        public static Sequence DOJump(this Transform t, Vector3 endValue, float jumpPower, int numJumps, float duration)
+        {
+            var from = t.position;
+            return Tweens.Start(new Sequence(), t, duration, p =>
+            {
+                float f = p * numJumps % 1f;
+                t.position = Tweens.Lerp(from, endValue, p) + (p >= 1 ? Vector3.zero : new Vector3(0, 4f * jumpPower * f * (1 - f), 0));
+            });
+        }
+
+        public static Tweener DOFillAmount(this Image image, float endValue, float duration)
+        {
+            float from = image.fillAmount;
+            return Tweens.Start(new Tweener(), image, duration, p => image.fillAmount = Tweens.Lerp(from, endValue, p));
+        }
+
+        public static Tweener DOFade(this Image image, float endValue, float duration) => Fade(image, endValue, duration);
+
+        public static Tweener DOFade(this TMP_Text text, float endValue, float duration) => Fade(text, endValue, duration);
+
+        static Tweener Fade(Graphic g, float endValue, float duration)
+        {
+            float from = g.color.a;
+            return Tweens.Start(new Tweener(), g, duration, p =>
+            {
+                var c = g.color;
+                c.a = Tweens.Lerp(from, endValue, p);
+                g.color = c;
+            });
+        }
+
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onComplete = action;
+            return t;
+        }
+
+        // For `yield return`: the coroutine runner waits while keepWaiting is true.
+        public static CustomYieldInstruction WaitForCompletion(this Tween t) => new TweenWait(t);
+    }
+
+    sealed class TweenWait : CustomYieldInstruction
+    {
+        readonly Tween tween;
+        public TweenWait(Tween tween) { this.tween = tween; }
+        public override bool keepWaiting => tween.IsActive();
+    }
+}
