@@ -36,7 +36,7 @@ public class MenuUI : MonoBehaviour
     /// The response is passed to DataStoreLogin.CheckDayPass to decide whether a new login day has
     /// passed. A request error skips the prize panel.
     /// </summary>
-    string timeURL = "https://cgi.im.qq.com/cgi-bin/cgi_svrtime";
+    public string timeURL = "https://cgi.im.qq.com/cgi-bin/cgi_svrtime";
     void Awake ()
     {
         if(MainManager.Instance == null)
@@ -84,6 +84,7 @@ public class MenuUI : MonoBehaviour
         {
             AnalyticManager.Instance.OnGameStart();
         }
+        CheckLoginPrize();
     }
 
     void CheckLoginPrize()
