@@ -37,6 +37,7 @@ public static class Maps
         foreach (var s in move.states) s.moveInterval = 0.5f;
         var cfg = ScriptableObject.CreateInstance<EnemyCfg>();
         cfg.name = name;
+        Combat.Arm(e, cfg, status);
         cfg.prefab = Done(e);
         cfg.moveCfg = ScriptableObject.CreateInstance<EnemyMoveCfg>();
         cfg.moveCfg.gameStatus = status;
@@ -201,7 +202,7 @@ public static class Maps
         m.bornPt.position = Centre(FloorCells(m, 1)[0]);
     }
 
-    static MapManager Map(string name, MapSettings cfg, int width, int height, float seed)
+    public static MapManager Map(string name, MapSettings cfg, int width, int height, float seed)
     {
         var m = Root(name).AddComponent<MapManager>();
         m.cfg = cfg;
@@ -256,7 +257,7 @@ public static class Maps
         return Child(holder.transform, name);
     }
 
-    static T Done<T>(T c) where T : Component
+    public static T Done<T>(T c) where T : Component
     {
         var holder = c.transform.parent.gameObject;
         EngineLoop.MakePrefab(c);

@@ -58,6 +58,13 @@ public static class ExampleProgram
                 if (a[2] == "down") CnInputManager.PressButton(a[1]);
                 else CnInputManager.ReleaseButton(a[1]);
                 return true;
+            case "enter" when a.Length == 2 && int.TryParse(a[1], out int n):
+                // As the lobby entry does; stages count from 1 (the chapter's door configs, clamped).
+                var main = MainManager.Instance;
+                main.SwitchScene("", main.levelModel.mapLevel.Value.GetMapDoorCfg(n - 1).RandomMap());
+                main.InitMultiStart();
+                return true;
+            case "tiles" when a.Length == 2:
             case "click" when a.Length == 2:
             case "toggle" when a.Length == 3:
             case "slider" when a.Length == 3:
@@ -66,6 +73,7 @@ public static class ExampleProgram
                 var t = Find(a[1]);
                 if (t == null) Console.WriteLine("no object at " + a[1]);
                 else if (a[0] == "show") Console.Write(Show(t, ""));
+                else if (a[0] == "tiles") Console.Write(t.GetComponent<MapManager>() is MapManager m ? Maps.TileRows(m) : "no map at " + a[1] + "\n");
                 else if (!t.gameObject.activeInHierarchy) Console.WriteLine(a[1] + " is not active");
                 else if (a[0] == "click" && t.GetComponent<Button>() is Button b) b.onClick.Invoke();
                 else if (a[0] == "toggle" && t.GetComponent<Toggle>() is Toggle g) g.isOn = a[2] == "on";
@@ -103,6 +111,12 @@ public static class ExampleProgram
         foreach (var x in t.GetComponents<Selectable>()) if (!x.enabled) sb.Append(" [disabled]");
         foreach (var x in t.GetComponents<Text>()) sb.Append(" \"" + x.text + "\"");
         foreach (var x in t.GetComponents<TMP_Text>()) sb.Append(" \"" + x.text + "\"");
+        foreach (var x in t.GetComponents<Toggle>()) sb.Append(x.isOn ? " (on)" : " (off)");
+        foreach (var x in t.GetComponents<Slider>()) sb.Append(" =" + x.value.ToString(CultureInfo.InvariantCulture));
+        foreach (var x in t.GetComponents<Image>()) if (x.color.a < 1) sb.Append(" alpha=" + x.color.a.ToString("0.00", CultureInfo.InvariantCulture));
+        foreach (var x in t.GetComponents<Image>()) if (x.fillAmount < 1) sb.Append(" fill=" + x.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+        foreach (var x in t.GetComponents<Rigidbody2D>()) sb.Append(string.Format(CultureInfo.InvariantCulture, " at ({0:0.00}, {1:0.00})", x.position.x, x.position.y));
+        foreach (var x in t.GetComponents<EnemyController>()) sb.Append(" hp=" + x.hp.Value + (x.GetComponent<EnemyMove>()?.stateStream?.Value is MoveState s ? " " + s.GetType().Name : ""));
         sb.AppendLine();
         for (int i = 0; i < t.childCount; i++) sb.Append(Show(t.GetChild(i), indent + "  "));
         return sb.ToString();

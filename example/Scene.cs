@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Events;
 using UnityEngine.Playables;
-using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 
 public static class MainScene
@@ -24,6 +23,12 @@ public static class MainScene
         { "pet", "Pet", "宠物" }, { "pet_des", "A pet {0}", "宠物{0}" },
         { "pistol", "Pistol", "手枪" }, { "pistol_des", "Level {0}", "等级{0}" },
         { "rifle", "Rifle", "步枪" }, { "rifle_des", "Level {0}", "等级{0}" },
+        { "Pause", "Pause", "暂停" }, { "Ability", "Abilities", "能力" }, { "EnemyBook", "Enemies", "敌人图鉴" },
+        { "GunBook", "Guns", "枪械图鉴" }, { "AbbyBook", "Talents", "天赋" }, { "Home", "Home", "主页" },
+        { "Setting", "Settings", "设置" }, { "Back", "Back", "返回" }, { "Next", "Next", "下一步" },
+        { "Music", "Music", "音乐" }, { "Effects", "Effects", "音效" }, { "FixJoystick", "Fixed joystick", "固定摇杆" },
+        { "AutoFocus", "Auto focus", "自动瞄准" }, { "Dir8", "8 directions", "八方向" },
+        { "GuideMove", "Move with the left stick", "用左摇杆移动" }, { "GuideFire", "Aim and fire with the right stick", "用右摇杆瞄准射击" },
     };
 
     static Transform prefabs;
@@ -80,9 +85,19 @@ public static class MainScene
         var levelModel = Asset<LevelModel>();
         levelModel.chapterNum = new IntReactiveProperty();
         levelModel.travelBossCount = new IntReactiveProperty();
-        var gameMap = Map("GameMap", Asset<DungeonRoom>(), PlayerMoveType.Normal);
-        levelModel.levels = new[] { new OneLevel { doorCfgs = new[] { DoorCfg(gameMap) } } };
-        var lobbyMap = Map("LobbyMap", Asset<DungeonRoom>(), PlayerMoveType.Lobby);
+        // One chapter, a stage per generator: dungeon, Moore cave, von Neumann cave, tunnel, spawn-point map.
+        var maps = Maps.Build(gameStatus, playerGrp, levelList, localPlayer, food);
+        levelModel.levels = new[] { new OneLevel { doorCfgs = System.Array.ConvertAll(maps, m => DoorCfg(m)), bossCountPerChapter = 5 } };
+        var lobby = Asset<DungeonRoom>();
+        lobby.playerMoveType = PlayerMoveType.Lobby;
+        lobby.minRoomSize = 4;
+        lobby.maxRoomSize = 8;
+        lobby.maximumRoomCount = 5;
+        lobby.roomMargin = 1;
+        lobby.startPrefab = EngineLoop.MakePrefab(Node(prefabs, "Start"));
+        lobby.exitPrefab = EngineLoop.MakePrefab(Node(prefabs, "Exit"));
+        lobby.doorPrefab = EngineLoop.MakePrefab(Node(prefabs, "Door"));
+        var lobbyMap = Maps.Done(Maps.Map("LobbyMap", lobby, 64, 64, 0));
 
         // MainManager first: its Awake loads the saves and initialises the assets before anyone reads them.
         var main = Add<MainManager>(root.transform, "MainManager");
@@ -165,7 +180,7 @@ public static class MainScene
         mp.gameObject.tag = "Player";
         mp.gameObject.AddComponent<Rigidbody2D>();
         mp.gameObject.AddComponent<CircleCollider2D>().radius = 0.4f;
-        mp.gameObject.AddComponent<SpriteRenderer>().sprite = Blank(32, 32);
+        mp.gameObject.AddComponent<SpriteRenderer>().sprite = Maps.Blank(32, 32);
         var pi = mp.gameObject.AddComponent<PlayerItem>();
         pi.eatItemCfgValue = eatItem;
         pi.petItemCfg = pet;
@@ -183,6 +198,8 @@ public static class MainScene
         pc.playerGrp = playerGrp;
         pc.firePt = Node(mp.transform, "FirePt").transform;
 
+        Screens.Build(root.transform, i18n);
+        Combat.Build(root.transform);
         root.SetActive(true);
         return root;
     }
@@ -355,39 +372,6 @@ public static class MainScene
         return a;
     }
 
-    /// <summary>
-    /// A map prefab: MapManager, Grid, GridInformation, a DungeonBrush with floor/wall/foreground tilemaps,
-    /// StaticObjs and a born point.
-    /// </summary>
-    public static MapManager Map(string name, MapSettings cfg, PlayerMoveType moveType)
-    {
-        cfg.playerMoveType = moveType;
-        cfg.minRoomSize = 4;
-        cfg.maxRoomSize = 8;
-        cfg.maximumRoomCount = 5;
-        cfg.roomMargin = 1;
-        cfg.startPrefab = EngineLoop.MakePrefab(Node(prefabs, "Start"));
-        cfg.exitPrefab = EngineLoop.MakePrefab(Node(prefabs, "Exit"));
-        cfg.doorPrefab = EngineLoop.MakePrefab(Node(prefabs, "Door"));
-        var map = Go<MapManager>(prefabs, name);
-        map.cfg = cfg;
-        map.gameObject.AddComponent<Grid>();
-        map.gameObject.AddComponent<GridInformation>();
-        var brush = Go<DungeonBrush>(map.transform, "Brush");
-        brush.cfg = Asset<DungeonBrushCfg>();
-        brush.cfg.m_floor = TileOf(16);
-        brush.cfg.m_wall = TileOf(16);
-        brush.cfg.m_wallTop = TileOf(16);
-        brush.cfg.m_wallBottom = TileOf(16);
-        brush.floor = Go<Tilemap>(brush.transform, "Floor");
-        brush.walls = Go<Tilemap>(brush.transform, "Walls");
-        brush.foreground = Go<Tilemap>(brush.transform, "Foreground");
-        map.brush = brush;
-        Go<Transform>(map.transform, "StaticObjs");
-        map.bornPt = Go<Transform>(map.transform, "BornPt");
-        return EngineLoop.MakePrefab(map);
-    }
-
     public static MapDoorCfg DoorCfg(params MapManager[] maps)
     {
         var d = Asset<MapDoorCfg>();
@@ -397,22 +381,13 @@ public static class MainScene
 
     public static T Asset<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
 
-    public static Sprite Blank(int w, int h) => Sprite.Create(new Texture2D(w, h), new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f));
-
-    static Tile TileOf(int size)
-    {
-        var t = Asset<Tile>();
-        t.sprite = Blank(size, size);
-        return t;
-    }
-
     static T Item<T>(int id, string key, ItemOnMap prefab) where T : ItemCfg
     {
         var c = Asset<T>();
         c.id = id;
         c.nameKey = key;
         c.descKey = key + "_des";
-        c.icon = Blank(32, 32);
+        c.icon = Maps.Blank(32, 32);
         c.itemOnMapPrefab = prefab;
         return c;
     }

@@ -1,3 +1,4 @@
+using UniRx;
 using UnityEngine;
 
 /// <summary>
@@ -21,6 +22,7 @@ public class MainManager : MonoBehaviour
     public LocalPlayerValue localPlayer;
     public DataStore dataStoreTemplate;
     public DataStoreLogin dataStoreLoginTemplate;
+    public BoolValue fixJoyStickValue, handFocusValue, enable8dirValue;
 
     MapManager currentMap;
     MapManager nextSceneMap;
@@ -31,11 +33,23 @@ public class MainManager : MonoBehaviour
         // The saves load before anything reads DataStore.Instance or DataStoreLogin.Instance.
         DataStore.LoadFromJSONorDefault(dataStoreTemplate);
         DataStoreLogin.LoadFromJSONorDefault(dataStoreLoginTemplate);
+        // The stored settings go into the shared values the settings page and the player read.
+        fixJoyStickValue.prop.Value = DataStore.Instance.fixJoyValue;
+        handFocusValue.prop.Value = DataStore.Instance.handFocusValue;
+        enable8dirValue.prop.Value = DataStore.Instance.enable8dirValue;
         gameStatus.Init();
         itemDic.Init();
         weaponDic.Init();
         i18nDic.Init();
         levelModel.Init();
+    }
+
+    // GameManager.Awake found the HUD while it was active; after a frame (the HUD's own Starts run) the
+    // menu shows alone until a map is entered.
+    System.Collections.IEnumerator Start()
+    {
+        yield return null;
+        GameManager.Instance.gameUI.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -132,6 +146,8 @@ public class MainManager : MonoBehaviour
     {
         GameManager.Instance.mapDispatch.Reset();
         if (currentMap != null) Destroy(currentMap.gameObject);
+        // A restart from the pause screen closes it, so the next game starts with the HUD.
+        GameManager.Instance.gameUI.OnBack();
         GameManager.Instance.gameUI.gameObject.SetActive(false);
         menuObj.SetActive(true);
         gameStatus.gameState.Value = GameState.Pause;
@@ -161,6 +177,7 @@ public class MainManager : MonoBehaviour
         player.ChangeTo(currentMap.cfg.playerMoveType);
         localPlayer.prop.Value = player;
         GameManager.Instance.StartWith(currentMap);
-        gameStatus.gameState.Value = GameState.PostLoading;
+        // The cover fades in on PreLoading; once it is full, PostLoading fades it out over the entered map.
+        Observable.Timer(System.TimeSpan.FromSeconds(0.3f)).Subscribe(_ => MessageBroker.Default.Publish(GameState.PostLoading));
     }
 }

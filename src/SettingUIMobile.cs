@@ -22,7 +22,7 @@ public class SettingUIMobile : MonoBehaviour
         fixJoyStickToggle.isOn = fixJoyStickValue.prop.Value;
         // The toggle means auto focus, the stored flag means hand focus, so the value is inverted.
         autoFocusTogge.isOn = !handFocusValue.prop.Value;
-        dir8Toggle.isOn = enable8dirValue;
+        dir8Toggle.isOn = enable8dirValue.prop.Value;
     }
 
     void OnEnable()
@@ -93,7 +93,7 @@ public class SettingUIMobile : MonoBehaviour
 
     public void OnDir8Toggle(bool on)
     {
-        enable8dirValue.prop.Value = !on;
+        enable8dirValue.prop.Value = on;
     }
 
 }

@@ -10,6 +10,10 @@ public class WeaponManager : MonoBehaviour
     public ReactiveCollection<Weapon> weaponList = new ReactiveCollection<Weapon>();
     public ReactiveProperty<Weapon> weapon = new ReactiveProperty<Weapon>();
     public IntValue selectWeaponId;
+    /// <summary>
+    /// Given when a level begins with no weapon held (a new game), so the player can always shoot.
+    /// </summary>
+    public WeaponCfg[] startWeapons;
     PlayerControl player;
     float nextFire;
 
@@ -22,6 +26,8 @@ public class WeaponManager : MonoBehaviour
             var w = Find(id);
             if (w != null) weapon.Value = w;
         }).AddTo(this);
+        player.gameStatus.gameState.Where(s => s == GameState.InLevel && weaponList.Count == 0 && startWeapons != null)
+            .Subscribe(_ => { foreach (var c in startWeapons) AddWeapon(c, 1); }).AddTo(this);
     }
 
     Weapon Find(int id)

@@ -22,6 +22,8 @@ public class WeaponScroll : MonoBehaviour
         // Clears the previous selection before slots are filled.
         selectWeaponId.prop.Value = 0;
         wMgr = p.GetComponent<WeaponManager>();
+        // Slots of an earlier game are freed: its list reset came after GameUI dropped these subscriptions.
+        OnResetWeapon();
         // Weapons already in the list get slots here, since ObserveAdd only reports later ones.
         foreach (var item in wMgr.weaponList)
         {

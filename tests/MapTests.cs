@@ -24,7 +24,8 @@ public class MapTests
     }
 
     static T Asset<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
-    static EnemyCfg Enemy() => Maps.Enemy("E", Asset<GameStatus>(), Asset<PositionGroupValue>(), null);
+    // The status is initialised as MainManager does: the enemy's gun cools on its stay stream.
+    static EnemyCfg Enemy() { var s = Asset<GameStatus>(); s.Init(); return Maps.Enemy("E", s, Asset<PositionGroupValue>(), null); }
     static MapManager Make(MapManager prefab) { var m = Object.Instantiate(prefab); m.GenerateMap(); return m; }
     static EnemyController[] Enemies(MapManager m) => m.GetComponentsInChildren<EnemyController>();
     static HashSet<Vector3> At(MapManager m) => Enemies(m).Select(e => e.transform.position).ToHashSet();
