@@ -22,6 +22,7 @@ public static class Maps
     {
         var e = Root(name).AddComponent<EnemyController>();
         var g = e.gameObject;
+        g.layer = Items.EnemyLayer;
         g.AddComponent<Rigidbody2D>();
         g.AddComponent<CircleCollider2D>().radius = 0.4f;
         g.AddComponent<Animator>();

@@ -65,6 +65,7 @@ public static class ExampleProgram
                 main.InitMultiStart();
                 return true;
             case "tiles" when a.Length == 2:
+            case "goto" when a.Length == 2:
             case "click" when a.Length == 2:
             case "toggle" when a.Length == 3:
             case "slider" when a.Length == 3:
@@ -75,6 +76,7 @@ public static class ExampleProgram
                 else if (a[0] == "show") Console.Write(Show(t, ""));
                 else if (a[0] == "tiles") Console.Write(t.GetComponent<MapManager>() is MapManager m ? Maps.TileRows(m) : "no map at " + a[1] + "\n");
                 else if (!t.gameObject.activeInHierarchy) Console.WriteLine(a[1] + " is not active");
+                else if (a[0] == "goto") MainPlayer.Instance.transform.position = t.position;
                 else if (a[0] == "click" && t.GetComponent<Button>() is Button b) b.onClick.Invoke();
                 else if (a[0] == "toggle" && t.GetComponent<Toggle>() is Toggle g) g.isOn = a[2] == "on";
                 else if (a[0] == "slider" && t.GetComponent<Slider>() is Slider s) s.value = F(a[2]);
@@ -98,7 +100,9 @@ public static class ExampleProgram
     static void Pointer(GameObject g, string kind, PointerEventData e)
     {
         if (kind == "down") foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(e);
+        if (kind == "begin") foreach (var h in g.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(e);
         if (kind == "drag") foreach (var h in g.GetComponents<IDragHandler>()) h.OnDrag(e);
+        if (kind == "drop") foreach (var h in g.GetComponents<IDropHandler>()) h.OnDrop(e);
         if (kind == "up") foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(e);
     }
 

@@ -29,6 +29,18 @@ public static class MainScene
         { "Music", "Music", "音乐" }, { "Effects", "Effects", "音效" }, { "FixJoystick", "Fixed joystick", "固定摇杆" },
         { "AutoFocus", "Auto focus", "自动瞄准" }, { "Dir8", "8 directions", "八方向" },
         { "GuideMove", "Move with the left stick", "用左摇杆移动" }, { "GuideFire", "Aim and fire with the right stick", "用右摇杆瞄准射击" },
+        { "oil", "Oil", "机油" }, { "oil_des", "Experience {0}", "经验{0}" }, { "key", "Key", "钥匙" }, { "key_des", "Keys {0}", "钥匙{0}" },
+        { "maxhp", "Max HP", "生命上限" }, { "maxhp_des", "Max HP +{0}", "生命上限+{0}" },
+        { "speed", "Speed", "速度" }, { "speed_des", "Speed +{0}", "速度+{0}" },
+        { "attack", "Attack", "攻击" }, { "attack_des", "Damage +{0}", "伤害+{0}" },
+        { "protect", "Protect", "护甲" }, { "protect_des", "Damage taken -{0}", "受到伤害-{0}" },
+        { "cure", "Cure", "回复" }, { "cure_des", "Heals {0} every 4 s", "每4秒回复{0}" },
+        { "suck", "Suck blood", "吸血" }, { "suck_des", "Heals {0} of the damage dealt", "回复造成伤害的{0}" },
+        { "stick", "Stick", "重击" }, { "stick_des", "Deals {0} to unhurt enemies", "对未受伤的敌人造成{0}伤害" },
+        { "stun", "Stun", "眩晕" }, { "stun_des", "Stun time {0}", "眩晕时间{0}" },
+        { "rocket", "Rocket", "火箭" }, { "rocket_des", "Rockets deal {0}", "火箭造成{0}伤害" },
+        { "net", "Net", "电网" }, { "net_des", "The net deals {0}", "电网造成{0}伤害" },
+        { "bomb", "Dead bomb", "亡爆" }, { "bomb_des", "Killed enemies explode for {0}", "被击杀的敌人爆炸造成{0}伤害" },
     };
 
     static Transform prefabs;
@@ -85,7 +97,8 @@ public static class MainScene
         var levelModel = Asset<LevelModel>();
         levelModel.chapterNum = new IntReactiveProperty();
         levelModel.travelBossCount = new IntReactiveProperty();
-        // One chapter, a stage per generator: dungeon, Moore cave, von Neumann cave, tunnel, spawn-point map.
+        // A stage per generator: dungeon, Moore cave, von Neumann cave, tunnel, spawn-point map (Levels.Build regroups
+        // them into chapters with the boss maps).
         var maps = Maps.Build(gameStatus, playerGrp, levelList, localPlayer, food);
         levelModel.levels = new[] { new OneLevel { doorCfgs = System.Array.ConvertAll(maps, m => DoorCfg(m)), bossCountPerChapter = 5 } };
         var lobby = Asset<DungeonRoom>();
@@ -200,6 +213,8 @@ public static class MainScene
 
         Screens.Build(root.transform, i18n);
         Combat.Build(root.transform);
+        Levels.Build(root.transform);
+        Items.Build(root.transform);
         root.SetActive(true);
         return root;
     }
@@ -381,7 +396,7 @@ public static class MainScene
 
     public static T Asset<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
 
-    static T Item<T>(int id, string key, ItemOnMap prefab) where T : ItemCfg
+    public static T Item<T>(int id, string key, ItemOnMap prefab) where T : ItemCfg
     {
         var c = Asset<T>();
         c.id = id;
@@ -392,7 +407,7 @@ public static class MainScene
         return c;
     }
 
-    static T ItemOnMapPrefab<T>(string name) where T : ItemOnMap
+    public static T ItemOnMapPrefab<T>(string name) where T : ItemOnMap
     {
         var i = Go<T>(prefabs, name);
         i.spRenderer = i.gameObject.AddComponent<SpriteRenderer>();
@@ -470,7 +485,7 @@ public static class MainScene
         return t;
     }
 
-    static T Slot<T>(Transform parent, string name, bool active) where T : ItemOnUI
+    public static T Slot<T>(Transform parent, string name, bool active) where T : ItemOnUI
     {
         var s = Add<T>(parent, name, active);
         s.pic = s.gameObject.AddComponent<Image>();

@@ -34,6 +34,7 @@ public partial class GameUI : MonoBehaviour
 
     public BulletCountUI bulletCountUI;
     public WeaponScroll weaponScroll;
+    public ItemScroll itemScroll;
 
     //canvas
     public GameObject pauseCanvas;
@@ -134,6 +135,7 @@ public partial class GameUI : MonoBehaviour
         OnWeaponChange(playerWeaponValue.Value);
 
         weaponScroll.Init(player, disposables);
+        itemScroll.Init(player, disposables);
     }
 
     private void InitHp()

@@ -17,6 +17,8 @@ public class ItemScroll : MonoBehaviour
     {
         var playerItem = p.GetComponent<PlayerItem>();
         itemCountDic = playerItem.itemCountDic;
+        // Slots of an earlier game are freed: its dictionary reset came after GameUI dropped these subscriptions.
+        Clear();
         // Items present before Init get slots here, since ObserveAdd only reports later additions.
         foreach (var item in itemCountDic)
         {

@@ -1,8 +1,10 @@
+using UniRx;
 using UnityEngine;
 
 /// <summary>
 /// Knows the map the player is on: entering a map shows it (hiding the previous one), places the
-/// player and tells the map's IAfterEnter components.
+/// player and tells the map's IAfterEnter components a frame later, after GameManager has set
+/// InLevel (so a boss's intro pause holds).
 /// </summary>
 [CreateAssetMenu(fileName = "MapDispatch", menuName = "Map/MapDispatch", order = 0)]
 public class MapDispatch : ScriptableObject
@@ -19,7 +21,10 @@ public class MapDispatch : ScriptableObject
         current = target;
         target.gameObject.SetActive(true);
         MainPlayer.Instance.transform.position = pos == Vector3.zero ? target.bornPt.position : pos;
-        foreach (var a in target.GetComponentsInChildren<IAfterEnter>()) a.AfterEnter(target);
+        Observable.TimerFrame(1).Where(_ => target != null).Subscribe(_ =>
+        {
+            foreach (var a in target.GetComponentsInChildren<IAfterEnter>()) a.AfterEnter(target);
+        });
     }
 
     public void Reset()

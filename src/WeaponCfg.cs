@@ -1,3 +1,4 @@
+using UniRx;
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +11,29 @@ public class WeaponCfg : ItemCfg
     public float fireInterval = 0.3f;
     public float range = 8f;
     public float bulletRadius = 0.5f;
+    /// <summary>
+    /// Weapons lie on the map as WeaponOnMap, which shows their level, so they keep a pool of their own.
+    /// </summary>
+    static ActorPooler<WeaponOnMap> weaponPool;
+
+    public override void InitPool()
+    {
+        if (weaponPool == null && itemOnMapPrefab is WeaponOnMap prefab)
+        {
+            weaponPool = new ActorPooler<WeaponOnMap>(prefab);
+            weaponPool.PreloadAsync(3, 1).Subscribe();
+        }
+    }
+
+    public override void PutItem(Vector3 position, PlayerControl player, int num = 1, MapManager map = null)
+    {
+        weaponPool.Rent().Init(this, num, position, player, map);
+    }
+
+    public override void ReturnItem(ItemOnMap item)
+    {
+        weaponPool.Return((WeaponOnMap)item);
+    }
 
     public override float EffectRatio(int itemCount)
     {

@@ -132,7 +132,7 @@ public class ScreenTests : IDisposable
             Assert.False(Active("GameUI/" + canvas));
         }
         Cmd("click GameUI/InfoCanvas/AbbyBook");
-        Assert.Equal(3, At("GameUI/AbbyBookCanvas/Grid").childCount);
+        Assert.Equal(16, At("GameUI/AbbyBookCanvas/Grid").childCount);
         Assert.Equal("Pet", At("GameUI/AbbyBookCanvas/Grid").GetChild(2).Find("Name").GetComponent<TMP_Text>().text);
         Cmd("click GameUI/AbbyBookCanvas/Back");
         AssertBack();

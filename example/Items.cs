@@ -1,0 +1,87 @@
+// The item parts of the main scene, as the scene file would hold them: one config asset of each item type
+// with its effect prefabs (lying on the dungeon maps; enemies drop oil, boxes gold), and the HUD's item slots.
+using System.Linq;
+using TMPro;
+using UnityEngine;
+
+public static class Items
+{
+    /// <summary>The walking enemies' layer: the dead bomb's filter takes only it.</summary>
+    public const int EnemyLayer = 8;
+
+    public static void Build(Transform root)
+    {
+        var main = root.Find("MainManager").GetComponent<MainManager>();
+        var dic = main.itemDic;
+        var oil = MainScene.Item<OilCfg>(4, "oil", dic.cfgs[1].itemOnMapPrefab);
+        oil.amount = 20;
+        var maxHp = Item<IncreaseMaxHpCfg>(dic, 6, "maxhp");
+        // The bonus is an absolute amount of HP.
+        maxHp.effectRatio = 20;
+        maxHp.nextRatio = 10;
+        maxHp.maxRatio = 50;
+        var speed = Item<IncreaseSpeedCfg>(dic, 7, "speed");
+        speed.effectPrefab = Fx<AnimEffect>(root, "SpeedTrail");
+        var cure = Item<IncreaseCureCfg>(dic, 10, "cure");
+        cure.effectPrefab = Text(root, "CureText");
+        var suck = Item<SuckBloodCfg>(dic, 11, "suck");
+        suck.effectPrefab = Text(root, "SuckText");
+        var stick = Item<StickCfg>(dic, 12, "stick");
+        stick.effectPrefab = Fx<AnimEffect>(root, "StickHit");
+        var rocket = Item<RocketCfg>(dic, 14, "rocket");
+        rocket.rocketPrefab = Fx<RocketEffect>(root, "Rocket");
+        rocket.bombPrefab = Fx<AnimEffect>(root, "RocketBomb");
+        var net = Item<NetCfg>(dic, 15, "net");
+        net.gameStatus = main.gameStatus;
+        net.netPrefab = Fx<NetEffect>(root, "Net");
+        var bomb = Item<DeadBombCfg>(dic, 16, "bomb");
+        bomb.bombPrefab = Fx<AnimEffect>(root, "DeadBomb");
+        // The enemies' bodies are triggers, and only enemies may be hit.
+        bomb.filter2D = new ContactFilter2D { useTriggers = true, useLayerMask = true, layerMask = 1 << EnemyLayer };
+        var all = new ItemCfg[] { Item<KeyItemCfg>(dic, 5, "key"), maxHp, speed, Item<IncreaseBAPCfg>(dic, 8, "attack"),
+            Item<IncreaseProtect>(dic, 9, "protect"), cure, suck, stick, Item<StunCfg>(dic, 13, "stun"), rocket, net, bomb };
+        // One of each lies on a dungeon map while its spawn spots last, in this order (the food last).
+        var onMap = all.Concat(new[] { dic.cfgs[2], dic.cfgs[0] }).ToArray();
+        foreach (var c in onMap) c.maxSpawnCount = (c.minSpawnCount = 1) + 1;
+        dic.cfgs = dic.cfgs.Concat(new ItemCfg[] { oil }).Concat(all).ToArray();
+        foreach (var level in main.levelModel.levels)
+            foreach (var door in level.doorCfgs)
+                foreach (var m in door.maps)
+                    if (m.cfg is DungeonRoom r)
+                    {
+                        r.spawnObjOptions.objs = onMap;
+                        foreach (EnemyCfg e in r.spawnOptions.enemys) e.item = oil;
+                        foreach (EnemyCfg b in r.spawnBoxOptions.boxes) b.item = dic.cfgs[1];
+                    }
+
+        // The HUD's item slots: each slot holds an item that can be dragged onto another slot.
+        var ui = root.Find("GameUI").GetComponent<GameUI>();
+        ui.itemScroll = MainScene.Add<ItemScroll>(ui.infoCanvas.transform, "ItemScroll");
+        ui.itemScroll.itemArray = new ItemOnUI[4];
+        var from = MainScene.Asset<DropSlotValue>();
+        var dragged = MainScene.Asset<ItemOnUIValue>();
+        for (int i = 0; i < 4; i++)
+        {
+            var slot = MainScene.Add<DropSlot>(ui.itemScroll.transform, "Slot" + i);
+            slot.dragFromSlot = from;
+            slot.dragItemOnUI = dragged;
+            var item = MainScene.Slot<ItemOnUI>(slot.transform, "Item", false);
+            var drag = item.gameObject.AddComponent<DragItemOnUI>();
+            drag.dropSlotValue = from;
+            drag.dragItemOnUIValue = dragged;
+            slot.SetItem(item);
+            ui.itemScroll.itemArray[i] = item;
+        }
+    }
+
+    static T Item<T>(ItemDic dic, int id, string key) where T : ItemCfg => MainScene.Item<T>(id, key, dic.cfgs[0].itemOnMapPrefab);
+
+    static T Fx<T>(Transform root, string name) where T : Component => EngineLoop.MakePrefab(MainScene.Go<T>(root, name));
+
+    static ItemTextEffect Text(Transform root, string name)
+    {
+        var t = MainScene.Go<ItemTextEffect>(root, name);
+        t.text = MainScene.Go<TextMeshPro>(t.transform, "Text");
+        return EngineLoop.MakePrefab(t);
+    }
+}

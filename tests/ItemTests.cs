@@ -1,0 +1,222 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The item jobs (issue 6), each driven through the example's scene and commands, then the rules they rest on.
+/// </summary>
+public class ItemTests
+{
+    const string Hud = "GameUI/InfoCanvas/ItemScroll/";
+
+    public ItemTests() =>
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+
+    static PlayerControl P => MainPlayer.Instance.player;
+    static PlayerItem PI => P.playerItem;
+    static T Cfg<T>() where T : ItemCfg => MainManager.Instance.itemDic.cfgs.OfType<T>().First();
+    static void Cmd(string line) => Assert.True(ExampleProgram.Run(line.Split(' ')));
+    static Transform At(string path) => ExampleProgram.root.transform.Find(path);
+    static bool Active(string path) => At(path).gameObject.activeInHierarchy;
+    static string Txt(string path) => At(path).GetComponent<TMP_Text>().text;
+    static T[] Live<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Where(x => x.gameObject.activeInHierarchy).ToArray();
+
+    // A new game as the example plays it; the map's own enemies are put out of the way.
+    static void NewGame()
+    {
+        EngineLoop.Reset();
+        ExampleProgram.root = MainScene.Build(LoginTimeServer.Start());
+        for (int i = 0; i < 500 && !Active("Menu/LoginPrizePanel"); i++)
+        {
+            EngineLoop.RunFrames(1);
+            Thread.Sleep(10);
+        }
+        Cmd("click Menu/LoginPrizePanel/Grid/LoginPrizeItem(Clone)/Get");
+        Cmd("frames 1");
+        Cmd("click Menu/LoginPrizePanel/Close");
+        Cmd("click Menu/StartObj/Start");
+        Cmd("click Menu/SingleOrMulti/Single");
+        EngineLoop.RunFrames(160);
+        foreach (var e in UnityEngine.Object.FindObjectsOfType<EnemyController>())
+        {
+            e.state.Value = EnemyState.dead;
+            e.gameObject.SetActive(false);
+        }
+    }
+
+    // The example's walking enemy (hp 20), dropping food, put at the player's position plus offset.
+    static EnemyController Enemy(float x, float y)
+    {
+        var cfg = Maps.Enemy("Slime", P.gameStatus, P.playerGrp, Cfg<FoodCfg>());
+        cfg.PutEnemy(P.transform.position + new Vector3(x, y), GameManager.Instance.mapDispatch.current);
+        return UnityEngine.Object.FindObjectsOfType<EnemyController>().First(e => e.cfg == cfg);
+    }
+
+    [Fact]
+    public void DropsLandTowardTheFloorAreTakenOnTouchAndGoldAndOilFly()
+    {
+        NewGame();
+        var key = Cfg<KeyItemCfg>();
+        var at = P.transform.position + new Vector3(5, 0);
+        key.PutItem(at, P, 1, GameManager.Instance.mapDispatch.current);
+        var item = Live<ItemOnMap>().Where(i => i.cfg == key).OrderBy(i => (i.transform.position - at).sqrMagnitude).First();
+        var col = item.GetComponent<Collider2D>();
+        Assert.False(col.enabled);
+        EngineLoop.RunFrames(20);
+        Assert.True(col.enabled);
+        Assert.Equal(at + Vector3.up + item.GetPutDir(at + Vector3.up), item.transform.position);
+        P.transform.position = item.transform.position;
+        EngineLoop.RunFrames(2);
+        Assert.Equal(1, PI.Count(key));
+        Assert.False(item.gameObject.activeSelf);
+        Assert.True(Active("GameUI/AbillityImgPool/FlyImg"));
+        EngineLoop.RunFrames(40);
+        Assert.False(Active("GameUI/AbillityImgPool/FlyImg"));
+        Assert.Equal(new Vector2(-800, 400), ((RectTransform)At("GameUI/AbillityImgPool/FlyImg")).anchoredPosition);
+        var money = P.playerMoney.Value;
+        Cfg<GoldCfg>().PutItem(P.transform.position + new Vector3(3, 0), P, 5);
+        Cfg<OilCfg>().PutItem(P.transform.position + new Vector3(-3, 0), P, 1);
+        EngineLoop.RunFrames(100);
+        Assert.Equal((money + 5, 20), (P.playerMoney.Value, P.cfgCtrl.playerExp.Value));
+        Assert.Empty(Live<GoldOnMap>());
+    }
+
+    [Fact]
+    public void StatItemsRaiseMaxHpSpeedAndDamageAndLowerTheDamageTaken()
+    {
+        NewGame();
+        PI.AddItem(Cfg<IncreaseMaxHpCfg>(), 1);
+        PI.AddItem(Cfg<IncreaseMaxHpCfg>(), 1);
+        PI.AddItem(Cfg<IncreaseSpeedCfg>(), 1);
+        PI.AddItem(Cfg<IncreaseSpeedCfg>(), 1);
+        PI.AddItem(Cfg<IncreaseBAPCfg>(), 1);
+        PI.AddItem(Cfg<IncreaseProtect>(), 1);
+        Assert.Equal((130f, 10f), (P.playerMaxHP.Value, P.m_MoveSpeed));
+        Assert.Single(P.GetComponentsInChildren<AnimEffect>());
+        Assert.Equal(12, P.Damage(), 3);
+        P.OnHit(10);
+        Assert.Equal(92, P.playerHP.Value, 3);
+    }
+
+    [Fact]
+    public void FoodCureAndSuckBloodHeal()
+    {
+        NewGame();
+        P.playerHP.Value = 40;
+        Cfg<FoodCfg>().OnEatItem(P, 2);
+        Assert.Equal(80f, P.playerHP.Value);
+        PI.AddItem(Cfg<IncreaseCureCfg>(), 1);
+        EngineLoop.RunFrames(150);
+        Assert.Equal(80f, P.playerHP.Value);
+        EngineLoop.RunFrames(60);
+        Assert.Equal(85f, P.playerHP.Value);
+        Assert.Contains(Live<ItemTextEffect>(), t => t.text.text == "5");
+        PI.AddItem(Cfg<SuckBloodCfg>(), 1);
+        Enemy(3, 0).OnAttacked(10, PI);
+        Assert.Equal(86f, P.playerHP.Value);
+        Assert.Contains(Live<ItemTextEffect>(), t => t.text.text == "1" && t.text.color.g == 1 && t.text.color.r == 0);
+    }
+
+    [Fact]
+    public void StickHitsAnUnhurtEnemyHarderAndStunStopsItAWhile()
+    {
+        NewGame();
+        PI.AddItem(Cfg<StickCfg>(), 1);
+        PI.AddItem(Cfg<StunCfg>(), 1);
+        var e = Enemy(3, 0);
+        e.OnAttacked(10, PI);
+        Assert.Equal((8f, EnemyState.sleep), (e.hp.Value, e.state.Value));
+        Assert.Contains(Live<AnimEffect>(), a => a.name.StartsWith("StickHit"));
+        e.OnAttacked(1, PI);
+        Assert.Equal(7f, e.hp.Value);
+        EngineLoop.RunFrames(90);
+        Assert.Equal(EnemyState.sleep, e.state.Value);
+        EngineLoop.RunFrames(20);
+        Assert.Equal(EnemyState.active, e.state.Value);
+    }
+
+    [Fact]
+    public void RocketHitsAnEnemyAndNetHitsThoseNearEachPeriod()
+    {
+        NewGame();
+        PI.AddItem(Cfg<RocketCfg>(), 1);
+        var far = Enemy(6, 0);
+        Cfg<RocketCfg>().RocketEffect(P.firePt, PI);
+        EngineLoop.RunFrames(60);
+        Assert.Equal(8f, far.hp.Value);
+        Assert.Empty(Live<RocketEffect>());
+        PI.AddItem(Cfg<NetCfg>(), 1);
+        var near = Enemy(-1, 1);
+        EngineLoop.RunFrames(90);
+        Assert.Equal(20f, near.hp.Value);
+        EngineLoop.RunFrames(15);
+        Assert.Equal(8f, near.hp.Value);
+    }
+
+    [Fact]
+    public void DeadBombPushesAndDamagesTheEnemiesAroundAKill()
+    {
+        NewGame();
+        PI.AddItem(Cfg<DeadBombCfg>(), 1);
+        var a = Enemy(3, 0);
+        var b = Enemy(3.6f, 0);
+        var c = Enemy(-3, 0);
+        a.OnAttacked(100, PI);
+        Assert.Equal((8f, 20f), (b.hp.Value, c.hp.Value));
+        Assert.NotEqual(Vector2.zero, b.GetComponent<Rigidbody2D>().velocity);
+        Assert.Contains(Live<AnimEffect>(), x => x.name.StartsWith("DeadBomb"));
+    }
+
+    [Fact]
+    public void PanelListsEveryItemHudSlotsFollowDragSwapsAndTheNoteShowsAndHides()
+    {
+        NewGame();
+        var hp = Cfg<IncreaseMaxHpCfg>();
+        var key = Cfg<KeyItemCfg>();
+        PI.AddItem(hp, 2);
+        PI.AddItem(key, 1);
+        Assert.Equal(("Lv 2", "Lv 1", false), (Txt(Hud + "Slot0/Item/Count"), Txt(Hud + "Slot1/Item/Count"), Active(Hud + "Slot2/Item")));
+        Cmd("pointer " + Hud + "Slot0/Item begin 0 0");
+        Cmd("pointer " + Hud + "Slot1 drop 0 0");
+        Assert.Same(key, At(Hud + "Slot0/Item").GetComponent<ItemOnUI>().cfg);
+        Assert.Same(hp, At(Hud + "Slot1/Item").GetComponent<ItemOnUI>().cfg);
+        var signal = At("GameUI/ItemDesc").GetComponent<ItemDescUI>().itemDescSignal;
+        var des = ScriptableObject.CreateInstance<ItemDes>();
+        des.nameKey = "key";
+        des.desKey = "stun";
+        signal.prop.Value = des;
+        signal.count.Value = 1;
+        Assert.Equal((true, "Key", "Stun"), (Active("GameUI/ItemDesc/Note"), Txt("GameUI/ItemDesc/Note/Name"), Txt("GameUI/ItemDesc/Note/Desc")));
+        signal.count.Value = 0;
+        Assert.False(Active("GameUI/ItemDesc/Note"));
+        Cmd("click GameUI/InfoCanvas/Ability");
+        var rows = At("GameUI/PackageCanvas/Grid").GetComponentsInChildren<AbillityItem>();
+        var cfgs = MainManager.Instance.itemDic.cfgs;
+        Assert.Equal(16, rows.Length);
+        var row = rows[Array.IndexOf(cfgs, hp)];
+        Assert.Equal(("Max HP", "Max HP +30", "2", false), (row.nameTxt.text, row.abilityTxt.text, row.lvTxt.text, row.iconGray.enabled));
+        var bomb = rows[Array.IndexOf(cfgs, Cfg<DeadBombCfg>())];
+        Assert.Equal(("Killed enemies explode for 12", true), (bomb.abilityTxt.text, bomb.iconGray.enabled));
+    }
+
+    [Fact]
+    public void RatiosClampWhereCappedAndTheCureHealsEveryFourthCall()
+    {
+        ItemCfg[] capped = { ScriptableObject.CreateInstance<IncreaseMaxHpCfg>(), ScriptableObject.CreateInstance<IncreaseBAPCfg>(),
+            ScriptableObject.CreateInstance<IncreaseProtect>() };
+        foreach (var c in capped)
+            Assert.Equal((0.2f, 1f, 0f), (c.EffectRatio(1), c.EffectRatio(10), c.EffectRatio(-5)));
+        var speed = ScriptableObject.CreateInstance<IncreaseSpeedCfg>();
+        Assert.Equal((1f, 1f), (speed.EffectRatio(1), speed.EffectRatio(5)));
+        Assert.Equal(1f, ScriptableObject.CreateInstance<SuckBloodCfg>().EffectRatio(10), 3);
+        Assert.Equal(4f, ScriptableObject.CreateInstance<StunCfg>().EffectRatio(3));
+        var cure = ScriptableObject.CreateInstance<IncreaseCureCfg>();
+        Assert.Equal(new[] { 0f, 0f, 0f, 13f, 0f }, Enumerable.Range(0, 5).Select(_ => cure.EffectRatio(2)));
+        Assert.Equal("13", cure.EffectStr(null, 2));
+        Assert.Equal(new[] { 0f, 0f, 13f }, Enumerable.Range(0, 3).Select(_ => cure.EffectRatio(2)));
+    }
+}

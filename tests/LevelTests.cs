@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Playables;
+using Xunit;
+
+/// <summary>
+/// The level jobs (issue 7), each driven through the example's scene and commands, then the rules they rest on.
+/// </summary>
+public class LevelTests : IDisposable
+{
+    readonly List<string> log = new List<string>();
+
+    public LevelTests()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+        Application.logMessageReceived += OnLog;
+    }
+
+    public void Dispose() => Application.logMessageReceived -= OnLog;
+    void OnLog(string s, string trace, LogType type) { if (s.StartsWith("Analytics ")) log.Add(s.Substring(10)); }
+
+    static PlayerControl P => MainPlayer.Instance.player;
+    static LevelModel LM => MainManager.Instance.levelModel;
+    static MapManager Current => GameManager.Instance.mapDispatch.current;
+    static GameState State => P.gameStatus.gameState.Value;
+    static void Cmd(string line) => Assert.True(ExampleProgram.Run(line.Split(' ')));
+    static Transform At(string path) => ExampleProgram.root.transform.Find(path);
+    static Transform Map(string name) => UnityEngine.Object.FindObjectsOfType<MapManager>().First(m => m.name == name).transform;
+
+    // The scene as the example starts it, up to the start screen.
+    static void Start()
+    {
+        EngineLoop.Reset();
+        ExampleProgram.root = MainScene.Build(LoginTimeServer.Start());
+        for (int i = 0; i < 500 && !At("Menu/StartObj").gameObject.activeInHierarchy && !At("Menu/LoginPrizePanel").gameObject.activeInHierarchy; i++)
+        {
+            EngineLoop.RunFrames(1);
+            Thread.Sleep(10);
+        }
+        if (At("Menu/LoginPrizePanel").gameObject.activeInHierarchy)
+        {
+            Cmd("click Menu/LoginPrizePanel/Grid/LoginPrizeItem(Clone)/Get");
+            Cmd("frames 1");
+            Cmd("click Menu/LoginPrizePanel/Close");
+        }
+        Cmd("click Menu/StartObj/Start");
+    }
+
+    // A new game: the dungeon, stage 1 of chapter 1.
+    static void NewGame()
+    {
+        Start();
+        Cmd("click Menu/SingleOrMulti/Single");
+        EngineLoop.RunFrames(160);
+    }
+
+    static DataStore Saved()
+    {
+        var d = ScriptableObject.CreateInstance<DataStore>();
+        JsonUtility.FromJsonOverwrite(EncryptorDecryptor.EncryptDecrypt(File.ReadAllText(Utility.SavedDataPath("DataStore_3"))), d);
+        return d;
+    }
+
+    [Fact]
+    public void PlainDoorTakesThePlayerToItsTargetMap()
+    {
+        NewGame();
+        LM.chapterNum.Value = 1;
+        Cmd("enter 1");
+        EngineLoop.RunFrames(3);
+        var cave = Current;
+        Assert.Equal("MooreCave(Clone)", cave.name);
+        var door = cave.transform.Find("Door").position;
+        Cmd("goto MooreCave(Clone)/Door");
+        EngineLoop.RunFrames(2);
+        Assert.Equal("VNCave(Clone)", Current.name);
+        Assert.False(cave.gameObject.activeSelf);
+        Assert.Equal(door - Vector3.right, P.transform.position);
+    }
+
+    [Fact]
+    public void CoverDoorShowsTheCutSceneThenTheNextStageAndSaves()
+    {
+        NewGame();
+        Cmd("goto DungeonMap(Clone)/Exit(Clone)");
+        EngineLoop.RunFrames(5);
+        Assert.Equal("1 - 2", Map("CoverMap(Clone)").Find("Text").GetComponent<TMP_Text>().text);
+        Assert.False(At("GameUI").gameObject.activeSelf);
+        Assert.False(MainPlayer.Instance.gameObject.activeSelf);
+        Assert.Equal((0, 1), (Saved().chapterNum, Saved().travelTime));
+        EngineLoop.RunFrames(100);
+        Assert.Equal("Boss1Map(Clone)", Current.name);
+        Assert.True(MainPlayer.Instance.gameObject.activeSelf);
+        // The boss map's exit is the second boss of two: the chapter moves on and the count restarts.
+        Cmd("goto Boss1Map(Clone)/Exit");
+        EngineLoop.RunFrames(5);
+        Assert.Equal("2 - 1", Map("CoverMap(Clone)").Find("Text").GetComponent<TMP_Text>().text);
+        Assert.Equal((1, 0), (Saved().chapterNum, Saved().travelTime));
+        EngineLoop.RunFrames(100);
+        Assert.Equal("MooreCave(Clone)", Current.name);
+    }
+
+    [Fact]
+    public void BossFightPausesShowsHpHurtsDiesAndPays()
+    {
+        NewGame();
+        Cmd("enter 2");
+        EngineLoop.RunFrames(3);
+        var boss = Current.GetComponentInChildren<BossControl>(true);
+        var director = At("BossShow").GetComponent<PlayableDirector>();
+        Assert.Equal(GameState.Pause, State);
+        Assert.False(boss.gameObject.activeSelf);
+        Assert.Single(director.played);
+        Assert.Contains(director.bindings, b => b.Value == MainManager.Instance.bindObjs.blackBarObj);
+        EngineLoop.RunFrames(100);
+        Assert.Equal(GameState.InLevel, State);
+        Assert.True(boss.gameObject.activeSelf);
+        Assert.True(At("GameUI/BossHp/Canvas").gameObject.activeSelf);
+        Assert.Equal("150/150", At("GameUI/BossHp/Canvas/Text").GetComponent<TMP_Text>().text);
+        P.transform.position = boss.transform.position + Vector3.left * 3;
+        for (int i = 0; i < 600 && P.playerHP.Value == P.playerMaxHP.Value; i++) EngineLoop.RunFrames(1);
+        Assert.True(P.playerHP.Value < P.playerMaxHP.Value);
+        P.playerHP.Value = 1000;
+        boss.OnHit(200);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<AnimEffect>(), e => e.name == "BoomBig(Clone)");
+        Assert.False(At("GameUI/BossHp/Canvas").gameObject.activeSelf);
+        EngineLoop.RunFrames(55);
+        Assert.Equal(GameState.EndWin, State);
+        Assert.Equal(2, director.played.Count);
+        EngineLoop.RunFrames(100);
+        Assert.Equal(GameState.InLevel, State);
+        Assert.Equal(1, P.cfgCtrl.playerLevel.Value);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<GoldOnMap>(), g => g.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void LastChapterFinishesTheRoundWithAStarAndHarderEnemies()
+    {
+        NewGame();
+        LM.chapterNum.Value = 1;
+        LM.travelBossCount.Value = 1;
+        Cmd("enter 2");
+        EngineLoop.RunFrames(3);
+        P.cfgCtrl.playerExp.Value = 5;
+        Cmd("goto Boss2Map(Clone)/Exit");
+        EngineLoop.RunFrames(2);
+        Assert.Equal(1, Saved().finishRound);
+        Assert.True(At("Menu").gameObject.activeSelf);
+        Start();
+        Cmd("click Menu/SingleOrMulti/Single");
+        Assert.Equal(1, At("Menu/SingleModeSelect/Panel/FinishStar").childCount);
+        var ratio = 1 + Mathf.Log(1.5f);
+        Assert.Equal(ratio, DataStore.Instance.finishRoundRatio, 4);
+        var slime = (EnemyCfg)((DungeonRoom)LM.levels[0].doorCfgs[0].maps[0].cfg).spawnOptions.enemys[0];
+        Assert.Equal(10 * ratio, ((Boss1GunCfg)slime.weaponCfg).bulletPrefab.cfg.Damage(), 4);
+    }
+
+    [Fact]
+    public void SavedGameContinuesWhereItWas()
+    {
+        NewGame();
+        P.cfgCtrl.playerExp.Value = 5;
+        Cmd("goto DungeonMap(Clone)/Exit(Clone)");
+        EngineLoop.RunFrames(5);
+        Start();
+        Cmd("click Menu/SingleOrMulti/Single");
+        Cmd("click Menu/SingleModeSelect/Panel/Continue");
+        EngineLoop.RunFrames(3);
+        Assert.Equal("Boss1Map(Clone)", Current.name);
+        Assert.Equal((0, 1, 5), (LM.chapterNum.Value, LM.travelBossCount.Value, P.cfgCtrl.playerExp.Value));
+    }
+
+    [Fact]
+    public void AnalyticsOfARoundComeInOrder()
+    {
+        NewGame();
+        Cmd("goto DungeonMap(Clone)/Exit(Clone)");
+        EngineLoop.RunFrames(110);
+        P.OnHit(1000);
+        Assert.Equal(new[] { "GameStart", "LevelComplete 0_0", "LevelStart 0_1", "GameOver 0_1", "LevelFail 0_1" },
+            log.Select(s => s.Split(' ')[0] + (s.Contains(' ') ? " " + s.Split(' ')[1] : "")));
+    }
+
+    [Fact]
+    public void EnterDoorBranchesAndTheSaveFile()
+    {
+        NewGame();
+        // Plain: into the target, one step back along the door's direction.
+        var target = UnityEngine.Object.Instantiate(LM.levels[0].doorCfgs[3].maps[0]);
+        target.GenerateMap();
+        var plain = MainScene.DoorCfg(target);
+        plain.direction = Vector3.up;
+        GameManager.Instance.EnterDoor(target, new Vector3(2, 3, 0), plain);
+        Assert.Same(target, Current);
+        Assert.Equal(new Vector3(2, 2, 0), P.transform.position);
+        // Cover: the level is complete, the boss counted and saved, and the door's cover map shown.
+        P.playerMoney.Value = 7;
+        GameManager.Instance.EnterDoor(null, Vector3.zero, LM.levels[0].doorCfgs[1].maps[0].GetComponentInChildren<MapDoor>(true).cfg);
+        Assert.Equal("LevelComplete 0_0", log.Last());
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<CutSceneManager>());
+        var text = File.ReadAllText(Utility.SavedDataPath("DataStore_3"));
+        Assert.DoesNotContain("chapterNum", text);
+        var d = Saved();
+        Assert.Equal((0, 0, 7, 0, 1), (d.level, d.exp, d.money, d.chapterNum, d.travelTime));
+        // Weapons (the two start weapons), then the pet last.
+        Assert.Equal(new[] { 101, 102, 3 }, d.itemIdNumArray.Select(i => i.id));
+    }
+}
