@@ -92,7 +92,8 @@ public static class MainScene
         var itemDic = Asset<ItemDic>();
         itemDic.cfgs = new ItemCfg[] { food, gold, pet };
         var weaponDic = Asset<WeaponDic>();
-        weaponDic.cfgs = new ItemCfg[] { Item<WeaponCfg>(101, "pistol", itemOnMap), Item<WeaponCfg>(102, "rifle", itemOnMap) };
+        var weaponOnMap = ItemOnMapPrefab<WeaponOnMap>("WeaponOnMap");
+        weaponDic.cfgs = new ItemCfg[] { Item<WeaponCfg>(101, "pistol", weaponOnMap), Item<WeaponCfg>(102, "rifle", weaponOnMap) };
 
         var levelModel = Asset<LevelModel>();
         levelModel.chapterNum = new IntReactiveProperty();

@@ -101,6 +101,8 @@ public partial class GameUI : MonoBehaviour
             Debug.LogError("GameUI player null init");
         }
 
+        // Each entered map inits again, so the previous map's subscriptions go first.
+        disposables.Clear();
         _player = player;
         playerHP = player.playerHP;
         playerMaxHP = player.playerMaxHP;

@@ -83,6 +83,15 @@ public class ItemTests
         EngineLoop.RunFrames(100);
         Assert.Equal((money + 5, 20), (P.playerMoney.Value, P.cfgCtrl.playerExp.Value));
         Assert.Empty(Live<GoldOnMap>());
+        var rifle = MainManager.Instance.weaponDic.cfgs.OfType<WeaponCfg>().Last();
+        var level = P.weaponManager.weaponList.First(w => w.cfg == rifle).num.Value;
+        rifle.PutItem(P.transform.position + new Vector3(0, 3), P, 2, GameManager.Instance.mapDispatch.current);
+        var dropped = Live<WeaponOnMap>().Single();
+        Assert.Equal("Lv 2", dropped.numText.text);
+        EngineLoop.RunFrames(20);
+        P.transform.position = dropped.transform.position;
+        EngineLoop.RunFrames(2);
+        Assert.Equal(level + 2, P.weaponManager.weaponList.First(w => w.cfg == rifle).num.Value);
     }
 
     [Fact]
