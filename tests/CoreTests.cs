@@ -10,14 +10,9 @@ using Xunit;
 /// <summary>
 /// The rules the build issue writes and the first-commit rules they rest on.
 /// </summary>
-public class CoreTests
+public class CoreTests : SceneTest
 {
-    public CoreTests()
-    {
-        var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-        EngineLoop.Reset();
-    }
+    public CoreTests() => EngineLoop.Reset();
 
     [Fact]
     public void DataStoreRoundTripsThroughTheEncodedFile()

@@ -1,52 +1,17 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Threading;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// The item jobs (issue 6), each driven through the example's scene and commands, then the rules they rest on.
 /// </summary>
-public class ItemTests
+public class ItemTests : SceneTest
 {
     const string Hud = "GameUI/InfoCanvas/ItemScroll/";
 
-    public ItemTests() =>
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
-
-    static PlayerControl P => MainPlayer.Instance.player;
     static PlayerItem PI => P.playerItem;
     static T Cfg<T>() where T : ItemCfg => MainManager.Instance.itemDic.cfgs.OfType<T>().First();
-    static void Cmd(string line) => Assert.True(ExampleProgram.Run(line.Split(' ')));
-    static Transform At(string path) => ExampleProgram.root.transform.Find(path);
-    static bool Active(string path) => At(path).gameObject.activeInHierarchy;
-    static string Txt(string path) => At(path).GetComponent<TMP_Text>().text;
-    static T[] Live<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Where(x => x.gameObject.activeInHierarchy).ToArray();
-
-    // A new game as the example plays it; the map's own enemies are put out of the way.
-    static void NewGame()
-    {
-        EngineLoop.Reset();
-        ExampleProgram.root = MainScene.Build(LoginTimeServer.Start());
-        for (int i = 0; i < 500 && !Active("Menu/LoginPrizePanel"); i++)
-        {
-            EngineLoop.RunFrames(1);
-            Thread.Sleep(10);
-        }
-        Cmd("click Menu/LoginPrizePanel/Grid/LoginPrizeItem(Clone)/Get");
-        Cmd("frames 1");
-        Cmd("click Menu/LoginPrizePanel/Close");
-        Cmd("click Menu/StartObj/Start");
-        Cmd("click Menu/SingleOrMulti/Single");
-        EngineLoop.RunFrames(160);
-        foreach (var e in UnityEngine.Object.FindObjectsOfType<EnemyController>())
-        {
-            e.state.Value = EnemyState.dead;
-            e.gameObject.SetActive(false);
-        }
-    }
 
     // The example's walking enemy (hp 20), dropping food, put at the player's position plus offset.
     static EnemyController Enemy(float x, float y)

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Playables;
@@ -11,53 +9,14 @@ using Xunit;
 /// <summary>
 /// The level jobs (issue 7), each driven through the example's scene and commands, then the rules they rest on.
 /// </summary>
-public class LevelTests : IDisposable
+public class LevelTests : SceneTest
 {
-    readonly List<string> log = new List<string>();
+    protected override void OnLog(string s, string trace, LogType type) { if (s.StartsWith("Analytics ")) log.Add(s.Substring(10)); }
 
-    public LevelTests()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
-        Application.logMessageReceived += OnLog;
-    }
-
-    public void Dispose() => Application.logMessageReceived -= OnLog;
-    void OnLog(string s, string trace, LogType type) { if (s.StartsWith("Analytics ")) log.Add(s.Substring(10)); }
-
-    static PlayerControl P => MainPlayer.Instance.player;
     static LevelModel LM => MainManager.Instance.levelModel;
     static MapManager Current => GameManager.Instance.mapDispatch.current;
     static GameState State => P.gameStatus.gameState.Value;
-    static void Cmd(string line) => Assert.True(ExampleProgram.Run(line.Split(' ')));
-    static Transform At(string path) => ExampleProgram.root.transform.Find(path);
     static Transform Map(string name) => UnityEngine.Object.FindObjectsOfType<MapManager>().First(m => m.name == name).transform;
-
-    // The scene as the example starts it, up to the start screen.
-    static void Start()
-    {
-        EngineLoop.Reset();
-        ExampleProgram.root = MainScene.Build(LoginTimeServer.Start());
-        for (int i = 0; i < 500 && !At("Menu/StartObj").gameObject.activeInHierarchy && !At("Menu/LoginPrizePanel").gameObject.activeInHierarchy; i++)
-        {
-            EngineLoop.RunFrames(1);
-            Thread.Sleep(10);
-        }
-        if (At("Menu/LoginPrizePanel").gameObject.activeInHierarchy)
-        {
-            Cmd("click Menu/LoginPrizePanel/Grid/LoginPrizeItem(Clone)/Get");
-            Cmd("frames 1");
-            Cmd("click Menu/LoginPrizePanel/Close");
-        }
-        Cmd("click Menu/StartObj/Start");
-    }
-
-    // A new game: the dungeon, stage 1 of chapter 1.
-    static void NewGame()
-    {
-        Start();
-        Cmd("click Menu/SingleOrMulti/Single");
-        EngineLoop.RunFrames(160);
-    }
 
     static DataStore Saved()
     {
@@ -69,7 +28,7 @@ public class LevelTests : IDisposable
     [Fact]
     public void PlainDoorTakesThePlayerToItsTargetMap()
     {
-        NewGame();
+        NewGame(clear: false);
         LM.chapterNum.Value = 1;
         Cmd("enter 1");
         EngineLoop.RunFrames(3);
@@ -86,7 +45,7 @@ public class LevelTests : IDisposable
     [Fact]
     public void CoverDoorShowsTheCutSceneThenTheNextStageAndSaves()
     {
-        NewGame();
+        NewGame(clear: false);
         Cmd("goto DungeonMap(Clone)/Exit(Clone)");
         EngineLoop.RunFrames(5);
         Assert.Equal("1 - 2", Map("CoverMap(Clone)").Find("Text").GetComponent<TMP_Text>().text);
@@ -108,7 +67,7 @@ public class LevelTests : IDisposable
     [Fact]
     public void BossFightPausesShowsHpHurtsDiesAndPays()
     {
-        NewGame();
+        NewGame(clear: false);
         Cmd("enter 2");
         EngineLoop.RunFrames(3);
         var boss = Current.GetComponentInChildren<BossControl>(true);
@@ -141,7 +100,7 @@ public class LevelTests : IDisposable
     [Fact]
     public void LastChapterFinishesTheRoundWithAStarAndHarderEnemies()
     {
-        NewGame();
+        NewGame(clear: false);
         LM.chapterNum.Value = 1;
         LM.travelBossCount.Value = 1;
         Cmd("enter 2");
@@ -151,7 +110,8 @@ public class LevelTests : IDisposable
         EngineLoop.RunFrames(2);
         Assert.Equal(1, Saved().finishRound);
         Assert.True(At("Menu").gameObject.activeSelf);
-        Start();
+        Start(claim: true);
+        Cmd("click Menu/StartObj/Start");
         Cmd("click Menu/SingleOrMulti/Single");
         Assert.Equal(1, At("Menu/SingleModeSelect/Panel/FinishStar").childCount);
         var ratio = 1 + Mathf.Log(1.5f);
@@ -163,11 +123,12 @@ public class LevelTests : IDisposable
     [Fact]
     public void SavedGameContinuesWhereItWas()
     {
-        NewGame();
+        NewGame(clear: false);
         P.cfgCtrl.playerExp.Value = 5;
         Cmd("goto DungeonMap(Clone)/Exit(Clone)");
         EngineLoop.RunFrames(5);
-        Start();
+        Start(claim: true);
+        Cmd("click Menu/StartObj/Start");
         Cmd("click Menu/SingleOrMulti/Single");
         Cmd("click Menu/SingleModeSelect/Panel/Continue");
         EngineLoop.RunFrames(3);
@@ -178,7 +139,7 @@ public class LevelTests : IDisposable
     [Fact]
     public void AnalyticsOfARoundComeInOrder()
     {
-        NewGame();
+        NewGame(clear: false);
         Cmd("goto DungeonMap(Clone)/Exit(Clone)");
         EngineLoop.RunFrames(110);
         P.OnHit(1000);
@@ -189,7 +150,7 @@ public class LevelTests : IDisposable
     [Fact]
     public void EnterDoorBranchesAndTheSaveFile()
     {
-        NewGame();
+        NewGame(clear: false);
         // Plain: into the target, one step back along the door's direction.
         var target = UnityEngine.Object.Instantiate(LM.levels[0].doorCfgs[3].maps[0]);
         target.GenerateMap();

@@ -10,18 +10,18 @@ using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
 // Issue 4: each kind of map made from the example's prefabs (example/Maps.cs), then the rules they rest on.
-public class MapTests
+public class MapTests : SceneTest
 {
     readonly List<string> errors = new List<string>();
 
     public MapTests()
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
         EngineLoop.Reset();
         MainPlayer.Instance = null;
         GameManager.Instance = null;
-        Application.logMessageReceived += (c, s, t) => { if (t == LogType.Error || t == LogType.Exception) errors.Add(c); };
     }
+
+    protected override void OnLog(string c, string s, LogType t) { if (t == LogType.Error || t == LogType.Exception) errors.Add(c); }
 
     static T Asset<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
     // The status is initialised as MainManager does: the enemy's gun cools on its stay stream.

@@ -1,9 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,45 +8,11 @@ using Xunit;
 /// <summary>
 /// The playing jobs (issue 5), each driven through the example's scene and commands, then the rules they rest on.
 /// </summary>
-public class PlayTests
+public class PlayTests : SceneTest
 {
     const string Slots = "GameUI/WeaponCanvas/WeaponScroll/";
 
-    public PlayTests() =>
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
-
-    static PlayerControl P => MainPlayer.Instance.player;
-    static void Cmd(string line) => Assert.True(ExampleProgram.Run(line.Split(' ')));
-    static Transform At(string path) => ExampleProgram.root.transform.Find(path);
-    static bool Active(string path) => At(path).gameObject.activeInHierarchy;
-    static string Txt(string path) => At(path).GetComponent<TMP_Text>().text;
-    static float Fill(string path) => At(path).GetComponent<Image>().fillAmount;
     static MoveState State(EnemyController e) => e.GetComponent<EnemyMove>().stateStream.Value;
-
-    // A new game as the example plays it (prize, Start, Single, intro); the map's own enemies are put out of
-    // the way so each test places its own.
-    static void NewGame()
-    {
-        EngineLoop.Reset();
-        ExampleProgram.root = MainScene.Build(LoginTimeServer.Start());
-        for (int i = 0; i < 500 && !Active("Menu/LoginPrizePanel"); i++)
-        {
-            EngineLoop.RunFrames(1);
-            Thread.Sleep(10);
-        }
-        Cmd("click Menu/LoginPrizePanel/Grid/LoginPrizeItem(Clone)/Get");
-        Cmd("frames 1");
-        Cmd("click Menu/LoginPrizePanel/Close");
-        Cmd("click Menu/StartObj/Start");
-        Cmd("click Menu/SingleOrMulti/Single");
-        EngineLoop.RunFrames(160);
-        foreach (var e in UnityEngine.Object.FindObjectsOfType<EnemyController>())
-        {
-            e.hp.Value = 0;
-            e.state.Value = EnemyState.dead;
-            e.gameObject.SetActive(false);
-        }
-    }
 
     // The example's walking enemy (with its gun), put at the player's position plus offset.
     static EnemyController Enemy(Vector3 offset, EnemyWeaponCfg gun = null)
@@ -63,7 +26,7 @@ public class PlayTests
     [Fact]
     public void MoveFollowsTheStickIn4DirectionsAndStopsAtZero()
     {
-        NewGame();
+        NewGame(hp: true);
         var p0 = P.transform.position;
         Cmd("axis 1 0.6");
         EngineLoop.RunFrames(25);
@@ -84,7 +47,7 @@ public class PlayTests
     [Fact]
     public void FireHitsAlongTheDragOrTheNearestEnemyAndFire1Fires()
     {
-        NewGame();
+        NewGame(hp: true);
         var right = Enemy(new Vector3(4, 0));
         var up = Enemy(new Vector3(0, 3));
         P.handFocusValue.prop.Value = true;
@@ -109,7 +72,7 @@ public class PlayTests
     [Fact]
     public void JumpDashesOncePerCoolTimeAndTheImageRefills()
     {
-        NewGame();
+        NewGame(hp: true);
         var x0 = P.transform.position.x;
         Cmd("button Jump down");
         EngineLoop.RunFrames(1);
@@ -130,7 +93,7 @@ public class PlayTests
     [Fact]
     public void SelectedSlotBecomesCurrentAndKRaisesEveryLevel()
     {
-        NewGame();
+        NewGame(hp: true);
         var wm = P.weaponManager;
         Assert.Equal(101, wm.weapon.Value.cfg.id);
         Cmd("click " + Slots + "Slot1");
@@ -146,7 +109,7 @@ public class PlayTests
     [Fact]
     public void FarEnemyIdlesNearOneChasesAndItsBulletsLowerHP()
     {
-        NewGame();
+        NewGame(hp: true);
         var far = Enemy(new Vector3(0, 20));
         var near = Enemy(new Vector3(-5, 0));
         EngineLoop.RunFrames(10);
@@ -161,7 +124,7 @@ public class PlayTests
     [Fact]
     public void HitsFloatTheDamageAndAKillPaysExpAndDropsTheItem()
     {
-        NewGame();
+        NewGame(hp: true);
         var e = Enemy(new Vector3(3, 0));
         Cmd("button Fire1 down");
         EngineLoop.RunFrames(2);
@@ -188,7 +151,7 @@ public class PlayTests
     [Fact]
     public void LosingShowsTheNoteAndRestartGoesToTheMenuThenANewGameStartsClean()
     {
-        NewGame();
+        NewGame(hp: true);
         P.cfgCtrl.playerExp.Value = 500;
         Cmd("key K");
         P.OnHit(150);
@@ -241,7 +204,7 @@ public class PlayTests
     [Fact]
     public void EnemyWeaponFiresInAttackStateWhenCooledAndCoolsOverItsTime()
     {
-        NewGame();
+        NewGame(hp: true);
         var gun = ScriptableObject.CreateInstance<CountGun>();
         gun.gameStatus = P.gameStatus;
         gun.attackCoolTime = 1;
@@ -264,7 +227,7 @@ public class PlayTests
     [Fact]
     public void DamageIsLoweredByProtectionAndRaisedByItemsAndRounds()
     {
-        NewGame();
+        NewGame(hp: true);
         P.OnHit(10);
         Assert.Equal(90, P.playerHP.Value);
         var protect = ScriptableObject.CreateInstance<IncreaseProtect>();
@@ -291,7 +254,7 @@ public class PlayTests
     [Fact]
     public void RestartReturnsMapItemsAndResetsThePlayer()
     {
-        NewGame();
+        NewGame(hp: true);
         var food = MainManager.Instance.itemDic.cfgs[0];
         food.PutItem(P.transform.position + new Vector3(4, 0), P, 2, GameManager.Instance.mapDispatch.current);
         EngineLoop.RunFrames(1);

@@ -1,7 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Threading;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -9,45 +6,8 @@ using Xunit;
 /// <summary>
 /// The jobs of the start (issue 3), each driven through the example's scene and commands.
 /// </summary>
-public class SceneTests : IDisposable
+public class SceneTests : SceneTest
 {
-    readonly List<string> log = new List<string>();
-
-    public SceneTests()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
-        Application.logMessageReceived += OnLog;
-    }
-
-    public void Dispose() => Application.logMessageReceived -= OnLog;
-
-    void OnLog(string s, string trace, LogType type) => log.Add(s);
-
-    // Starts the game as the example does and waits for the login check to answer.
-    static void Start(string updateUrl = "null")
-    {
-        EngineLoop.Reset();
-        ExampleProgram.root = MainScene.Build(LoginTimeServer.Start(), updateUrl);
-        for (int i = 0; i < 500 && !Active("Menu/StartObj") && !Active("Menu/LoginPrizePanel"); i++)
-        {
-            EngineLoop.RunFrames(1);
-            Thread.Sleep(10);
-        }
-    }
-
-    static void Cmd(string line) => Assert.True(ExampleProgram.Run(line.Split(' ')));
-    static Transform At(string path) => ExampleProgram.root.transform.Find(path);
-    static bool Active(string path) => At(path).gameObject.activeInHierarchy;
-    static string Txt(string path) => At(path).GetComponent<TMP_Text>().text;
-
-    // The first start of a day: claim the day's prize and close the panel.
-    static void ClaimAndClose()
-    {
-        Cmd("click Menu/LoginPrizePanel/Grid/LoginPrizeItem(Clone)/Get");
-        Cmd("frames 1");
-        Cmd("click Menu/LoginPrizePanel/Close");
-    }
-
     static void Save(Action<DataStore> set)
     {
         var d = ScriptableObject.CreateInstance<DataStore>();

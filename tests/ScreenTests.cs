@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using TMPro;
 using UniRx;
 using UnityEngine;
@@ -12,49 +10,23 @@ using Xunit;
 /// <summary>
 /// The screens (issue 8), each driven through the example's scene and commands.
 /// </summary>
-public class ScreenTests : IDisposable
+public class ScreenTests : SceneTest
 {
-    readonly List<string> log = new List<string>();
-
-    public ScreenTests()
+    public override void Dispose()
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
-        Application.logMessageReceived += OnLog;
-    }
-
-    public void Dispose()
-    {
-        Application.logMessageReceived -= OnLog;
+        base.Dispose();
         Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", null);
-    }
-
-    void OnLog(string s, string trace, LogType type) => log.Add(s);
-
-    static void Start()
-    {
-        EngineLoop.Reset();
-        ExampleProgram.root = MainScene.Build(LoginTimeServer.Start(), "null");
-        for (int i = 0; i < 500 && !Active("Menu/StartObj") && !Active("Menu/LoginPrizePanel"); i++)
-        {
-            EngineLoop.RunFrames(1);
-            Thread.Sleep(10);
-        }
-        if (Active("Menu/LoginPrizePanel"))
-        {
-            Cmd("click Menu/LoginPrizePanel/Grid/LoginPrizeItem(Clone)/Get");
-            Cmd("click Menu/LoginPrizePanel/Close");
-        }
     }
 
     // A saved game, continued: the map is entered at once.
     static void Play()
     {
-        Start();
+        Start(claim: true);
         if (DataStore.Instance.exp == 0)
         {
             DataStore.Instance.exp = 1;
             DataStore.Instance.SaveToJSON();
-            Start();
+            Start(claim: true);
         }
         Cmd("click Menu/StartObj/Start");
         Cmd("click Menu/SingleOrMulti/Single");
@@ -62,10 +34,6 @@ public class ScreenTests : IDisposable
         EngineLoop.RunFrames(3);
     }
 
-
-    static void Cmd(string line) => Assert.True(ExampleProgram.Run(line.Split(' ')));
-    static Transform At(string path) => ExampleProgram.root.transform.Find(path);
-    static bool Active(string path) => At(path).gameObject.activeInHierarchy;
     static GameState State => GameManager.Instance.gameStatus.gameState.Value;
     static string Label(string path) => At(path + "/Label").GetComponent<Text>().text;
     const string pause = "GameUI/PauseCanvas/Pause/";
@@ -289,7 +257,7 @@ public class ScreenTests : IDisposable
     [Fact]
     public void SaveSettingWritesOnlyOnAChange()
     {
-        Start();
+        Start(claim: true);
         int Saves() => log.Count(s => s.StartsWith("Saving DataStore to"));
         var n = Saves();
         DataStore.Instance.SaveSetting(false, false, false);
