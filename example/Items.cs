@@ -9,10 +9,12 @@ public static class Items
     /// <summary>The walking enemies' layer: the dead bomb's filter takes only it.</summary>
     public const int EnemyLayer = 8;
 
-    public static void Build(Transform root)
+    /// <summary>
+    /// Adds the item configs to dic (their effect prefabs under root); returns the enemies' drop (oil) and the
+    /// items lying on the dungeon maps.
+    /// </summary>
+    public static (ItemCfg oil, ItemCfg[] onMap) Build(Transform root, ItemDic dic, GameStatus status)
     {
-        var main = root.Find("MainManager").GetComponent<MainManager>();
-        var dic = main.itemDic;
         var oil = MainScene.Item<OilCfg>(4, "oil", dic.cfgs[1].itemOnMapPrefab);
         oil.amount = 20;
         var maxHp = Item<IncreaseMaxHpCfg>(dic, 6, "maxhp");
@@ -32,7 +34,7 @@ public static class Items
         rocket.rocketPrefab = Fx<RocketEffect>(root, "Rocket");
         rocket.bombPrefab = Fx<AnimEffect>(root, "RocketBomb");
         var net = Item<NetCfg>(dic, 15, "net");
-        net.gameStatus = main.gameStatus;
+        net.gameStatus = status;
         net.netPrefab = Fx<NetEffect>(root, "Net");
         var bomb = Item<DeadBombCfg>(dic, 16, "bomb");
         bomb.bombPrefab = Fx<AnimEffect>(root, "DeadBomb");
@@ -44,18 +46,12 @@ public static class Items
         var onMap = all.Concat(new[] { dic.cfgs[2], dic.cfgs[0] }).ToArray();
         foreach (var c in onMap) c.maxSpawnCount = (c.minSpawnCount = 1) + 1;
         dic.cfgs = dic.cfgs.Concat(new ItemCfg[] { oil }).Concat(all).ToArray();
-        foreach (var level in main.levelModel.levels)
-            foreach (var door in level.doorCfgs)
-                foreach (var m in door.maps)
-                    if (m.cfg is DungeonRoom r)
-                    {
-                        r.spawnObjOptions.objs = onMap;
-                        foreach (EnemyCfg e in r.spawnOptions.enemys) e.item = oil;
-                        foreach (EnemyCfg b in r.spawnBoxOptions.boxes) b.item = dic.cfgs[1];
-                    }
+        return (oil, onMap);
+    }
 
+    public static void Slots(GameUI ui)
+    {
         // The HUD's item slots: each slot holds an item that can be dragged onto another slot.
-        var ui = root.Find("GameUI").GetComponent<GameUI>();
         ui.itemScroll = MainScene.Add<ItemScroll>(ui.infoCanvas.transform, "ItemScroll");
         ui.itemScroll.itemArray = new ItemOnUI[4];
         var from = MainScene.Asset<DropSlotValue>();

@@ -12,28 +12,29 @@ public static class Levels
     /// stages 3-5 for `enter`. Chapter 2: the Moore cave (a plain door to the von Neumann cave, a cover door),
     /// then Boss2's arena, whose door ends the round.
     /// </summary>
-    public static void Build(Transform root)
+    public static void Build(Transform root, MapManager[] maps)
     {
         var main = root.Find("MainManager").GetComponent<MainManager>();
         var lm = main.levelModel;
-        var d = lm.levels[0].doorCfgs; // dungeon, Moore cave, von Neumann cave, tunnel, spawn-point map
+        // Dungeon, Moore cave, von Neumann cave, tunnel, spawn-point map (Maps.Build).
+        var d = System.Array.ConvertAll(maps, m => MainScene.DoorCfg(m));
         var player = root.Find("Player").GetComponent<PlayerControl>();
-        var slime = (EnemyCfg)d[0].maps[0].cfg.spawnOptions.enemys[0];
+        var slime = (EnemyCfg)maps[0].cfg.spawnOptions.enemys[0];
 
-        var cover = Maps.Map("CoverMap", Asset<CelluarAutomataMoore>(), 8, 8, 0);
+        var cover = Maps.Map("CoverMap", MainScene.Asset<CelluarAutomataMoore>(), 8, 8, 0);
         cover.gameObject.AddComponent<CoverManager>().isTimeMachine = true;
         var cut = cover.gameObject.AddComponent<CutSceneManager>();
         cut.levelModel = lm;
         cut.durationTime = 2;
         cut.levelText = MainScene.Go<TextMeshPro>(cover.transform, "Text");
-        var toCover = MainScene.DoorCfg(Maps.Done(cover));
+        var toCover = MainScene.DoorCfg(EngineLoop.MakePrefab(cover));
         toCover.isCover = true;
         var toEnd = MainScene.DoorCfg();
         toEnd.isCover = true;
-        ((DungeonRoom)d[0].maps[0].cfg).exitPrefab.AddComponent<MapDoor>().cfg = toCover;
+        ((DungeonRoom)maps[0].cfg).exitPrefab.AddComponent<MapDoor>().cfg = toCover;
 
-        var moore = d[1].maps[0];
-        var vn = d[2].maps[0];
+        var moore = maps[1];
+        var vn = maps[2];
         var toVN = MainScene.DoorCfg(vn);
         toVN.direction = Vector3.right;
         var vnCells = Maps.FloorCells(vn, 1);
@@ -48,36 +49,36 @@ public static class Levels
         main.bindObjs.mainBrain = root.Find("Main Camera").gameObject;
         var show = MainScene.Go<StartShow>(root, "BossShow");
         show.director = show.gameObject.AddComponent<PlayableDirector>();
-        show.showStream = Asset<StartShowCfgValue>();
+        show.showStream = MainScene.Asset<StartShowCfgValue>();
         var hp = MainScene.Add<BossHpUI>(root.Find("GameUI"), "BossHp");
-        hp.bossHP = Asset<FloatValue>();
-        hp.bossMaxHP = Asset<FloatValue>();
+        hp.bossHP = MainScene.Asset<FloatValue>();
+        hp.bossMaxHP = MainScene.Asset<FloatValue>();
         hp.hpCanvas = MainScene.Node(hp.transform, "Canvas");
         hp.hpBar = MainScene.Add<Image>(hp.hpCanvas.transform, "Bar");
         hp.hpText = MainScene.Tmp(hp.hpCanvas.transform, "Text");
         object[] boss = { "bossHP", hp.bossHP, "bossMaxHP", hp.bossMaxHP, "showStream", show.showStream,
-            "bossStartShow", Timeline(), "bossEndShow", Timeline(), "gameStatus", main.gameStatus, "bossPosition", Asset<PositionValue>() };
+            "bossStartShow", Timeline(), "bossEndShow", Timeline(), "gameStatus", main.gameStatus, "bossPosition", MainScene.Asset<PositionValue>() };
 
-        var gun1 = Asset<Boss1GunCfg>();
+        var gun1 = MainScene.Asset<Boss1GunCfg>();
         gun1.attack2bulletNum = 12;
         gun1.landDamage = 20;
-        gun1.topLeft = Asset<PositionValue>();
-        gun1.bottomRight = Asset<PositionValue>();
+        gun1.topLeft = MainScene.Asset<PositionValue>();
+        gun1.bottomRight = MainScene.Asset<PositionValue>();
         var b1 = BossMap("Boss1Map", Boss<BossControl>("Boss1", gun1, main, player, boss), toCover);
         var bounds = MainScene.Go<InitBossBounder>(b1.transform, "Bounds");
         bounds.Boss1TopLeft = gun1.topLeft;
         bounds.Boss1BottomRight = gun1.bottomRight;
         bounds.topleft = Pt(b1, "TopLeft", 2, 14);
         bounds.bottomRight = Pt(b1, "BottomRight", 22, 2);
-        var gun2 = Asset<Boss2GunCfg>();
+        var gun2 = MainScene.Asset<Boss2GunCfg>();
         gun2.attack1bulletNum = 3;
         gun2.attack2bulletNum = 4;
         gun2.miniCfg = slime;
         var b2 = BossMap("Boss2Map", Boss<Boss3Control>("Boss2", gun2, main, player, boss), toEnd);
 
         lm.levels = new[] {
-            new OneLevel { doorCfgs = new[] { d[0], MainScene.DoorCfg(Maps.Done(b1)), d[2], d[3], d[4] }, bossCountPerChapter = 2 },
-            new OneLevel { doorCfgs = new[] { d[1], MainScene.DoorCfg(Maps.Done(b2)) }, bossCountPerChapter = 2 } };
+            new OneLevel { doorCfgs = new[] { d[0], MainScene.DoorCfg(EngineLoop.MakePrefab(b1)), d[2], d[3], d[4] }, bossCountPerChapter = 2 },
+            new OneLevel { doorCfgs = new[] { d[1], MainScene.DoorCfg(EngineLoop.MakePrefab(b2)) }, bossCountPerChapter = 2 } };
     }
 
     /// <summary>
@@ -86,37 +87,17 @@ public static class Levels
     /// </summary>
     static EnemyCfg Boss<T>(string name, EnemyWeaponCfg gun, MainManager main, PlayerControl player, object[] fields) where T : EnemyController
     {
-        var holder = new GameObject("PrefabHolder");
-        holder.SetActive(false);
-        var e = MainScene.Go<T>(holder.transform, name);
-        var g = e.gameObject;
-        g.AddComponent<Rigidbody2D>();
-        g.AddComponent<CircleCollider2D>().radius = 1;
-        g.AddComponent<Animator>();
-        g.AddComponent<PlayableDirector>();
-        g.AddComponent<SpriteRenderer>().sprite = Maps.Blank(64, 64);
-        var catchS = Asset<CatchState>();
-        catchS.catchRange = 16;
-        catchS.attackRange = 6;
-        var attack = Asset<AttackState>();
-        attack.range = 6;
-        var move = g.AddComponent<EnemyMove>();
-        move.states = new MoveState[] { Asset<IdleState>(), catchS, attack };
-        foreach (var s in move.states) s.moveInterval = 0.5f;
-        var cfg = Asset<EnemyCfg>();
-        cfg.name = name;
-        Combat.Arm(e, cfg, main.gameStatus);
-        MainScene.Go<Transform>(g.transform.Find("BossBody"), "attack2firept");
-        Set(gun, "gameStatus", main.gameStatus, "bulletPrefab", ((Boss1GunCfg)cfg.weaponCfg).bulletPrefab, "attackCoolTime", 2f,
-            "bossAttack1Shake", Asset<CameraShakeValue>(), "bossAttack2Shake", Asset<CameraShakeValue>(),
-            "filter2D", new ContactFilter2D { useLayerMask = true, layerMask = 1 << player.gameObject.layer });
-        cfg.weaponCfg = gun;
-        Set(e, fields);
-        Set(e, "deadboomSmall", Effect("BoomSmall"), "deadboomBig", Effect("BoomBig"));
-        cfg.prefab = Maps.Done(e);
-        cfg.moveCfg = Asset<EnemyMoveCfg>();
-        cfg.moveCfg.gameStatus = main.gameStatus;
-        cfg.moveCfg.playerGrp = player.playerGrp;
+        var cfg = Maps.Walker<T>(name, main.gameStatus, player.playerGrp, 1, 64, 16, 6, (e, c) =>
+        {
+            e.gameObject.AddComponent<PlayableDirector>();
+            MainScene.Go<Transform>(e.transform.Find("BossBody"), "attack2firept");
+            Set(gun, "gameStatus", main.gameStatus, "bulletPrefab", ((Boss1GunCfg)c.weaponCfg).bulletPrefab, "attackCoolTime", 2f,
+                "bossAttack1Shake", MainScene.Asset<CameraShakeValue>(), "bossAttack2Shake", MainScene.Asset<CameraShakeValue>(),
+                "filter2D", new ContactFilter2D { useLayerMask = true, layerMask = 1 << player.gameObject.layer });
+            c.weaponCfg = gun;
+            Set(e, fields);
+            Set(e, "deadboomSmall", Effect("BoomSmall"), "deadboomBig", Effect("BoomBig"));
+        });
         cfg.hp = 150;
         cfg.exp = 100;
         cfg.item = main.itemDic.cfgs[1];
@@ -127,7 +108,7 @@ public static class Levels
     /// <summary>An open 24x16 arena: the player starts on the left, the boss stands in the middle, the door on the right.</summary>
     static MapManager BossMap(string name, EnemyCfg boss, MapDoorCfg exit)
     {
-        var cfg = Asset<CelluarAutomataMoore>();
+        var cfg = MainScene.Asset<CelluarAutomataMoore>();
         cfg.fillAmount = 0;
         var m = Maps.Map(name, cfg, 24, 16, 0);
         m.bornPt.position = new Vector3(3.5f, 8.5f, 0);
@@ -154,25 +135,18 @@ public static class Levels
     // A 2 s timeline with the tracks StartShow binds.
     static PlayableAsset Timeline()
     {
-        var t = Asset<PlayableAsset>();
+        var t = MainScene.Asset<PlayableAsset>();
         t.duration = 2;
         foreach (var n in new[] { "Activation Track Black", "Cinemachine Track" })
-            t.outputs.Add(new PlayableBinding { streamName = n, sourceObject = Asset<PlayableAsset>() });
+            t.outputs.Add(new PlayableBinding { streamName = n, sourceObject = MainScene.Asset<PlayableAsset>() });
         return t;
     }
 
-    static AnimEffect Effect(string name)
-    {
-        var holder = new GameObject("PrefabHolder");
-        holder.SetActive(false);
-        return Maps.Done(MainScene.Go<AnimEffect>(holder.transform, name));
-    }
+    static AnimEffect Effect(string name) => EngineLoop.MakePrefab(Maps.Part<AnimEffect>(name));
 
     // Inspector fields by name, as the scene file sets them.
     static void Set(object o, params object[] nv)
     {
         for (int i = 0; i < nv.Length; i += 2) o.GetType().GetField((string)nv[i]).SetValue(o, nv[i + 1]);
     }
-
-    static T Asset<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
 }

@@ -10,39 +10,17 @@ using UnityEngine.Tilemaps;
 public static class Maps
 {
     public static MapManager[] Build(GameStatus status, PositionGroupValue playerGrp, PlayerConfigLevelList levels,
-        LocalPlayerValue localPlayer, ItemCfg drop)
+        LocalPlayerValue localPlayer, ItemCfg enemyDrop, ItemCfg boxDrop, SpawnableBase[] objs)
     {
-        var enemy = Enemy("Slime", status, playerGrp, drop);
-        return new[] { DungeonMap(enemy, Box(drop), drop), MooreCave(enemy, levels, localPlayer), VNCave(enemy, levels),
+        var enemy = Enemy("Slime", status, playerGrp, enemyDrop);
+        return new[] { DungeonMap(enemy, Box(boxDrop), objs), MooreCave(enemy, levels, localPlayer), VNCave(enemy, levels),
             Tunnel(), SpawnPtMap(enemy) };
     }
 
     /// <summary>A walking enemy: idle far off, catching nearer, attacking close.</summary>
     public static EnemyCfg Enemy(string name, GameStatus status, PositionGroupValue playerGrp, ItemCfg drop)
     {
-        var e = Root(name).AddComponent<EnemyController>();
-        var g = e.gameObject;
-        g.layer = Items.EnemyLayer;
-        g.AddComponent<Rigidbody2D>();
-        g.AddComponent<CircleCollider2D>().radius = 0.4f;
-        g.AddComponent<Animator>();
-        g.AddComponent<SpriteRenderer>().sprite = Blank(32, 32);
-        var move = g.AddComponent<EnemyMove>();
-        var idle = ScriptableObject.CreateInstance<IdleState>();
-        var chase = ScriptableObject.CreateInstance<CatchState>();
-        chase.catchRange = 8;
-        chase.attackRange = 2;
-        var attack = ScriptableObject.CreateInstance<AttackState>();
-        attack.range = 2;
-        move.states = new MoveState[] { idle, chase, attack };
-        foreach (var s in move.states) s.moveInterval = 0.5f;
-        var cfg = ScriptableObject.CreateInstance<EnemyCfg>();
-        cfg.name = name;
-        Combat.Arm(e, cfg, status);
-        cfg.prefab = Done(e);
-        cfg.moveCfg = ScriptableObject.CreateInstance<EnemyMoveCfg>();
-        cfg.moveCfg.gameStatus = status;
-        cfg.moveCfg.playerGrp = playerGrp;
+        var cfg = Walker<EnemyController>(name, status, playerGrp, 0.4f, 32, 8, 2, (e, _) => e.gameObject.layer = Items.EnemyLayer);
         cfg.hp = 20;
         cfg.exp = 10;
         cfg.item = drop;
@@ -51,15 +29,47 @@ public static class Maps
         return cfg;
     }
 
+    /// <summary>
+    /// An enemy prefab of type T that idles far off, catches within catchRange and attacks within range with the
+    /// plain gun of Combat.Arm; more adds to it before it becomes a prefab.
+    /// </summary>
+    public static EnemyCfg Walker<T>(string name, GameStatus status, PositionGroupValue playerGrp, float radius, int pixels,
+        float catchRange, float range, System.Action<T, EnemyCfg> more) where T : EnemyController
+    {
+        var e = Part<T>(name);
+        var g = e.gameObject;
+        g.AddComponent<Rigidbody2D>();
+        g.AddComponent<CircleCollider2D>().radius = radius;
+        g.AddComponent<Animator>();
+        g.AddComponent<SpriteRenderer>().sprite = Blank(pixels, pixels);
+        var move = g.AddComponent<EnemyMove>();
+        var chase = MainScene.Asset<CatchState>();
+        chase.catchRange = catchRange;
+        chase.attackRange = range;
+        var attack = MainScene.Asset<AttackState>();
+        attack.range = range;
+        move.states = new MoveState[] { MainScene.Asset<IdleState>(), chase, attack };
+        foreach (var s in move.states) s.moveInterval = 0.5f;
+        var cfg = MainScene.Asset<EnemyCfg>();
+        cfg.name = name;
+        Combat.Arm(e, cfg, status);
+        more(e, cfg);
+        cfg.prefab = EngineLoop.MakePrefab(e);
+        cfg.moveCfg = MainScene.Asset<EnemyMoveCfg>();
+        cfg.moveCfg.gameStatus = status;
+        cfg.moveCfg.playerGrp = playerGrp;
+        return cfg;
+    }
+
     /// <summary>A box: an enemy that does not move and drops the item when broken.</summary>
     public static EnemyCfg Box(ItemCfg drop)
     {
-        var e = Root("Box").AddComponent<EnemyController>();
+        var e = Part<EnemyController>("Box");
         e.gameObject.AddComponent<BoxCollider2D>();
         e.gameObject.AddComponent<SpriteRenderer>().sprite = Blank(32, 32);
-        var cfg = ScriptableObject.CreateInstance<EnemyCfg>();
+        var cfg = MainScene.Asset<EnemyCfg>();
         cfg.name = "Box";
-        cfg.prefab = Done(e);
+        cfg.prefab = EngineLoop.MakePrefab(e);
         cfg.hp = 5;
         cfg.item = drop;
         cfg.minSpawnCount = 2;
@@ -67,10 +77,10 @@ public static class Maps
         return cfg;
     }
 
-    /// <summary>Rooms and corridors; enemies, boxes and objs (the item, 1 or 2 of it) on free floor.</summary>
-    public static MapManager DungeonMap(EnemyCfg enemy, EnemyCfg box, ItemCfg obj)
+    /// <summary>Rooms and corridors; enemies, boxes and objs (by their spawn counts) on free floor.</summary>
+    public static MapManager DungeonMap(EnemyCfg enemy, EnemyCfg box, params SpawnableBase[] objs)
     {
-        var cfg = ScriptableObject.CreateInstance<DungeonRoom>();
+        var cfg = MainScene.Asset<DungeonRoom>();
         cfg.minRoomSize = 6;
         cfg.maxRoomSize = 10;
         cfg.maximumRoomCount = 8;
@@ -82,46 +92,44 @@ public static class Maps
         cfg.adDoorPrefab = Trigger("AdDoor");
         cfg.spawnOptions.enemys = new SpawnableBase[] { enemy };
         cfg.spawnBoxOptions.boxes = new SpawnableBase[] { box };
-        obj.minSpawnCount = 1;
-        obj.maxSpawnCount = 3;
-        cfg.spawnObjOptions.objs = new SpawnableBase[] { obj };
-        var m = Map("DungeonMap", cfg, 0, 0, 0);
-        return Done(m);
+        cfg.spawnObjOptions.objs = objs;
+        return EngineLoop.MakePrefab(Map("DungeonMap", cfg, 0, 0, 0));
     }
 
     /// <summary>A Moore cave whose marked cells EnemySpawn rolls against the live player level.</summary>
-    public static MapManager MooreCave(EnemyCfg enemy, PlayerConfigLevelList levels, LocalPlayerValue localPlayer)
-    {
-        var cfg = ScriptableObject.CreateInstance<CelluarAutomataMoore>();
-        cfg.fillAmount = 0.45f;
-        cfg.smoothAmount = 4;
-        var m = Map("MooreCave", cfg, 40, 30, 3);
-        var s = Child(m.transform, "EnemySpawn").AddComponent<EnemySpawn>();
-        s.cfgs = new[] { enemy };
-        s.levelList = levels;
-        s.localPlayer = localPlayer;
-        s.mapSetting = cfg;
-        Mark(m, 8);
-        return Done(m);
-    }
+    public static MapManager MooreCave(EnemyCfg enemy, PlayerConfigLevelList levels, LocalPlayerValue localPlayer) =>
+        Cave<CelluarAutomataMoore, EnemySpawn>("MooreCave", 0.45f, 4, 3, 8, (cfg, s) =>
+        {
+            s.cfgs = new[] { enemy };
+            s.levelList = levels;
+            s.localPlayer = localPlayer;
+            s.mapSetting = cfg;
+        });
 
     /// <summary>A von Neumann cave whose marked cells (fewer than 15) SwarmSpawner fills one enemy each.</summary>
-    public static MapManager VNCave(EnemyCfg enemy, PlayerConfigLevelList levels)
+    public static MapManager VNCave(EnemyCfg enemy, PlayerConfigLevelList levels) =>
+        Cave<CelluarAutomataVN, SwarmSpawner>("VNCave", 0.4f, 3, 5, 6, (cfg, s) =>
+        {
+            s.cfgs = new[] { enemy };
+            s.levelList = levels;
+        });
+
+    // A 40x30 cave with a spawner S (set up by spawner) and count marked cells.
+    static MapManager Cave<C, S>(string name, float fill, int smooth, float seed, int count, System.Action<C, S> spawner)
+        where C : MapSettings where S : Component
     {
-        var cfg = ScriptableObject.CreateInstance<CelluarAutomataVN>();
-        cfg.fillAmount = 0.4f;
-        cfg.smoothAmount = 3;
-        var m = Map("VNCave", cfg, 40, 30, 5);
-        var s = Child(m.transform, "SwarmSpawner").AddComponent<SwarmSpawner>();
-        s.cfgs = new[] { enemy };
-        s.levelList = levels;
-        Mark(m, 6);
-        return Done(m);
+        var cfg = MainScene.Asset<C>();
+        cfg.fillAmount = fill;
+        cfg.smoothAmount = smooth;
+        var m = Map(name, cfg, 40, 30, seed);
+        spawner(cfg, MainScene.Go<S>(m.transform, typeof(S).Name));
+        Mark(m, count);
+        return EngineLoop.MakePrefab(m);
     }
 
     public static MapManager Tunnel()
     {
-        var cfg = ScriptableObject.CreateInstance<DirectionTunnel>();
+        var cfg = MainScene.Asset<DirectionTunnel>();
         cfg.minPathWidth = 1;
         cfg.maxPathWidth = 3;
         cfg.maxPathChange = 2;
@@ -130,21 +138,21 @@ public static class Maps
         var m = Map("Tunnel", cfg, 30, 40, 0);
         // Row 0 is left floor by the generator.
         m.bornPt.position = new Vector3(1.5f, 0.5f, 0);
-        return Done(m);
+        return EngineLoop.MakePrefab(m);
     }
 
     /// <summary>A Moore cave with an EnemySpawnPt on a floor cell near its middle.</summary>
     public static MapManager SpawnPtMap(EnemyCfg enemy)
     {
-        var cfg = ScriptableObject.CreateInstance<CelluarAutomataMoore>();
+        var cfg = MainScene.Asset<CelluarAutomataMoore>();
         cfg.fillAmount = 0.4f;
         cfg.smoothAmount = 4;
         var m = Map("SpawnPtMap", cfg, 30, 30, 11);
-        var p = Child(m.transform, "EnemySpawnPt").AddComponent<EnemySpawnPt>();
+        var p = MainScene.Go<EnemySpawnPt>(m.transform, "EnemySpawnPt");
         p.enemy = enemy;
         var cells = FloorCells(m, 1);
         p.transform.position = Centre(cells[cells.Count / 3]);
-        return Done(m);
+        return EngineLoop.MakePrefab(m);
     }
 
     /// <summary>
@@ -205,7 +213,7 @@ public static class Maps
 
     public static MapManager Map(string name, MapSettings cfg, int width, int height, float seed)
     {
-        var m = Root(name).AddComponent<MapManager>();
+        var m = Part<MapManager>(name);
         m.cfg = cfg;
         m.width = width;
         m.height = height;
@@ -213,56 +221,45 @@ public static class Maps
         m.gameObject.AddComponent<Grid>();
         m.gameObject.AddComponent<GridInformation>();
         var b = m.gameObject.AddComponent<DungeonBrush>();
-        b.cfg = ScriptableObject.CreateInstance<DungeonBrushCfg>();
+        b.cfg = MainScene.Asset<DungeonBrushCfg>();
         b.cfg.m_floor = TileAsset();
         b.cfg.m_wall = TileAsset();
         b.cfg.m_wallTop = TileAsset();
         b.cfg.m_wallBottom = TileAsset();
-        b.floor = Child(m.transform, "Floor").AddComponent<Tilemap>();
-        b.walls = Child(m.transform, "Walls").AddComponent<Tilemap>();
-        b.foreground = Child(m.transform, "Foreground").AddComponent<Tilemap>();
+        b.floor = MainScene.Go<Tilemap>(m.transform, "Floor");
+        b.walls = MainScene.Go<Tilemap>(m.transform, "Walls");
+        b.foreground = MainScene.Go<Tilemap>(m.transform, "Foreground");
         m.brush = b;
-        Child(m.transform, "StaticObjs");
-        m.bornPt = Child(m.transform, "BornPt").transform;
+        MainScene.Go<Transform>(m.transform, "StaticObjs");
+        m.bornPt = MainScene.Go<Transform>(m.transform, "BornPt");
         return m;
     }
 
-    static GameObject Trigger(string name)
+    // A trigger area (the start, exit and door objects of a dungeon).
+    public static GameObject Trigger(string name)
     {
-        var g = Root(name);
-        g.AddComponent<BoxCollider2D>().isTrigger = true;
-        return Done(g.transform).gameObject;
+        var g = Part<BoxCollider2D>(name);
+        g.isTrigger = true;
+        return EngineLoop.MakePrefab(g).gameObject;
     }
 
     static Tile TileAsset()
     {
-        var t = ScriptableObject.CreateInstance<Tile>();
+        var t = MainScene.Asset<Tile>();
         t.sprite = Blank(16, 16);
         return t;
     }
 
     public static Sprite Blank(int w, int h) => Sprite.Create(new Texture2D(w, h), new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f));
 
-    static GameObject Child(Transform parent, string name)
-    {
-        var g = new GameObject(name);
-        g.transform.SetParent(parent, false);
-        return g;
-    }
-
-    // A prefab root under a fresh inactive holder; Done takes it out and drops the holder.
-    static GameObject Root(string name)
+    /// <summary>
+    /// A prefab part: a component on a new object under an inactive holder, so no message runs while it is
+    /// built; EngineLoop.MakePrefab then takes it out as the prefab.
+    /// </summary>
+    public static T Part<T>(string name) where T : Component
     {
         var holder = new GameObject("PrefabHolder");
         holder.SetActive(false);
-        return Child(holder.transform, name);
-    }
-
-    public static T Done<T>(T c) where T : Component
-    {
-        var holder = c.transform.parent.gameObject;
-        EngineLoop.MakePrefab(c);
-        Object.DestroyImmediate(holder);
-        return c;
+        return MainScene.Go<T>(holder.transform, name);
     }
 }

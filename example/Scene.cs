@@ -98,20 +98,20 @@ public static class MainScene
         var levelModel = Asset<LevelModel>();
         levelModel.chapterNum = new IntReactiveProperty();
         levelModel.travelBossCount = new IntReactiveProperty();
-        // A stage per generator: dungeon, Moore cave, von Neumann cave, tunnel, spawn-point map (Levels.Build regroups
+        // A map per generator: dungeon, Moore cave, von Neumann cave, tunnel, spawn-point map (Levels.Build groups
         // them into chapters with the boss maps).
-        var maps = Maps.Build(gameStatus, playerGrp, levelList, localPlayer, food);
-        levelModel.levels = new[] { new OneLevel { doorCfgs = System.Array.ConvertAll(maps, m => DoorCfg(m)), bossCountPerChapter = 5 } };
+        var (oil, onMap) = Items.Build(root.transform, itemDic, gameStatus);
+        var maps = Maps.Build(gameStatus, playerGrp, levelList, localPlayer, oil, gold, onMap);
         var lobby = Asset<DungeonRoom>();
         lobby.playerMoveType = PlayerMoveType.Lobby;
         lobby.minRoomSize = 4;
         lobby.maxRoomSize = 8;
         lobby.maximumRoomCount = 5;
         lobby.roomMargin = 1;
-        lobby.startPrefab = EngineLoop.MakePrefab(Node(prefabs, "Start"));
-        lobby.exitPrefab = EngineLoop.MakePrefab(Node(prefabs, "Exit"));
-        lobby.doorPrefab = EngineLoop.MakePrefab(Node(prefabs, "Door"));
-        var lobbyMap = Maps.Done(Maps.Map("LobbyMap", lobby, 64, 64, 0));
+        lobby.startPrefab = Maps.Trigger("Start");
+        lobby.exitPrefab = Maps.Trigger("Exit");
+        lobby.doorPrefab = Maps.Trigger("Door");
+        var lobbyMap = EngineLoop.MakePrefab(Maps.Map("LobbyMap", lobby, 64, 64, 0));
 
         // MainManager first: its Awake loads the saves and initialises the assets before anyone reads them.
         var main = Add<MainManager>(root.transform, "MainManager");
@@ -198,7 +198,9 @@ public static class MainScene
         var pi = mp.gameObject.AddComponent<PlayerItem>();
         pi.eatItemCfgValue = eatItem;
         pi.petItemCfg = pet;
-        mp.gameObject.AddComponent<WeaponManager>().selectWeaponId = selectWeapon;
+        var wm = mp.gameObject.AddComponent<WeaponManager>();
+        wm.selectWeaponId = selectWeapon;
+        wm.startWeapons = System.Array.ConvertAll(weaponDic.cfgs, c => (WeaponCfg)c);
         var pc = mp.gameObject.AddComponent<PlayerControl>();
         mp.player = pc;
         pc.levelList = levelList;
@@ -213,9 +215,8 @@ public static class MainScene
         pc.firePt = Node(mp.transform, "FirePt").transform;
 
         Screens.Build(root.transform, i18n);
-        Combat.Build(root.transform);
-        Levels.Build(root.transform);
-        Items.Build(root.transform);
+        Levels.Build(root.transform, maps);
+        Items.Slots(root.transform.Find("GameUI").GetComponent<GameUI>());
         root.SetActive(true);
         return root;
     }
@@ -254,6 +255,10 @@ public static class MainScene
         fire.playerFireAxis = fireAxis;
         fire.firePress = firePress;
         fire.handFocusValue = handFocus;
+        // With auto focus, the Fire1 button fires.
+        var auto = Add<AutoFocusFireButton>(js, "AutoFire");
+        auto.gameStatus = gameStatus;
+        auto.firePress = firePress;
         var skill = Add<SkillButton>(js, "Skill");
         skill.gameStatus = gameStatus;
         skill.playerSkillSignal = skillSignal;
@@ -371,7 +376,7 @@ public static class MainScene
 
     static T AbilityList<T>(GameObject canvas, ItemDic itemDic, LocalPlayerValue localPlayer, GameUI ui) where T : AbillityPanel
     {
-        var a = canvas.GetComponent<T>() ?? canvas.AddComponent<T>();
+        var a = canvas.AddComponent<T>();
         a.itemDic = itemDic;
         a.localPlayer = localPlayer;
         a.items = new List<AbillityItem>();
@@ -479,9 +484,10 @@ public static class MainScene
         return t;
     }
 
-    static Toggle Tog(Transform parent, string name, UnityAction<bool> changed)
+    public static Toggle Tog(Transform parent, string name, UnityAction<bool> changed, bool on = false)
     {
         var t = Add<Toggle>(parent, name);
+        t.isOn = on;
         t.onValueChanged.AddListener(changed);
         return t;
     }

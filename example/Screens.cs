@@ -28,8 +28,8 @@ public static class Screens
 
         // Settings: mute toggles (on: sound), and a label by each control, translated by SettingUITextPro.
         var s = set.transform;
-        Mute(s, "MusicOn", set.OnMusicToggle);
-        Mute(s, "SfxOn", set.OnSfxToggle);
+        MainScene.Tog(s, "MusicOn", set.OnMusicToggle, true);
+        MainScene.Tog(s, "SfxOn", set.OnSfxToggle, true);
         foreach (var (name, key) in new[] { ("Music", "Music"), ("Sfx", "Effects"), ("MusicOn", "Music"), ("SfxOn", "Effects"),
             ("FixJoystick", "FixJoystick"), ("AutoFocus", "AutoFocus"), ("Dir8", "Dir8") })
             MainScene.Tmp(s.Find(name), "Label", key);
@@ -58,20 +58,13 @@ public static class Screens
         SortByFeet(player.gameObject);
         var pet = MainScene.Go<FollowBehavior>(root, "Pet");
         pet.cfg = MainScene.Asset<FollowCfg>();
-        pet.gameObject.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(16, 16), new Rect(0, 0, 16, 16), new Vector2(0.5f, 0.5f));
+        pet.gameObject.AddComponent<SpriteRenderer>().sprite = Maps.Blank(16, 16);
         SortByFeet(pet.gameObject);
         // A pet appears at the player when it is placed.
         pet.gameObject.AddComponent<FollowPosGrpOnEnable>().posStream = player.playerGrp;
         var petItem = main.itemDic.cfgs.OfType<PetItemCfg>().First();
         petItem.petCfg = MainScene.Asset<PetCfg>();
         petItem.petCfg.petPrefab = EngineLoop.MakePrefab(pet);
-    }
-
-    static void Mute(Transform parent, string name, UnityEngine.Events.UnityAction<bool> changed)
-    {
-        var t = MainScene.Add<Toggle>(parent, name);
-        t.isOn = true;
-        t.onValueChanged.AddListener(changed);
     }
 
     static void SortByFeet(GameObject g)

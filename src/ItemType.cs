@@ -3,5 +3,5 @@
 /// </summary>
 public enum ItemType
 {
-    Effect, Gold, Food, Oil, Key, Pet, Weapon
+    Effect
 }

@@ -66,8 +66,8 @@ public class MainManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores the saved game. The pet entry is saved last; the chapter goes in before the boss
-    /// count because a chapter change zeroes the count.
+    /// Restores the saved game: each saved entry goes through its own config's OnEatItem. The
+    /// chapter goes in before the boss count because a chapter change zeroes the count.
     /// </summary>
     public void InitContinue()
     {
@@ -76,19 +76,13 @@ public class MainManager : MonoBehaviour
         player.playerMoney.Value = save.money;
         levelModel.chapterNum.Value = save.chapterNum;
         levelModel.travelBossCount.Value = save.travelTime;
-        var saved = save.itemIdNumArray;
-        int n = saved == null ? 0 : saved.Length;
-        for (int i = 0; i < n - 1; i++)
+        if (save.itemIdNumArray != null)
         {
-            var cfg = itemDic.GetCfg(saved[i].id) ?? weaponDic.GetCfg(saved[i].id);
-            if (cfg is WeaponCfg w) player.weaponManager.AddWeapon(w, saved[i].num);
-            else if (cfg != null) player.playerItem.AddItem(cfg, saved[i].num);
-        }
-        if (n > 0)
-        {
-            var pet = itemDic.GetCfg(saved[n - 1].id);
-            if (pet != null) pet.OnEatItem(player, saved[n - 1].num);
-            else player.playerItem.SetPetNum(saved[n - 1].num);
+            foreach (var e in save.itemIdNumArray)
+            {
+                var cfg = itemDic.GetCfg(e.id) ?? weaponDic.GetCfg(e.id);
+                if (cfg != null) cfg.OnEatItem(player, e.num);
+            }
         }
         EnterMap(levelModel.GetGameMap());
     }

@@ -11,10 +11,10 @@ public class PlayerConfigLevelList : ScriptableObject
     }
 
     /// <summary>
-    /// Levels out of range give the nearest end.
+    /// The level must be in range; PlayerConfigControl clamps it.
     /// </summary>
     public PlayerConfig Get(int level)
     {
-        return levels[Mathf.Clamp(level, 0, levels.Length - 1)];
+        return levels[level];
     }
 }

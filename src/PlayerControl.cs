@@ -131,8 +131,7 @@ public class PlayerControl : MonoBehaviour, IHitable
     public float Damage()
     {
         ItemCfg bap;
-        float ratio = playerItem.itemDic.TryGetValue(typeof(IncreaseBAPCfg), out bap) ? bap.EffectRatio(playerItem.Count(bap)) : 0;
-        return playerConfigValue.Value.damage * (1 + ratio);
+        return playerItem.itemDic.TryGetValue(typeof(IncreaseBAPCfg), out bap) ? playerItem.ItemDamage(bap) : playerConfigValue.Value.damage;
     }
 
     /// <summary>

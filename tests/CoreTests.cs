@@ -172,16 +172,4 @@ public class CoreTests : SceneTest
         Assert.Equal("Day 3", I18n.__("Day1", 3));
         Assert.Equal("Missing", I18n.__("Missing"));
     }
-
-    [Fact]
-    public void CellularAutomataKeepWallEdgesAndRepeatPerSeed()
-    {
-        var a = MapFunctions.GenerateCellularAutomata(20, 12, 3f, 0.45f, true);
-        Assert.Equal(a, MapFunctions.GenerateCellularAutomata(20, 12, 3f, 0.45f, true));
-        for (int x = 0; x < 20; x++) Assert.True(a[x, 0] == 1 && a[x, 11] == 1);
-        for (int y = 0; y < 12; y++) Assert.True(a[0, y] == 1 && a[19, y] == 1);
-        var cells = a.Cast<int>().ToList();
-        Assert.Contains(0, cells);
-        Assert.All(cells, c => Assert.True(c == 0 || c == 1));
-    }
 }

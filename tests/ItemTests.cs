@@ -13,27 +13,23 @@ public class ItemTests : SceneTest
     static PlayerItem PI => P.playerItem;
     static T Cfg<T>() where T : ItemCfg => MainManager.Instance.itemDic.cfgs.OfType<T>().First();
 
-    // The example's walking enemy (hp 20), dropping food, put at the player's position plus offset.
-    static EnemyController Enemy(float x, float y)
-    {
-        var cfg = Maps.Enemy("Slime", P.gameStatus, P.playerGrp, Cfg<FoodCfg>());
-        cfg.PutEnemy(P.transform.position + new Vector3(x, y), GameManager.Instance.mapDispatch.current);
-        return UnityEngine.Object.FindObjectsOfType<EnemyController>().First(e => e.cfg == cfg);
-    }
-
     [Fact]
     public void DropsLandTowardTheFloorAreTakenOnTouchAndGoldAndOilFly()
     {
         NewGame();
         var key = Cfg<KeyItemCfg>();
-        var at = P.transform.position + new Vector3(5, 0);
+        // Items appear one unit above the drop point and land two units toward a floor tile (down first); off
+        // the map there is none and the item stays.
+        var at = P.transform.position + new Vector3(1, 0);
         key.PutItem(at, P, 1, GameManager.Instance.mapDispatch.current);
+        key.PutItem(new Vector3(-50, -50, 0), P, 1, GameManager.Instance.mapDispatch.current);
         var item = Live<ItemOnMap>().Where(i => i.cfg == key).OrderBy(i => (i.transform.position - at).sqrMagnitude).First();
         var col = item.GetComponent<Collider2D>();
         Assert.False(col.enabled);
         EngineLoop.RunFrames(20);
         Assert.True(col.enabled);
-        Assert.Equal(at + Vector3.up + item.GetPutDir(at + Vector3.up), item.transform.position);
+        Assert.Equal(at + Vector3.down, item.transform.position);
+        Assert.Contains(Live<ItemOnMap>(), i => i.transform.position == new Vector3(-50, -49, 0));
         P.transform.position = item.transform.position;
         EngineLoop.RunFrames(2);
         Assert.Equal(1, PI.Count(key));

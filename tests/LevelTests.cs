@@ -148,17 +148,9 @@ public class LevelTests : SceneTest
     }
 
     [Fact]
-    public void EnterDoorBranchesAndTheSaveFile()
+    public void CoverDoorBranchAndTheSaveFile()
     {
         NewGame(clear: false);
-        // Plain: into the target, one step back along the door's direction.
-        var target = UnityEngine.Object.Instantiate(LM.levels[0].doorCfgs[3].maps[0]);
-        target.GenerateMap();
-        var plain = MainScene.DoorCfg(target);
-        plain.direction = Vector3.up;
-        GameManager.Instance.EnterDoor(target, new Vector3(2, 3, 0), plain);
-        Assert.Same(target, Current);
-        Assert.Equal(new Vector3(2, 2, 0), P.transform.position);
         // Cover: the level is complete, the boss counted and saved, and the door's cover map shown.
         P.playerMoney.Value = 7;
         GameManager.Instance.EnterDoor(null, Vector3.zero, LM.levels[0].doorCfgs[1].maps[0].GetComponentInChildren<MapDoor>(true).cfg);

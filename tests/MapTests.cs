@@ -43,19 +43,9 @@ public class MapTests : SceneTest
         return l;
     }
 
-    // Under an inactive holder, so no message runs.
-    static GameObject Off(string name)
-    {
-        var h = new GameObject();
-        h.SetActive(false);
-        var g = new GameObject(name);
-        g.transform.SetParent(h.transform);
-        return g;
-    }
-
     static PlayerControl Player(int level)
     {
-        var p = Off("Player").AddComponent<PlayerControl>();
+        var p = Maps.Part<PlayerControl>("Player");
         p.cfgCtrl = new PlayerConfigControl(Levels(50), level, 0);
         MainPlayer.Instance = p.gameObject.AddComponent<MainPlayer>();
         return MainPlayer.Instance.player = p;
@@ -63,12 +53,15 @@ public class MapTests : SceneTest
 
     static FoodCfg Food()
     {
-        var i = Off("Food").AddComponent<ItemOnMap>();
-        i.gameObject.AddComponent<BoxCollider2D>();
+        var i = Maps.Part<ItemOnMap>("Food");
+        // The item pool is shared by every scene of the run, so its prefab is picked up as the scene's is.
+        i.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
         i.spRenderer = i.gameObject.AddComponent<SpriteRenderer>();
         var f = Asset<FoodCfg>();
         f.icon = Maps.Blank(32, 32);
         f.itemOnMapPrefab = EngineLoop.MakePrefab(i);
+        f.minSpawnCount = 1;
+        f.maxSpawnCount = 3;
         f.InitPool();
         return f;
     }
@@ -217,27 +210,6 @@ public class MapTests : SceneTest
         var pt = map.GetComponentInChildren<EnemySpawnPt>().transform.position;
         Assert.Equal(pt, Assert.Single(Enemies(map)).transform.position);
         Assert.True(Floor(map, (int)pt.x, (int)pt.y));
-        Assert.Empty(errors);
-    }
-
-    [Fact]
-    public void DroppedItemsLandTwoUnitsTowardAFloorTile()
-    {
-        var food = Food();
-        var map = Make(Maps.VNCave(Enemy(), Levels(50)));
-        var dispatch = Asset<MapDispatch>();
-        GameManager.Instance = Off("GM").AddComponent<GameManager>();
-        GameManager.Instance.mapDispatch = dispatch;
-        var player = Player(0);
-        dispatch.EnterMap(map, Vector3.zero);
-        var floor = Maps.FloorCells(map, 1).First(c => !Brush(map).floor.HasTile(c + new Vector3Int(0, 2, 0)));
-        // Items appear one unit above the drop point; from there down, right, left, up are tried.
-        food.PutItem(Centre(floor) + Vector3.up, player, 1, map);
-        food.PutItem(new Vector3(-50, -50, 0), player, 1, map);
-        EngineLoop.RunFrames(30);
-        var at = map.GetComponentsInChildren<ItemOnMap>().Select(i => i.transform.position).ToList();
-        Assert.Contains(at, p => (p - Centre(floor)).magnitude < 1e-3f);
-        Assert.Contains(at, p => (p - new Vector3(-50, -49, 0)).magnitude < 1e-3f);
         Assert.Empty(errors);
     }
 

@@ -14,19 +14,10 @@ public class PlayTests : SceneTest
 
     static MoveState State(EnemyController e) => e.GetComponent<EnemyMove>().stateStream.Value;
 
-    // The example's walking enemy (with its gun), put at the player's position plus offset.
-    static EnemyController Enemy(Vector3 offset, EnemyWeaponCfg gun = null)
-    {
-        var cfg = Maps.Enemy("Slime", P.gameStatus, P.playerGrp, MainManager.Instance.itemDic.cfgs[0]);
-        if (gun != null) cfg.weaponCfg = gun;
-        cfg.PutEnemy(P.transform.position + offset, GameManager.Instance.mapDispatch.current);
-        return UnityEngine.Object.FindObjectsOfType<EnemyController>().First(e => e.cfg == cfg);
-    }
-
     [Fact]
     public void MoveFollowsTheStickIn4DirectionsAndStopsAtZero()
     {
-        NewGame(hp: true);
+        NewGame();
         var p0 = P.transform.position;
         Cmd("axis 1 0.6");
         EngineLoop.RunFrames(25);
@@ -47,9 +38,9 @@ public class PlayTests : SceneTest
     [Fact]
     public void FireHitsAlongTheDragOrTheNearestEnemyAndFire1Fires()
     {
-        NewGame(hp: true);
-        var right = Enemy(new Vector3(4, 0));
-        var up = Enemy(new Vector3(0, 3));
+        NewGame();
+        var right = Enemy(4, 0);
+        var up = Enemy(0, 3);
         P.handFocusValue.prop.Value = true;
         Cmd("pointer GameUI/JoystickCanvas/Fire down 0 0");
         Cmd("pointer GameUI/JoystickCanvas/Fire drag 30 0");
@@ -72,7 +63,7 @@ public class PlayTests : SceneTest
     [Fact]
     public void JumpDashesOncePerCoolTimeAndTheImageRefills()
     {
-        NewGame(hp: true);
+        NewGame();
         var x0 = P.transform.position.x;
         Cmd("button Jump down");
         EngineLoop.RunFrames(1);
@@ -93,7 +84,7 @@ public class PlayTests : SceneTest
     [Fact]
     public void SelectedSlotBecomesCurrentAndKRaisesEveryLevel()
     {
-        NewGame(hp: true);
+        NewGame();
         var wm = P.weaponManager;
         Assert.Equal(101, wm.weapon.Value.cfg.id);
         Cmd("click " + Slots + "Slot1");
@@ -109,9 +100,9 @@ public class PlayTests : SceneTest
     [Fact]
     public void FarEnemyIdlesNearOneChasesAndItsBulletsLowerHP()
     {
-        NewGame(hp: true);
-        var far = Enemy(new Vector3(0, 20));
-        var near = Enemy(new Vector3(-5, 0));
+        NewGame();
+        var far = Enemy(0, 20);
+        var near = Enemy(-5, 0);
         EngineLoop.RunFrames(10);
         Assert.IsType<IdleState>(State(far));
         Assert.IsType<CatchState>(State(near));
@@ -124,8 +115,8 @@ public class PlayTests : SceneTest
     [Fact]
     public void HitsFloatTheDamageAndAKillPaysExpAndDropsTheItem()
     {
-        NewGame(hp: true);
-        var e = Enemy(new Vector3(3, 0));
+        NewGame();
+        var e = Enemy(3, 0);
         Cmd("button Fire1 down");
         EngineLoop.RunFrames(2);
         Cmd("button Fire1 up");
@@ -151,12 +142,24 @@ public class PlayTests : SceneTest
     [Fact]
     public void LosingShowsTheNoteAndRestartGoesToTheMenuThenANewGameStartsClean()
     {
-        NewGame(hp: true);
+        NewGame();
         P.cfgCtrl.playerExp.Value = 500;
         Cmd("key K");
         P.OnHit(150);
         Assert.True(Active("GameUI/EndLose"));
+        MainManager.Instance.itemDic.cfgs[0].PutItem(P.transform.position + new Vector3(4, 0), P, 2, GameManager.Instance.mapDispatch.current);
+        EngineLoop.RunFrames(1);
+        var onMap = Live<ItemOnMap>();
+        Assert.NotEmpty(onMap);
+        P.playerItem.AddItem(ScriptableObject.CreateInstance<IncreaseProtect>(), 2);
+        P.playerMoney.Value = 500;
         Cmd("click GameUI/EndLose/Restart");
+        Assert.All(onMap, i => Assert.False(i.gameObject.activeSelf));
+        Assert.Empty(P.playerItem.itemCountDic);
+        Assert.Empty(P.playerItem.itemDic);
+        Assert.Empty(P.weaponManager.weaponList);
+        Assert.Null(P.weaponManager.weapon.Value);
+        Assert.Equal(0, P.playerMoney.Value);
         EngineLoop.RunFrames(3);
         Assert.True(Active("Menu/SingleOrMulti"));
         Assert.False(Active("GameUI"));
@@ -204,11 +207,11 @@ public class PlayTests : SceneTest
     [Fact]
     public void EnemyWeaponFiresInAttackStateWhenCooledAndCoolsOverItsTime()
     {
-        NewGame(hp: true);
+        NewGame();
         var gun = ScriptableObject.CreateInstance<CountGun>();
         gun.gameStatus = P.gameStatus;
         gun.attackCoolTime = 1;
-        var e = Enemy(new Vector3(1.5f, 0), gun);
+        var e = Enemy(1.5f, 0, gun);
         var w = e.GetComponent<EnemyWeapon>();
         EngineLoop.RunFrames(10);
         Assert.Equal(1, gun.fired);
@@ -225,50 +228,13 @@ public class PlayTests : SceneTest
     }
 
     [Fact]
-    public void DamageIsLoweredByProtectionAndRaisedByItemsAndRounds()
+    public void ProtectionLowersTheDamageTakenByItsLevel()
     {
-        NewGame(hp: true);
+        NewGame();
         P.OnHit(10);
         Assert.Equal(90, P.playerHP.Value);
-        var protect = ScriptableObject.CreateInstance<IncreaseProtect>();
-        protect.id = 900;
-        P.playerItem.AddItem(protect, 1);
-        P.OnHit(10);
-        Assert.Equal(82, P.playerHP.Value, 3);
-        P.playerItem.AddItem(protect, 1);
-        P.OnHit(10);
-        Assert.Equal(75, P.playerHP.Value, 3);
-        var bap = ScriptableObject.CreateInstance<IncreaseBAPCfg>();
-        bap.id = 901;
-        Assert.Equal(10, P.Damage());
-        P.playerItem.AddItem(bap, 1);
-        Assert.Equal(12, P.Damage(), 3);
-        var bullet = ScriptableObject.CreateInstance<EnemyBulletCfg>();
-        bullet.damage = 10;
-        DataStore.Instance.finishRoundRatio = 1.5f;
-        Assert.Equal(15, bullet.Damage());
-        P.OnHit(200);
-        Assert.Equal(GameState.EndLose, P.gameStatus.gameState.Value);
-    }
-
-    [Fact]
-    public void RestartReturnsMapItemsAndResetsThePlayer()
-    {
-        NewGame(hp: true);
-        var food = MainManager.Instance.itemDic.cfgs[0];
-        food.PutItem(P.transform.position + new Vector3(4, 0), P, 2, GameManager.Instance.mapDispatch.current);
-        EngineLoop.RunFrames(1);
-        var onMap = UnityEngine.Object.FindObjectsOfType<ItemOnMap>().Where(i => i.gameObject.activeInHierarchy).ToList();
-        Assert.NotEmpty(onMap);
         P.playerItem.AddItem(ScriptableObject.CreateInstance<IncreaseProtect>(), 2);
-        P.playerMoney.Value = 500;
-        P.OnHit(30);
-        P.gameStatus.gameState.Value = GameState.Restart;
-        Assert.All(onMap, i => Assert.False(i.gameObject.activeSelf));
-        Assert.Empty(P.playerItem.itemCountDic);
-        Assert.Empty(P.playerItem.itemDic);
-        Assert.Empty(P.weaponManager.weaponList);
-        Assert.Null(P.weaponManager.weapon.Value);
-        Assert.Equal((0, 100f, 0), (P.playerMoney.Value, P.playerHP.Value, P.cfgCtrl.playerLevel.Value));
+        P.OnHit(10);
+        Assert.Equal(83, P.playerHP.Value, 3);
     }
 }

@@ -60,8 +60,8 @@ public abstract class SceneTest : IDisposable
     }
 
     // A new game as the example plays it (prize, Start, Single, intro): the dungeon, stage 1 of chapter 1. With
-    // clear, the map's own enemies are put out of the way so each test places its own (with hp, at hp 0).
-    protected static void NewGame(bool clear = true, bool hp = false)
+    // clear, the map's own enemies are put out of the way so each test places its own.
+    protected static void NewGame(bool clear = true)
     {
         Start(claim: true);
         Cmd("click Menu/StartObj/Start");
@@ -70,9 +70,18 @@ public abstract class SceneTest : IDisposable
         if (!clear) return;
         foreach (var e in UnityEngine.Object.FindObjectsOfType<EnemyController>())
         {
-            if (hp) e.hp.Value = 0;
             e.state.Value = EnemyState.dead;
             e.gameObject.SetActive(false);
         }
+    }
+
+    // The example's walking enemy (hp 20, with its gun or the given one), dropping food, put at the player's
+    // position plus (x, y).
+    protected static EnemyController Enemy(float x, float y, EnemyWeaponCfg gun = null)
+    {
+        var cfg = Maps.Enemy("Slime", P.gameStatus, P.playerGrp, MainManager.Instance.itemDic.cfgs[0]);
+        if (gun != null) cfg.weaponCfg = gun;
+        cfg.PutEnemy(P.transform.position + new Vector3(x, y), GameManager.Instance.mapDispatch.current);
+        return UnityEngine.Object.FindObjectsOfType<EnemyController>().First(e => e.cfg == cfg);
     }
 }

@@ -28,9 +28,7 @@ namespace CnControls
             if (held.Remove(name)) up.Add(name);
         }
 
-        public static float GetAxis(string name) => GetAxisRaw(name);
         public static float GetAxisRaw(string name) => axes.TryGetValue(name, out var v) ? v : 0;
-        public static bool GetButton(string name) => held.Contains(name);
         public static bool GetButtonDown(string name) => down.Contains(name);
         public static bool GetButtonUp(string name) => up.Contains(name);
     }

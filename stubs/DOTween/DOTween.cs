@@ -6,8 +6,6 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public delegate void TweenCallback();
-
     public enum PathType { Linear, CatmullRom }
 
     // Reads its start value when made; each frame sets the value for the elapsed part of the duration,
@@ -17,18 +15,11 @@ namespace DG.Tweening
         internal Object target;
         internal float duration, elapsed;
         internal System.Action<float> apply;
-        internal TweenCallback onComplete;
+        internal System.Action onComplete;
         internal bool killed, complete;
 
         public bool IsActive() => !killed && !complete;
-        public bool IsComplete() => complete;
-
-        public void Kill(bool complete = false)
-        {
-            if (!IsActive()) return;
-            if (complete) Finish();
-            else killed = true;
-        }
+        public void Kill() => killed = true;
 
         internal void Step(float dt)
         {
@@ -36,20 +27,14 @@ namespace DG.Tweening
             if (target == null) { killed = true; return; }
             elapsed += dt;
             if (elapsed < duration - 1e-5f) apply(elapsed / duration);   // the tolerance absorbs float sums of frame times
-            else Finish();
-        }
-
-        void Finish()
-        {
-            apply(1f);
-            complete = true;
-            onComplete?.Invoke();
+            else
+            {
+                apply(1f);
+                complete = true;
+                onComplete?.Invoke();
+            }
         }
     }
-
-    public class Tweener : Tween { }
-
-    public class Sequence : Tween { }
 
     internal static class Tweens
     {
@@ -73,11 +58,9 @@ namespace DG.Tweening
             };
         }
 
-        internal static T Start<T>(T tween, Object target, float duration, System.Action<float> apply) where T : Tween
+        internal static Tween Start(Object target, float duration, System.Action<float> apply)
         {
-            tween.target = target;
-            tween.duration = duration;
-            tween.apply = apply;
+            var tween = new Tween { target = target, duration = duration, apply = apply };
             running.Add(tween);
             return tween;
         }
@@ -88,16 +71,16 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration)
+        public static Tween DOMove(this Transform t, Vector3 endValue, float duration)
         {
             var from = t.position;
-            return Tweens.Start(new Tweener(), t, duration, p => t.position = Tweens.Lerp(from, endValue, p));
+            return Tweens.Start(t, duration, p => t.position = Tweens.Lerp(from, endValue, p));
         }
 
-        public static Tweener DOMoveY(this Transform t, float endValue, float duration)
+        public static Tween DOMoveY(this Transform t, float endValue, float duration)
         {
             float from = t.position.y;
-            return Tweens.Start(new Tweener(), t, duration, p =>
+            return Tweens.Start(t, duration, p =>
             {
                 var v = t.position;
                 v.y = Tweens.Lerp(from, endValue, p);
@@ -105,37 +88,37 @@ namespace DG.Tweening
             });
         }
 
-        public static Tweener DOScale(this Transform t, Vector3 endValue, float duration)
+        public static Tween DOScale(this Transform t, Vector3 endValue, float duration)
         {
             var from = t.localScale;
-            return Tweens.Start(new Tweener(), t, duration, p => t.localScale = Tweens.Lerp(from, endValue, p));
+            return Tweens.Start(t, duration, p => t.localScale = Tweens.Lerp(from, endValue, p));
         }
 
         // Moves straight to endValue while hopping numJumps parabolic arcs of height jumpPower.
-        public static Sequence DOJump(this Transform t, Vector3 endValue, float jumpPower, int numJumps, float duration)
+        public static Tween DOJump(this Transform t, Vector3 endValue, float jumpPower, int numJumps, float duration)
         {
             var from = t.position;
-            return Tweens.Start(new Sequence(), t, duration, p =>
+            return Tweens.Start(t, duration, p =>
             {
                 float f = p * numJumps % 1f;
                 t.position = Tweens.Lerp(from, endValue, p) + (p >= 1 ? Vector3.zero : new Vector3(0, 4f * jumpPower * f * (1 - f), 0));
             });
         }
 
-        public static Tweener DOFillAmount(this Image image, float endValue, float duration)
+        public static Tween DOFillAmount(this Image image, float endValue, float duration)
         {
             float from = image.fillAmount;
-            return Tweens.Start(new Tweener(), image, duration, p => image.fillAmount = Tweens.Lerp(from, endValue, p));
+            return Tweens.Start(image, duration, p => image.fillAmount = Tweens.Lerp(from, endValue, p));
         }
 
-        public static Tweener DOFade(this Image image, float endValue, float duration) => Fade(image, endValue, duration);
+        public static Tween DOFade(this Image image, float endValue, float duration) => Fade(image, endValue, duration);
 
-        public static Tweener DOFade(this TMP_Text text, float endValue, float duration) => Fade(text, endValue, duration);
+        public static Tween DOFade(this TMP_Text text, float endValue, float duration) => Fade(text, endValue, duration);
 
-        static Tweener Fade(Graphic g, float endValue, float duration)
+        static Tween Fade(Graphic g, float endValue, float duration)
         {
             float from = g.color.a;
-            return Tweens.Start(new Tweener(), g, duration, p =>
+            return Tweens.Start(g, duration, p =>
             {
                 var c = g.color;
                 c.a = Tweens.Lerp(from, endValue, p);
@@ -143,7 +126,7 @@ namespace DG.Tweening
             });
         }
 
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        public static Tween OnComplete(this Tween t, System.Action action)
         {
             t.onComplete = action;
             return t;

@@ -4,11 +4,6 @@ namespace Cinemachine
     public class CinemachineBrain : UnityEngine.MonoBehaviour { }
 }
 
-namespace Spine
-{
-    public class Skeleton { }
-}
-
 namespace Spine.Unity
 {
     public class SkeletonAnimation : UnityEngine.MonoBehaviour { }

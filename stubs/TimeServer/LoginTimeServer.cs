@@ -19,7 +19,8 @@ public static class LoginTimeServer
             listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var l = listener;
-            Task.Run(async () => { while (true) Answer(await l.AcceptTcpClientAsync()); });
+            // Each client is answered on its own task: one that drops its connection fails alone.
+            Task.Run(async () => { while (true) { var c = await l.AcceptTcpClientAsync(); _ = Task.Run(() => Answer(c)); } });
         }
         return "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
     }

@@ -99,8 +99,6 @@ namespace UniRx
 
         public static IObservable<T> Return<T>(T value) => Rx.Return(value);
 
-        public static IObservable<T> Empty<T>() => Rx.Empty<T>();
-
         // Runs the coroutine on the engine's runner; sends one Unit when it ends, then completes.
         public static IObservable<Unit> FromCoroutine(Func<IEnumerator> coroutine) =>
             FromCoroutine<Unit>((o, _) => RunToEnd(coroutine(), o));
@@ -222,8 +220,6 @@ namespace UniRx
         public static IObservable<Collision2D> OnCollisionStay2DAsObservable(this GameObject g) => Collisions(g, 1);
         public static IObservable<Collision2D> OnCollisionExit2DAsObservable(this GameObject g) => Collisions(g, 2);
         public static IObservable<Collision2D> OnCollisionEnter2DAsObservable(this Component c) => Collisions(c.gameObject, 0);
-        public static IObservable<Collision2D> OnCollisionStay2DAsObservable(this Component c) => Collisions(c.gameObject, 1);
-        public static IObservable<Collision2D> OnCollisionExit2DAsObservable(this Component c) => Collisions(c.gameObject, 2);
 
         // ---- Subscribe (an error with no onError handler is thrown) ----
         public static IDisposable Subscribe<T>(this IObservable<T> source) =>
@@ -237,9 +233,6 @@ namespace UniRx
 
         public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action onCompleted) =>
             source.Subscribe(System.Reactive.Observer.Create(onNext, onCompleted));
-
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError, Action onCompleted) =>
-            source.Subscribe(System.Reactive.Observer.Create(onNext, onError, onCompleted));
 
         // ---- AddTo ----
         public static T AddTo<T>(this T disposable, ICollection<IDisposable> container) where T : IDisposable

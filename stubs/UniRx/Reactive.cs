@@ -118,13 +118,11 @@ namespace UniRx
         Subject<CollectionAddEvent<T>> add;
         Subject<CollectionRemoveEvent<T>> remove;
         Subject<Unit> reset;
-        Subject<int> countChanged;
 
         protected override void InsertItem(int index, T item)
         {
             base.InsertItem(index, item);
             add?.OnNext(new CollectionAddEvent<T>(index, item));
-            countChanged?.OnNext(Count);
         }
 
         protected override void RemoveItem(int index)
@@ -132,21 +130,17 @@ namespace UniRx
             var item = this[index];
             base.RemoveItem(index);
             remove?.OnNext(new CollectionRemoveEvent<T>(index, item));
-            countChanged?.OnNext(Count);
         }
 
         protected override void ClearItems()
         {
-            int before = Count;
             base.ClearItems();
             reset?.OnNext(Unit.Default);
-            if (before > 0) countChanged?.OnNext(0);
         }
 
         public IObservable<CollectionAddEvent<T>> ObserveAdd() => add ?? (add = new Subject<CollectionAddEvent<T>>());
         public IObservable<CollectionRemoveEvent<T>> ObserveRemove() => remove ?? (remove = new Subject<CollectionRemoveEvent<T>>());
         public IObservable<Unit> ObserveReset() => reset ?? (reset = new Subject<Unit>());
-        public IObservable<int> ObserveCountChanged() => countChanged ?? (countChanged = new Subject<int>());
     }
 
     public struct DictionaryAddEvent<TKey, TValue>
@@ -167,34 +161,15 @@ namespace UniRx
     {
         readonly Dictionary<TKey, TValue> inner = new Dictionary<TKey, TValue>();
         Subject<DictionaryAddEvent<TKey, TValue>> add;
-        Subject<DictionaryRemoveEvent<TKey, TValue>> remove;
         Subject<Unit> reset;
 
         public int Count => inner.Count;
-
-        // Setting a new key counts as an add; replacing a value sends nothing.
-        public TValue this[TKey key]
-        {
-            get => inner[key];
-            set
-            {
-                if (inner.ContainsKey(key)) inner[key] = value;
-                else Add(key, value);
-            }
-        }
+        public TValue this[TKey key] => inner[key];
 
         public void Add(TKey key, TValue value)
         {
             inner.Add(key, value);
             add?.OnNext(new DictionaryAddEvent<TKey, TValue>(key, value));
-        }
-
-        public bool Remove(TKey key)
-        {
-            if (!inner.TryGetValue(key, out var value)) return false;
-            inner.Remove(key);
-            remove?.OnNext(new DictionaryRemoveEvent<TKey, TValue>(key, value));
-            return true;
         }
 
         public void Clear()
@@ -209,7 +184,8 @@ namespace UniRx
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
         public IObservable<DictionaryAddEvent<TKey, TValue>> ObserveAdd() => add ?? (add = new Subject<DictionaryAddEvent<TKey, TValue>>());
-        public IObservable<DictionaryRemoveEvent<TKey, TValue>> ObserveRemove() => remove ?? (remove = new Subject<DictionaryRemoveEvent<TKey, TValue>>());
+        // No single key is ever removed, so this never sends.
+        public IObservable<DictionaryRemoveEvent<TKey, TValue>> ObserveRemove() => new Subject<DictionaryRemoveEvent<TKey, TValue>>();
         public IObservable<Unit> ObserveReset() => reset ?? (reset = new Subject<Unit>());
     }
 }

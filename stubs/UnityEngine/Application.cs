@@ -47,9 +47,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Write(message, LogType.Log);
-        public static void LogWarning(object message) => Write(message, LogType.Warning);
         public static void LogError(object message) => Write(message, LogType.Error);
-        public static void LogException(Exception exception) => Write(exception, LogType.Exception);
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 
         static void Write(object message, LogType type)

@@ -5,37 +5,22 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public int samples, channels, frequency;
-        public float length => frequency > 0 ? (float)samples / frequency : 0;
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) => new AudioClip { name = name };
     }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1;
-        public bool loop;
 
         // Every clip started, by Play or PlayOneShot, in order.
         public readonly List<AudioClip> played = new List<AudioClip>();
 
-        bool playing;
-        float startedAt;
-
-        // Playing from Play until Stop or, unless looping, until the clip's length has passed in game time.
-        public bool isPlaying => playing && clip != null && (loop || Time.time - startedAt < clip.length);
-
         public void Play()
         {
-            if (clip == null) return;
-            playing = true;
-            startedAt = Time.time;
-            played.Add(clip);
+            if (clip != null) played.Add(clip);
         }
 
-        public void Stop() => playing = false;
+        public void Stop() { }
 
         public void PlayOneShot(AudioClip oneShot)
         {

@@ -27,7 +27,6 @@ namespace UnityEngine
         {
             float dt = frameTime * Time.timeScale;
             Time.frameCount++;
-            Time.unscaledDeltaTime = frameTime;
             Time.deltaTime = dt;
             Time.now += dt;
             Input.down.UnionWith(Input.pending);

@@ -4,7 +4,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public Camera pressEventCamera { get; set; }
     }
 

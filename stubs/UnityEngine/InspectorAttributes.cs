@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's editor attributes, UnityEngine.Serialization and UnityEngine.Assertions (Unity engine, not rebuilt): markers with no effect at run time; Assert logs.
+// Stand-in for UnityEngine's editor attributes, UnityEngine.Serialization and UnityEngine.Assertions (Unity engine, not rebuilt): markers with no effect at run time.
 using System;
 
 namespace UnityEngine
@@ -6,9 +6,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {
-        public string fileName { get; set; }
-        public string menuName { get; set; }
-        public int order { get; set; }
+        public string fileName, menuName;
+        public int order;
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -21,36 +20,13 @@ namespace UnityEngine
 
     public sealed class TooltipAttribute : Attribute
     {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+        public TooltipAttribute(string tooltip) { }
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class SpaceAttribute : Attribute
     {
-        public readonly float height;
-        public SpaceAttribute() { height = 8; }
-        public SpaceAttribute(float height) { this.height = height; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class HeaderAttribute : Attribute
-    {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
-    }
-
-    public sealed class RangeAttribute : Attribute
-    {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    }
-
-    public sealed class MultilineAttribute : Attribute
-    {
-        public readonly int lines;
-        public MultilineAttribute() { lines = 3; }
-        public MultilineAttribute(int lines) { this.lines = lines; }
+        public SpaceAttribute(float height) { }
     }
 }
 
@@ -59,18 +35,11 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class FormerlySerializedAsAttribute : Attribute
     {
-        public readonly string oldName;
-        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }
 
 namespace UnityEngine.Assertions
 {
-    public static class Assert
-    {
-        public static void IsTrue(bool condition, string message = null)
-        {
-            if (!condition) Debug.LogError("Assertion failed. " + message);
-        }
-    }
+    public static class Assert { }
 }

@@ -18,8 +18,6 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint) =>
             obj == null ? "" : ToNode(obj, obj.GetType()).ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint });
 
-        public static T FromJson<T>(string json) => (T)Read(JsonNode.Parse(json), typeof(T), null);
-
         public static void FromJsonOverwrite(string json, object objectToOverwrite) =>
             Read(JsonNode.Parse(json), objectToOverwrite.GetType(), objectToOverwrite);
 

@@ -36,7 +36,7 @@ namespace UnityEngine
             }
             return Coroutine.Start(routine, this);
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+        public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutine(routine);
         public void StopAllCoroutines()
         {
             foreach (var c in EngineLoop.coroutines) if (c.owner == this) c.done = true;
@@ -46,10 +46,9 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type)
+        public static T CreateInstance<T>() where T : ScriptableObject
         {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            var so = (T)Activator.CreateInstance(typeof(T), true);
             so.Created();
             return so;
         }

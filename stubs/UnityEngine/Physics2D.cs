@@ -31,23 +31,19 @@ namespace UnityEngine
         public Vector2 point, normal;
         public float distance;
         public Rigidbody2D rigidbody => collider == null ? null : collider.attachedRigidbody;
-        public Transform transform => collider == null ? null : collider.transform;
     }
 
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public ContactPoint2D[] contacts { get; internal set; }
         public Rigidbody2D rigidbody => collider.attachedRigidbody;
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Transform transform => gameObject.transform;
     }
 
     public class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
-        public float mass { get; set; } = 1f;
         public Vector2 position
         {
             get => transform.position;
@@ -55,7 +51,7 @@ namespace UnityEngine
         }
         public Rigidbody2D() { Physics2D.bodies.Add(this); }
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
-            => velocity += force * ((mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime) / mass);
+            => velocity += force * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
     }
 
     public class Collider2D : Behaviour
@@ -201,7 +197,7 @@ namespace UnityEngine
             var targets = rb != null && rb.go != self.go ? new[] { self.go, rb.go } : new[] { self.go };
             object arg = trigger ? other : new Collision2D
             {
-                collider = other, otherCollider = self,
+                collider = other,
                 contacts = new[] { new ContactPoint2D { point = point, normal = normal } }
             };
             foreach (var g in targets)

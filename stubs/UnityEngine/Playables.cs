@@ -1,11 +1,9 @@
-// Stand-in for UnityEngine.Playables (Unity Timeline, not rebuilt): a director records what it played, when, and for how long; no track runs.
+// Stand-in for UnityEngine.Playables (Unity Timeline, not rebuilt): a director records what it played and when, and its bindings; no track runs.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Playables
 {
-    public enum PlayState { Paused, Playing }
-
     [Serializable]
     public struct PlayableBinding
     {
@@ -26,21 +24,7 @@ namespace UnityEngine.Playables
         public readonly List<(PlayableAsset asset, float at)> played = new List<(PlayableAsset, float)>();
         public readonly List<KeyValuePair<Object, Object>> bindings = new List<KeyValuePair<Object, Object>>();
 
-        bool playing;
-        float startedAt;
-
-        double Duration => playableAsset != null ? playableAsset.duration : 0;
-
-        // Playing from Play until Stop or until the asset's duration has passed in game time.
-        public PlayState state => playing && Time.time - startedAt < Duration ? PlayState.Playing : PlayState.Paused;
-        public double time => playing ? Math.Min(Time.time - startedAt, Duration) : 0;
-
-        public void Play()
-        {
-            playing = true;
-            startedAt = Time.time;
-            played.Add((playableAsset, startedAt));
-        }
+        public void Play() => played.Add((playableAsset, Time.time));
 
         public void Play(PlayableAsset asset)
         {
@@ -48,14 +32,10 @@ namespace UnityEngine.Playables
             Play();
         }
 
-        public void Stop() => playing = false;
-
         public void SetGenericBinding(Object key, Object value)
         {
             bindings.RemoveAll(b => ReferenceEquals(b.Key, key));
             bindings.Add(new KeyValuePair<Object, Object>(key, value));
         }
-
-        public Object GetGenericBinding(Object key) => bindings.Find(b => ReferenceEquals(b.Key, key)).Value;
     }
 }

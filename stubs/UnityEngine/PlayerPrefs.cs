@@ -32,7 +32,6 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Data.ints.TryGetValue(key, out var v) ? v : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => Data.floats.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key);
 
         // Each write goes to the file at once, so a later start sees it even without Save.
         public static void SetInt(string key, int value) { Data.floats.Remove(key); Data.ints[key] = value; Save(); }

@@ -3,15 +3,13 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5;
-
-        // The first active, enabled camera tagged "MainCamera".
+        // The first live, enabled camera tagged "MainCamera".
         public static Camera main
         {
             get
             {
                 foreach (var c in FindObjectsOfType<Camera>())
-                    if (c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera")) return c;
+                    if (c.enabled && c.CompareTag("MainCamera")) return c;
                 return null;
             }
         }
@@ -27,7 +25,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
 
     public class Texture2D : Object
@@ -38,7 +35,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect rect;
         public Vector2 pivot;   // in pixels, as Unity reports it
         public float pixelsPerUnit;
@@ -47,7 +43,7 @@ namespace UnityEngine
 
         // pivot is given normalised (0..1 over the rect), as in Unity.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+            new Sprite { rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
 
         // Local bounds in world units: rect size / pixelsPerUnit, centred relative to the pivot.
         public Bounds bounds

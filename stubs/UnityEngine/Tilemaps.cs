@@ -12,11 +12,6 @@ namespace UnityEngine
         public Vector3 GetCellCenterLocal(Vector3Int cell) =>
             new Vector3((cell.x + 0.5f) * cellSize.x, (cell.y + 0.5f) * cellSize.y, (cell.z + 0.5f) * cellSize.z);
 
-        public Vector3 GetCellCenterWorld(Vector3Int cell) => transform.position + GetCellCenterLocal(cell);
-
-        public Vector3 CellToWorld(Vector3Int cell) =>
-            transform.position + new Vector3(cell.x * cellSize.x, cell.y * cellSize.y, cell.z * cellSize.z);
-
         public Vector3Int WorldToCell(Vector3 world)
         {
             var l = world - transform.position;
@@ -62,9 +57,6 @@ namespace UnityEngine.Tilemaps
             cells[position] = value;
             return true;
         }
-
-        public int GetPositionProperty(Vector3Int position, string name, int defaultValue) =>
-            properties.TryGetValue(name, out var cells) && cells.TryGetValue(position, out var v) ? v : defaultValue;
 
         // Every cell that carries the property, in the order they were first set.
         public Vector3Int[] GetAllPositions(string propertyName) =>

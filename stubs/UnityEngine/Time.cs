@@ -6,14 +6,13 @@ namespace UnityEngine
         internal static double now;
         public static float time => (float)now;
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime => EngineLoop.frameTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
 
         internal static void Clear()
         {
-            now = 0; deltaTime = 0; unscaledDeltaTime = 0; timeScale = 1f; frameCount = 0;
+            now = 0; deltaTime = 0; timeScale = 1f; frameCount = 0;
         }
     }
 }

@@ -103,6 +103,5 @@ namespace UnityEngine
             get => new Vector2(localPosition.x, localPosition.y);
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
-        public Vector2 sizeDelta { get; set; }
     }
 }

@@ -21,10 +21,7 @@ namespace UnityEngine.UI
         public string text = "";
     }
 
-    public class Selectable : Behaviour
-    {
-        public bool interactable = true;
-    }
+    public class Selectable : Behaviour { }
 
     public class Button : Selectable
     {

@@ -6,9 +6,7 @@ namespace gmTerminator
 {
     public class gm
     {
-        readonly MonoBehaviour owner;
-
-        public gm(MonoBehaviour owner) { this.owner = owner; }
+        public gm(MonoBehaviour owner) { }
 
         public void gm_create_Button_guanggao59(string id, Transform parent, Vector3 pos, string imagePath, Vector2 a, Vector2 b) =>
             Debug.Log("gm create ad button " + id + " " + imagePath);
