@@ -17,6 +17,8 @@ public static class ExampleProgram
     {
         // Saves go to UNITY_PERSISTENT_DATA_PATH, or ./saves (the stand-in's Application reads it).
         // UPDATE_URL: the update address that remote settings would give (unset: no update button).
+        // RANDOM_SEED: a fixed seed for a repeatable run (unset: the clock's, as at each launch).
+        if (int.TryParse(Environment.GetEnvironmentVariable("RANDOM_SEED"), out int seed)) UnityEngine.Random.InitState(seed);
         root = MainScene.Build(LoginTimeServer.Start(), Environment.GetEnvironmentVariable("UPDATE_URL") ?? "null");
         string line;
         while (!EngineLoop.quitRequested && (line = Console.ReadLine()) != null)
@@ -32,9 +34,16 @@ public static class ExampleProgram
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
     /// <summary>
-    /// Runs one command; false when it is not one.
+    /// Runs one command; false when it is not one. As in the engine, an exception in a handler is logged and play
+    /// goes on.
     /// </summary>
     public static bool Run(string[] a)
+    {
+        try { return Command(a); }
+        catch (Exception e) { Debug.LogError(e); return true; }
+    }
+
+    static bool Command(string[] a)
     {
         switch (a[0])
         {
@@ -77,7 +86,8 @@ public static class ExampleProgram
                 else if (a[0] == "tiles") Console.Write(t.GetComponent<MapManager>() is MapManager m ? Maps.TileRows(m) : "no map at " + a[1] + "\n");
                 else if (!t.gameObject.activeInHierarchy) Console.WriteLine(a[1] + " is not active");
                 else if (a[0] == "goto") MainPlayer.Instance.transform.position = t.position;
-                else if (a[0] == "click" && t.GetComponent<Button>() is Button b) b.onClick.Invoke();
+                else if (a[0] == "click" && t.GetComponent<Button>() is Button b && !b.enabled) Console.WriteLine(a[1] + " is disabled");
+                else if (a[0] == "click" && t.GetComponent<Button>() is Button c) c.onClick.Invoke();
                 else if (a[0] == "toggle" && t.GetComponent<Toggle>() is Toggle g) g.isOn = a[2] == "on";
                 else if (a[0] == "slider" && t.GetComponent<Slider>() is Slider s) s.value = F(a[2]);
                 else if (a[0] == "click" || a[0] == "toggle" || a[0] == "slider") Console.WriteLine("no " + a[0] + " control at " + a[1]);
@@ -87,13 +97,27 @@ public static class ExampleProgram
         return false;
     }
 
-    // A path from the scene root's children, or from another root object such as an entered map.
+    // A path from the scene root's children, or from another root object such as an entered map. A step NAME#N
+    // is the N-th child of that name, counting from 1.
     static Transform Find(string path)
     {
-        var t = root.transform.Find(path);
+        var t = Find(root.transform, path);
         foreach (var r in UnityEngine.Object.FindObjectsOfType<Transform>())
             if (t == null && r.parent == null && (path + "/").StartsWith(r.name + "/"))
-                t = path == r.name ? r : r.Find(path.Substring(r.name.Length + 1));
+                t = path == r.name ? r : Find(r, path.Substring(r.name.Length + 1));
+        return t;
+    }
+
+    static Transform Find(Transform t, string path)
+    {
+        foreach (var step in path.Split('/'))
+        {
+            var nth = step.Split('#');
+            int n = nth.Length == 2 && int.TryParse(nth[1], out int k) ? k : 1;
+            for (int i = 0; t != null && i < t.childCount; i++)
+                if (t.GetChild(i).name == nth[0] && --n == 0) { t = t.GetChild(i); break; }
+            if (n != 0) return null;
+        }
         return t;
     }
 

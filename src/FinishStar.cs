@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Spawns one star prefab under this transform per finished round. A count of zero or less spawns
+/// Shows one star prefab under this transform per finished round. A count of zero or less spawns
 /// none.
 /// </summary>
 public class FinishStar : MonoBehaviour
@@ -9,6 +9,8 @@ public class FinishStar : MonoBehaviour
     public GameObject starPrefab;
     public void Show(int count)
     {
+        // The stars of an earlier visit go first.
+        foreach (Transform star in transform) Destroy(star.gameObject);
         for(var i = 0;i<count;i++)
         {
             ShowOne();

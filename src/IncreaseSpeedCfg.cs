@@ -29,4 +29,10 @@ public class IncreaseSpeedCfg : ItemCfg
             effectInstance = UnityEngine.Object.Instantiate(effectPrefab, player.transform);
         }
     }
+
+    // The next game starts without the trail.
+    public override void OnReset()
+    {
+        if (effectInstance != null) UnityEngine.Object.Destroy(effectInstance.gameObject);
+    }
 }

@@ -76,6 +76,8 @@ public class MainManager : MonoBehaviour
         player.playerMoney.Value = save.money;
         levelModel.chapterNum.Value = save.chapterNum;
         levelModel.travelBossCount.Value = save.travelTime;
+        EnterMap(levelModel.GetGameMap());
+        // After the map entry has shown the HUD, whose item picture flies in for each restored entry.
         if (save.itemIdNumArray != null)
         {
             foreach (var e in save.itemIdNumArray)
@@ -84,7 +86,6 @@ public class MainManager : MonoBehaviour
                 if (cfg != null) cfg.OnEatItem(player, e.num);
             }
         }
-        EnterMap(levelModel.GetGameMap());
     }
 
     /// <summary>
@@ -144,6 +145,12 @@ public class MainManager : MonoBehaviour
         GameManager.Instance.gameUI.OnBack();
         GameManager.Instance.gameUI.gameObject.SetActive(false);
         menuObj.SetActive(true);
+        // The menu comes back as at a start: the start screen, without the intro or the mode choice.
+        var menu = menuObj.GetComponent<MenuUI>();
+        menu.StartObj.SetActive(true);
+        menu.SingleOrMultiObj.SetActive(false);
+        menu.SingleModeSelectObj.SetActive(false);
+        menu.director.gameObject.SetActive(false);
         gameStatus.gameState.Value = GameState.Pause;
     }
 
@@ -165,11 +172,12 @@ public class MainManager : MonoBehaviour
         gameStatus.gameState.Value = GameState.PreLoading;
         menuObj.SetActive(false);
         if (currentMap != null) Destroy(currentMap.gameObject);
+        // The spawners read the local player while the map generates.
+        var player = MainPlayer.Instance.player;
+        localPlayer.prop.Value = player;
         currentMap = Instantiate(prefab);
         currentMap.GenerateMap();
-        var player = MainPlayer.Instance.player;
         player.ChangeTo(currentMap.cfg.playerMoveType);
-        localPlayer.prop.Value = player;
         GameManager.Instance.StartWith(currentMap);
         // The cover fades in on PreLoading; once it is full, PostLoading fades it out over the entered map.
         Observable.Timer(System.TimeSpan.FromSeconds(0.3f)).Subscribe(_ => MessageBroker.Default.Publish(GameState.PostLoading));

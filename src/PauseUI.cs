@@ -27,12 +27,13 @@ public class PauseUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Every reopening starts on the pause page rather than settings.
+    /// Every reopening starts on the pause page and its buttons rather than settings or the home query.
     /// </summary>
     void OnEnable()
     {
         pauseUI.SetActive(true);
         settingUI.SetActive(false);
+        OnNoBackClick();
     }
 
     void OnSettingClick()

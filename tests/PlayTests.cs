@@ -152,6 +152,7 @@ public class PlayTests : SceneTest
         var onMap = Live<ItemOnMap>();
         Assert.NotEmpty(onMap);
         P.playerItem.AddItem(ScriptableObject.CreateInstance<IncreaseProtect>(), 2);
+        P.playerItem.AddItem(MainManager.Instance.itemDic.cfgs.OfType<IncreaseSpeedCfg>().First(), 1);
         P.playerMoney.Value = 500;
         Cmd("click GameUI/EndLose/Restart");
         Assert.All(onMap, i => Assert.False(i.gameObject.activeSelf));
@@ -161,10 +162,13 @@ public class PlayTests : SceneTest
         Assert.Null(P.weaponManager.weapon.Value);
         Assert.Equal(0, P.playerMoney.Value);
         EngineLoop.RunFrames(3);
-        Assert.True(Active("Menu/SingleOrMulti"));
+        Assert.True(Active("Menu/StartObj"));
+        Assert.False(Active("Menu/SingleOrMulti") || Active("Menu/Intro"));
         Assert.False(Active("GameUI"));
+        Cmd("click Menu/StartObj/Start");
         Cmd("click Menu/SingleOrMulti/Single");
         EngineLoop.RunFrames(160);
+        Assert.Null(P.transform.Find("SpeedTrail(Clone)"));
         Assert.False(Active("GameUI/EndLose"));
         Assert.Equal("100/100", Txt("GameUI/InfoCanvas/TopBar/HP"));
         Assert.Equal("Lv 0", Txt("GameUI/InfoCanvas/TopBar/Level"));

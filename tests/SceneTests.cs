@@ -71,6 +71,11 @@ public class SceneTests : SceneTest
         Assert.True(Active("Menu/SingleModeSelect"));
         Assert.False(Active("Menu/Intro"));
         Assert.Equal(1, At("Menu/SingleModeSelect/Panel/FinishStar").childCount);
+        Cmd("key Escape");
+        Cmd("frames 60");
+        Cmd("click Menu/StartObj/Start");
+        Cmd("click Menu/SingleOrMulti/Single");
+        Assert.Equal(1, At("Menu/SingleModeSelect/Panel/FinishStar").childCount);
     }
 
     [Fact]
@@ -78,8 +83,8 @@ public class SceneTests : SceneTest
     {
         Save(d =>
         {
-            d.level = 2; d.exp = 500; d.money = 77; d.chapterNum = 0; d.travelTime = 0;
-            d.itemIdNumArray = new[] { new ItemIdAndNum { id = 101, num = 3 }, new ItemIdAndNum { id = 3, num = 1 } };
+            d.level = 2; d.exp = 500; d.money = 77; d.chapterNum = 1; d.travelTime = 0;
+            d.itemIdNumArray = new[] { new ItemIdAndNum { id = 101, num = 3 }, new ItemIdAndNum { id = 3, num = 1 }, new ItemIdAndNum { id = 7, num = 1 } };
         });
         Start();
         ClaimAndClose();
@@ -96,7 +101,8 @@ public class SceneTests : SceneTest
         Assert.Equal("77", Txt("GameUI/InfoCanvas/TopBar/Money"));
         Assert.Equal("Lv 2", Txt("GameUI/InfoCanvas/TopBar/Level"));
         Assert.Equal("140/140", Txt("GameUI/InfoCanvas/TopBar/HP"));
-        Assert.Equal(0, GameManager.Instance.levelModel.chapterNum.Value);
+        Assert.Equal(1, GameManager.Instance.levelModel.chapterNum.Value);
+        Assert.DoesNotContain(log, s => s.StartsWith("Coroutine couldn't"));
     }
 
     [Fact]
@@ -128,5 +134,26 @@ public class SceneTests : SceneTest
         Start("https://update.example/app");
         Cmd("click Menu/StartObj/Update");
         Assert.Contains("OpenURL https://update.example/app", log);
+    }
+
+    [Fact]
+    public void HostRefusesDisabledClicksReachesTheNthItemAndLogsHandlerErrors()
+    {
+        Start();
+        ClaimAndClose();
+        DataStoreLogin.Instance.lastLoginDayStr = DateTime.Today.AddDays(-1).ToString();
+        DataStoreLogin.Instance.SaveToJSON();
+        Start();
+        Cmd("click Menu/LoginPrizePanel/Grid/LoginPrizeItem(Clone)/Get");
+        Assert.Equal(100, DataStoreLogin.Instance.initGold);
+        Cmd("click Menu/LoginPrizePanel/Grid/LoginPrizeItem(Clone)#2/Get");
+        Assert.Equal(200, DataStoreLogin.Instance.initGold);
+        Cmd("frames 1");
+        Cmd("click Menu/LoginPrizePanel/Close");
+        Cmd("click Menu/StartObj/Start");
+        Cmd("click Menu/SingleOrMulti/Single");
+        EngineLoop.RunFrames(160);
+        Cmd("pointer GameUI/InfoCanvas/ItemScroll/Slot2 drop 0 0");
+        Assert.Contains(log, s => s.StartsWith("System.NullReferenceException"));
     }
 }

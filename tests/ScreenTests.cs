@@ -85,6 +85,15 @@ public class ScreenTests : SceneTest
         Assert.True(Active("Menu"));
         Assert.False(Active("GameUI"));
         Assert.False(At("GameUI/PauseCanvas").gameObject.activeSelf);
+        Assert.True(Active("Menu/StartObj"));
+        Cmd("frames 100");
+        Cmd("click Menu/StartObj/Start");
+        Cmd("click Menu/SingleOrMulti/Single");
+        Cmd("click Menu/SingleModeSelect/Panel/Continue");
+        Cmd("frames 3");
+        Cmd("click GameUI/InfoCanvas/Pause");
+        Assert.True(Active(pause + "Buttons"));
+        Assert.False(Active(pause + "BackQuery"));
     }
 
     [Fact]

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static System.Random rng = new System.Random(0);
+        static System.Random rng = new System.Random(System.Environment.TickCount); // seeded afresh at each launch, as the engine does
 
         public static void InitState(int seed) { rng = new System.Random(seed); }
         public static float value => (float)rng.NextDouble();
