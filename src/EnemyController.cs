@@ -79,17 +79,21 @@ public class EnemyController : EnemyBase, IHitable
     }
 
     /// <summary>
-    /// Stops moving and cooling for the given seconds; a hit still lands meanwhile.
+    /// Stops moving and cooling for the given seconds; a hit still lands meanwhile. Waking, it moves
+    /// on as before (the move stream sends only a changed direction).
     /// </summary>
     public void Stun(float seconds)
     {
         if (state.Value != EnemyState.active) return;
         state.Value = EnemyState.sleep;
         var rb = GetComponent<Rigidbody2D>();
+        var velocity = rb != null ? rb.velocity : Vector2.zero;
         if (rb != null) rb.velocity = Vector2.zero;
         Observable.Timer(TimeSpan.FromSeconds(seconds)).Subscribe(_ =>
         {
-            if (state.Value == EnemyState.sleep) state.Value = EnemyState.active;
+            if (state.Value != EnemyState.sleep) return;
+            state.Value = EnemyState.active;
+            if (rb != null) rb.velocity = velocity;
         }).AddTo(disposables);
     }
 

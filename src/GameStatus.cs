@@ -17,13 +17,18 @@ public class GameStatus : ScriptableObject
 
     /// <summary>
     /// Republishes every later change of gameState on MessageBroker.Default; the value replayed at
-    /// subscription is not published. Calling Init again replaces the bridge.
+    /// subscription is not published. InLevelPause stops game time, leaving it restores it. Calling
+    /// Init again replaces the bridge.
     /// </summary>
     public void Init()
     {
         if (bridge != null) bridge.Dispose();
         var replayed = false;
-        bridge = gameState.Subscribe(s => { if (replayed) MessageBroker.Default.Publish(s); });
+        bridge = gameState.Subscribe(s =>
+        {
+            Time.timeScale = s == GameState.InLevelPause ? 0 : 1;
+            if (replayed) MessageBroker.Default.Publish(s);
+        });
         replayed = true;
         stayStream = Observable.EveryUpdate().Where(_ => gameState.Value == GameState.InLevel).Select(_ => Unit.Default);
         restartState = gameState.Where(s => s == GameState.Restart).Select(_ => Unit.Default);

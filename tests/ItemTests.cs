@@ -97,7 +97,8 @@ public class ItemTests : SceneTest
         NewGame();
         PI.AddItem(Cfg<StickCfg>(), 1);
         PI.AddItem(Cfg<StunCfg>(), 1);
-        var e = Enemy(3, 0);
+        var e = Enemy(6, 0);
+        EngineLoop.RunFrames(30);
         e.OnAttacked(10, PI);
         Assert.Equal((8f, EnemyState.sleep), (e.hp.Value, e.state.Value));
         Assert.Contains(Live<AnimEffect>(), a => a.name.StartsWith("StickHit"));
@@ -105,8 +106,10 @@ public class ItemTests : SceneTest
         Assert.Equal(7f, e.hp.Value);
         EngineLoop.RunFrames(90);
         Assert.Equal(EnemyState.sleep, e.state.Value);
+        var at = e.transform.position;
         EngineLoop.RunFrames(20);
         Assert.Equal(EnemyState.active, e.state.Value);
+        Assert.NotEqual(at, e.transform.position);
     }
 
     [Fact]

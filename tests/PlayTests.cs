@@ -110,6 +110,14 @@ public class PlayTests : SceneTest
         Assert.IsType<AttackState>(State(near));
         Assert.True(P.playerHP.Value < 100);
         Assert.Equal(Mathf.RoundToInt(P.playerHP.Value) + "/100", Txt("GameUI/InfoCanvas/TopBar/HP"));
+        // Paused, nothing moves or hurts; Back goes on.
+        Cmd("key Escape");
+        var (hp, at) = (P.playerHP.Value, near.transform.position);
+        EngineLoop.RunFrames(100);
+        Assert.Equal((hp, at), (P.playerHP.Value, near.transform.position));
+        Cmd("key Escape");
+        EngineLoop.RunFrames(100);
+        Assert.True(P.playerHP.Value < hp);
     }
 
     [Fact]
