@@ -16,7 +16,7 @@ public static class Combat
         // The stand-in physics has no collision layers: a trigger body lets the enemy's bullets, which start
         // inside it, leave without hitting it (and other enemies).
         g.GetComponent<Collider2D>().isTrigger = true;
-        var pt = MainScene.Go<Transform>(MainScene.Go<Transform>(g.transform, "BossBody"), "attack1firept");
+        var pt = MainScene.Go<Transform>(g.transform.Find("BossBody"), "attack1firept");
         var w = g.AddComponent<EnemyWeapon>();
         w.weapon = w.firePoint = pt;
         foreach (var s in g.GetComponent<EnemyMove>().states)

@@ -49,9 +49,10 @@ public static class Items
         return (oil, onMap);
     }
 
-    public static void Slots(GameUI ui)
+    public static void Slots(GameUI ui, ItemDesValue itemDesc)
     {
-        // The HUD's item slots: each slot holds an item that can be dragged onto another slot.
+        // The HUD's item slots: each slot holds an item that can be dragged onto another slot, and shows its note
+        // when clicked.
         ui.itemScroll = MainScene.Add<ItemScroll>(ui.infoCanvas.transform, "ItemScroll");
         ui.itemScroll.itemArray = new ItemOnUI[4];
         var from = MainScene.Asset<DropSlotValue>();
@@ -61,7 +62,8 @@ public static class Items
             var slot = MainScene.Add<DropSlot>(ui.itemScroll.transform, "Slot" + i);
             slot.dragFromSlot = from;
             slot.dragItemOnUI = dragged;
-            var item = MainScene.Slot<ItemOnUI>(slot.transform, "Item", false);
+            var item = MainScene.Slot<ItemDescOnUI>(slot.transform, "Item", false);
+            item.itemDescSignal = itemDesc;
             var drag = item.gameObject.AddComponent<DragItemOnUI>();
             drag.dropSlotValue = from;
             drag.dragItemOnUIValue = dragged;

@@ -74,7 +74,15 @@ public static class Levels
         gun2.attack1bulletNum = 3;
         gun2.attack2bulletNum = 4;
         gun2.miniCfg = slime;
-        var b2 = BossMap("Boss2Map", Boss<Boss3Control>("Boss2", gun2, main, player, boss), toEnd);
+        gun2.damage = 20;
+        var boss2 = Boss<Boss3Control>("Boss2", gun2, main, player, boss);
+        // Boss2's body plays the swing (attackgo): it dashes at the player, hits and stops on the clip's events.
+        var body = boss2.prefab.transform.Find("BossBody");
+        Set(body.gameObject.AddComponent<BossAnimCall>(), "bossGun", boss2.prefab.GetComponent<EnemyWeapon>(), "bossMove", boss2.prefab.GetComponent<EnemyMove>());
+        body.GetComponent<Animator>().clips = new[] { new AnimatorClip { trigger = "attackgo", events = new[] {
+            new AnimationEvent { functionName = "AnimMoveTowardsPlayer", time = 0.2f }, new AnimationEvent { functionName = "AnimRealAttack", time = 0.5f },
+            new AnimationEvent { functionName = "AnimMoveStop", time = 0.7f } } } };
+        var b2 = BossMap("Boss2Map", boss2, toEnd);
 
         lm.levels = new[] {
             new OneLevel { doorCfgs = new[] { d[0], MainScene.DoorCfg(EngineLoop.MakePrefab(b1)), d[2], d[3], d[4] }, bossCountPerChapter = 2 },

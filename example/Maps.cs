@@ -40,7 +40,7 @@ public static class Maps
         var g = e.gameObject;
         g.AddComponent<Rigidbody2D>();
         g.AddComponent<CircleCollider2D>().radius = radius;
-        g.AddComponent<Animator>();
+        MainScene.Go<Animator>(g.transform, "BossBody");
         g.AddComponent<SpriteRenderer>().sprite = Blank(pixels, pixels);
         var move = g.AddComponent<EnemyMove>();
         var chase = MainScene.Asset<CatchState>();

@@ -216,7 +216,7 @@ public static class MainScene
 
         Screens.Build(root.transform, i18n);
         Levels.Build(root.transform, maps);
-        Items.Slots(root.transform.Find("GameUI").GetComponent<GameUI>());
+        Items.Slots(root.transform.Find("GameUI").GetComponent<GameUI>(), itemDesc);
         root.SetActive(true);
         return root;
     }

@@ -98,6 +98,21 @@ public class LevelTests : SceneTest
     }
 
     [Fact]
+    public void Boss2SwingHurtsThePlayerWithinItsRange()
+    {
+        NewGame(clear: false);
+        LM.chapterNum.Value = 1;
+        Cmd("enter 2");
+        EngineLoop.RunFrames(103);
+        var boss = Current.GetComponentInChildren<Boss3Control>();
+        var gun = (Boss2GunCfg)boss.cfg.weaponCfg;
+        gun.attack1weight = gun.attack2weight = 0;
+        P.transform.position = boss.transform.position + Vector3.left * 2;
+        for (int i = 0; i < 300 && P.playerHP.Value == P.playerMaxHP.Value; i++) EngineLoop.RunFrames(1);
+        Assert.Equal(P.playerMaxHP.Value - 20, P.playerHP.Value);
+    }
+
+    [Fact]
     public void LastChapterFinishesTheRoundWithAStarAndHarderEnemies()
     {
         NewGame(clear: false);
