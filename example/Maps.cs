@@ -136,8 +136,8 @@ public static class Maps
         cfg.roughness = 50;
         cfg.windyness = 50;
         var m = Map("Tunnel", cfg, 30, 40, 0);
-        // Row 0 is left floor by the generator.
-        m.bornPt.position = new Vector3(1.5f, 0.5f, 0);
+        // Rows 0 to 2 are carved in the middle (x 13 to 15) by the generator.
+        m.bornPt.position = new Vector3(14.5f, 0.5f, 0);
         return EngineLoop.MakePrefab(m);
     }
 

@@ -5,7 +5,7 @@ public class DirectionTunnel : MapSettings
 {
     public override int[,] GenerateMap(int width, int height, float seed)
     {
-        int[,] map = MapFunctions.GenerateArray(width, height, true);
+        int[,] map = MapFunctions.GenerateArray(width, height, false);
         map = DirectionTunnelGen(map, minPathWidth, maxPathWidth, maxPathChange, roughness, windyness);
         return map;
     }
@@ -39,7 +39,7 @@ public class DirectionTunnel : MapSettings
                 // happen at y = 3, 6, 9 and so on.
                 for (int x = -pathWidth; x <= pathWidth; x++)
                 {
-                    map[posX + x, y] = 1;
+                    map[posX + x, y] = 0;
                 }
             }
             else
@@ -89,7 +89,7 @@ public class DirectionTunnel : MapSettings
                 for (int x = -pathWidth; x <= pathWidth; x++)
                 {
                     //targeting only x axis because it is only the width of the path that changing
-                    map[posX + x, y] = 1;
+                    map[posX + x, y] = 0;
                 }
             }
 

@@ -160,9 +160,8 @@ public class MapTests : SceneTest
         var runs = new List<(int, int)>();
         for (int y = 0; y < map.height - 1; y++)
         {
-            var cells = Enumerable.Range(0, ub).Where(x => Wall(map, x, y)).ToList();
+            var cells = Enumerable.Range(0, ub).Where(x => Floor(map, x, y)).ToList();
             Assert.All(Enumerable.Range(0, ub), x => Assert.NotEqual(Wall(map, x, y), Floor(map, x, y)));
-            if (y == 0) { Assert.Empty(cells); runs.Add((0, 0)); continue; }
             Assert.NotEmpty(cells);
             Assert.Equal(cells.Count - 1, cells.Last() - cells.First());
             Assert.InRange(cells.Count, 1, 2 * max + 1);
