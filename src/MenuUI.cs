@@ -232,7 +232,7 @@ public class MenuUI : MonoBehaviour
     }
     public void OnQzone()
     {
-        Application.OpenURL("https://social.example/twitter/studio");
+        Application.OpenURL("https://social.example/qzone/studio");
     }
 
     public void OnUpdateButton()

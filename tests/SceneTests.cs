@@ -129,6 +129,8 @@ public class SceneTests : SceneTest
         Assert.False(Active("Menu/StartObj/Update"));
         Cmd("click Menu/StartObj/Weibo");
         Cmd("click Menu/StartObj/Twitter");
+        Cmd("click Menu/StartObj/Qzone");
+        Assert.Contains("OpenURL https://social.example/qzone/studio", log);
         Assert.Contains("OpenURL https://social.example/weibo/studio", log);
         Assert.Contains("OpenURL https://social.example/twitter/studio", log);
         Start("https://update.example/app");
