@@ -68,7 +68,7 @@ public static class ExampleProgram
                 else CnInputManager.ReleaseButton(a[1]);
                 return true;
             case "enter" when a.Length == 2 && int.TryParse(a[1], out int n):
-                // As the lobby entry does; stages count from 1 (the chapter's door configs, clamped).
+                // The host's shortcut into a stage; stages count from 1 (the chapter's door configs, clamped).
                 var main = MainManager.Instance;
                 main.SwitchScene("", main.levelModel.mapLevel.Value.GetMapDoorCfg(n - 1).RandomMap());
                 main.InitMultiStart();
