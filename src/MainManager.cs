@@ -63,6 +63,7 @@ public class MainManager : MonoBehaviour
         // Forced, so the boss count is zeroed even when the chapter already is 0.
         levelModel.chapterNum.SetValueAndForceNotify(0);
         EnterMap(levelModel.GetGameMap());
+        if (AnalyticManager.Instance != null) AnalyticManager.Instance.OnEnterMap();
     }
 
     /// <summary>
@@ -77,6 +78,7 @@ public class MainManager : MonoBehaviour
         levelModel.chapterNum.Value = save.chapterNum;
         levelModel.travelBossCount.Value = save.travelTime;
         EnterMap(levelModel.GetGameMap());
+        if (AnalyticManager.Instance != null) AnalyticManager.Instance.OnEnterMap();
         // After the map entry has shown the HUD, whose item picture flies in for each restored entry.
         if (save.itemIdNumArray != null)
         {

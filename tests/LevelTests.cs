@@ -134,6 +134,7 @@ public class LevelTests : SceneTest
         EngineLoop.RunFrames(3);
         Assert.Equal("Boss1Map(Clone)", Current.name);
         Assert.Equal((0, 1, 5), (LM.chapterNum.Value, LM.travelBossCount.Value, P.cfgCtrl.playerExp.Value));
+        Assert.Equal("LevelStart 0_1", log.Last());
     }
 
     [Fact]
@@ -143,7 +144,7 @@ public class LevelTests : SceneTest
         Cmd("goto DungeonMap(Clone)/Exit(Clone)");
         EngineLoop.RunFrames(110);
         P.OnHit(1000);
-        Assert.Equal(new[] { "GameStart", "LevelComplete 0_0", "LevelStart 0_1", "GameOver 0_1", "LevelFail 0_1" },
+        Assert.Equal(new[] { "GameStart", "LevelStart 0_0", "LevelComplete 0_0", "LevelStart 0_1", "GameOver 0_1", "LevelFail 0_1" },
             log.Select(s => s.Split(' ')[0] + (s.Contains(' ') ? " " + s.Split(' ')[1] : "")));
     }
 
