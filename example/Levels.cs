@@ -8,9 +8,10 @@ using TMPro;
 public static class Levels
 {
     /// <summary>
-    /// Chapter 1: the dungeon (its exit a cover door), then Boss1's arena; the other generators' maps stay as
-    /// stages 3-5 for `enter`. Chapter 2: the Moore cave (a plain door to the von Neumann cave, a cover door),
-    /// then Boss2's arena, whose door ends the round.
+    /// Chapter 1: the dungeon (its exit a cover door, its side doors plain doors to the tunnel or the spawn-point
+    /// map, each with a cover door), then Boss1's arena; the other generators' maps stay as stages 3-5 for `enter`
+    /// too. Chapter 2: the Moore cave (a plain door to the von Neumann cave, a cover door), then Boss2's arena,
+    /// whose door ends the round.
     /// </summary>
     public static void Build(Transform root, MapManager[] maps)
     {
@@ -32,6 +33,12 @@ public static class Levels
         var toEnd = MainScene.DoorCfg();
         toEnd.isCover = true;
         ((DungeonRoom)maps[0].cfg).exitPrefab.AddComponent<MapDoor>().cfg = toCover;
+        // Its side doors lead to the tunnel or the spawn-point map, each with a cover door onward (the tunnel's on
+        // the middle it always carves, two rows above its born point).
+        ((DungeonRoom)maps[0].cfg).doorPrefab.AddComponent<MapDoor>().cfg = MainScene.DoorCfg(maps[3], maps[4]);
+        Door(maps[3], toCover, new Vector3Int(14, 2, 0));
+        var spCells = Maps.FloorCells(maps[4], 1);
+        Door(maps[4], toCover, spCells[spCells.Count - 1]);
 
         var moore = maps[1];
         var vn = maps[2];
@@ -39,7 +46,7 @@ public static class Levels
         toVN.direction = Vector3.right;
         var vnCells = Maps.FloorCells(vn, 1);
         var cells = Maps.FloorCells(moore, 1);
-        var c = cells.FindLast(x => vnCells.Contains(x) && vnCells.Contains(x - Vector3Int.right) && x.x > 20);
+        var c = cells.Find(x => vnCells.Contains(x) && vnCells.Contains(x - Vector3Int.right) && x.x > 20);
         Door(moore, toVN, c);
         Door(moore, toCover, cells[cells.Count - 1]);
         Door(vn, toCover, vnCells[vnCells.Count - 1]);

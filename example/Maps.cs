@@ -141,7 +141,7 @@ public static class Maps
         return EngineLoop.MakePrefab(m);
     }
 
-    /// <summary>A Moore cave with an EnemySpawnPt on a floor cell near its middle.</summary>
+    /// <summary>A Moore cave with an EnemySpawnPt on a floor cell near its middle, the born point on the first.</summary>
     public static MapManager SpawnPtMap(EnemyCfg enemy)
     {
         var cfg = MainScene.Asset<CelluarAutomataMoore>();
@@ -152,6 +152,7 @@ public static class Maps
         p.enemy = enemy;
         var cells = FloorCells(m, 1);
         p.transform.position = Centre(cells[cells.Count / 3]);
+        m.bornPt.position = Centre(cells[0]);
         return EngineLoop.MakePrefab(m);
     }
 
@@ -201,13 +202,13 @@ public static class Maps
 
     static Vector3 Centre(Vector3Int c) => new Vector3(c.x + 0.5f, c.y + 0.5f, 0);
 
-    // Marks up to count floor cells SwarmDifficulty and puts the born point on the first floor cell.
+    // Marks up to count floor cells SwarmDifficulty (none of them the first) and puts the born point on the first floor cell.
     static void Mark(MapManager m, int count)
     {
         var info = m.GetComponent<GridInformation>();
         var cells = FloorCells(m, 4);
         for (int i = 0; i < cells.Count && i < count; i++)
-            info.SetPositionProperty(cells[i * cells.Count / count], SwarmSpawner.k_SwarmDifficultyProperty, 1);
+            info.SetPositionProperty(cells[(i + 1) * cells.Count / (count + 1)], SwarmSpawner.k_SwarmDifficultyProperty, 1);
         m.bornPt.position = Centre(FloorCells(m, 1)[0]);
     }
 

@@ -13,14 +13,15 @@ public class MapDispatch : ScriptableObject
     public MapManager current;
 
     /// <summary>
-    /// A zero pos puts the player on the map's born point.
+    /// A zero pos, or one off the target's floor (a door from a map of other bounds), puts the player on
+    /// the map's born point.
     /// </summary>
     public void EnterMap(MapManager target, Vector3 pos)
     {
         if (current != null && current != target) current.gameObject.SetActive(false);
         current = target;
         target.gameObject.SetActive(true);
-        MainPlayer.Instance.transform.position = pos == Vector3.zero ? target.bornPt.position : pos;
+        MainPlayer.Instance.transform.position = pos == Vector3.zero || !IsFloor(pos) ? target.bornPt.position : pos;
         Observable.TimerFrame(1).Where(_ => target != null).Subscribe(_ =>
         {
             foreach (var a in target.GetComponentsInChildren<IAfterEnter>()) a.AfterEnter(target);

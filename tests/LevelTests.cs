@@ -29,6 +29,16 @@ public class LevelTests : SceneTest
     public void PlainDoorTakesThePlayerToItsTargetMap()
     {
         NewGame(clear: false);
+        // A dungeon side door, off the target's floor: the tunnel or the spawn-point map at its born point, whose
+        // cover door leads on.
+        Map("DungeonMap(Clone)").Find("Door(Clone)").position = new Vector3(-5, -5);
+        Cmd("goto DungeonMap(Clone)/Door(Clone)");
+        EngineLoop.RunFrames(2);
+        Assert.Contains(Current.name, new[] { "Tunnel(Clone)", "SpawnPtMap(Clone)" });
+        Assert.Equal(Current.bornPt.position, P.transform.position);
+        Cmd("goto " + Current.name + "/Exit");
+        EngineLoop.RunFrames(5);
+        Assert.Equal("1 - 2", Map("CoverMap(Clone)").Find("Text").GetComponent<TMP_Text>().text);
         LM.chapterNum.Value = 1;
         Cmd("enter 1");
         EngineLoop.RunFrames(3);
@@ -40,6 +50,23 @@ public class LevelTests : SceneTest
         Assert.Equal("VNCave(Clone)", Current.name);
         Assert.False(cave.gameObject.activeSelf);
         Assert.Equal(door - Vector3.right, P.transform.position);
+    }
+
+    [Fact]
+    public void EveryStageStartsOnFloorClearOfEnemiesAndItsDoorsStandApart()
+    {
+        NewGame(clear: false);
+        for (int c = 0; c < LM.levels.Length; c++)
+            for (int n = 1; n <= LM.levels[c].doorCfgs.Length; n++)
+            {
+                LM.chapterNum.Value = c;
+                Cmd("enter " + n);
+                EngineLoop.RunFrames(3);
+                Assert.True(GameManager.Instance.mapDispatch.IsFloor(P.transform.position), Current.name);
+                Assert.DoesNotContain(Current.GetComponentsInChildren<EnemyController>(), e => (e.transform.position - P.transform.position).magnitude < 1);
+                var doors = Current.GetComponentsInChildren<MapDoor>().Select(d => d.transform.position).ToList();
+                Assert.Equal(doors.Count, doors.Distinct().Count());
+            }
     }
 
     [Fact]
