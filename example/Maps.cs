@@ -14,7 +14,7 @@ public static class Maps
     {
         var enemy = Enemy("Slime", status, playerGrp, enemyDrop);
         return new[] { DungeonMap(enemy, Box(boxDrop), objs), MooreCave(enemy, levels, localPlayer), VNCave(enemy, levels),
-            Tunnel(), SpawnPtMap(enemy) };
+            Tunnel(), SpawnPtMap(Bat(status, playerGrp, enemyDrop)) };
     }
 
     /// <summary>A walking enemy: idle far off, catching nearer, attacking close.</summary>
@@ -26,6 +26,23 @@ public static class Maps
         cfg.item = drop;
         cfg.minSpawnCount = 3;
         cfg.maxSpawnCount = 5;
+        return cfg;
+    }
+
+    /// <summary>
+    /// A walking enemy that sleeps while the player is over 8 away, catches nearer, circles it within 5 and attacks
+    /// within 2 (a tie keeps the earlier state).
+    /// </summary>
+    public static EnemyCfg Bat(GameStatus status, PositionGroupValue playerGrp, ItemCfg drop)
+    {
+        var cfg = Enemy("Bat", status, playerGrp, drop);
+        var move = cfg.prefab.GetComponent<EnemyMove>();
+        var patrol = MainScene.Asset<PatrolState>();
+        patrol.PatrolRange = 5;
+        patrol.moveInterval = 0.5f;
+        var sleep = MainScene.Asset<SleepState>();
+        sleep.range = 8;
+        move.states = new[] { move.states[2], patrol, move.states[1], sleep };
         return cfg;
     }
 

@@ -98,7 +98,7 @@ public class PlayTests : SceneTest
     }
 
     [Fact]
-    public void FarEnemyIdlesNearOneChasesAndItsBulletsLowerHP()
+    public void EnemiesIdleChaseAttackSleepAndCircleAndTheirBulletsLowerHP()
     {
         NewGame();
         var far = Enemy(0, 20);
@@ -110,6 +110,14 @@ public class PlayTests : SceneTest
         Assert.IsType<AttackState>(State(near));
         Assert.True(P.playerHP.Value < 100);
         Assert.Equal(Mathf.RoundToInt(P.playerHP.Value) + "/100", Txt("GameUI/InfoCanvas/TopBar/HP"));
+        // The spawn-point map's bat sleeps far off, circles the player within 5.
+        Cmd("enter 5");
+        EngineLoop.RunFrames(10);
+        var bat = GameManager.Instance.mapDispatch.current.GetComponentInChildren<EnemyController>();
+        Assert.IsType<SleepState>(State(bat));
+        P.transform.position = bat.transform.position + Vector3.right * 4;
+        EngineLoop.RunFrames(10);
+        Assert.IsType<PatrolState>(State(bat));
     }
 
     [Fact]
