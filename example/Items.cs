@@ -1,5 +1,6 @@
 // The item parts of the main scene, as the scene file would hold them: one config asset of each item type
-// with its effect prefabs (lying on the dungeon maps; enemies drop oil, boxes gold), and the HUD's item slots.
+// with its effect prefabs (lying on the dungeon maps; enemies drop oil, boxes gold, the bat a rifle), and the
+// HUD's item slots.
 using System.Linq;
 using TMPro;
 using UnityEngine;

@@ -10,11 +10,11 @@ using UnityEngine.Tilemaps;
 public static class Maps
 {
     public static MapManager[] Build(GameStatus status, PositionGroupValue playerGrp, PlayerConfigLevelList levels,
-        LocalPlayerValue localPlayer, ItemCfg enemyDrop, ItemCfg boxDrop, SpawnableBase[] objs)
+        LocalPlayerValue localPlayer, ItemCfg enemyDrop, ItemCfg boxDrop, ItemCfg batDrop, SpawnableBase[] objs)
     {
         var enemy = Enemy("Slime", status, playerGrp, enemyDrop);
         return new[] { DungeonMap(enemy, Box(boxDrop), objs), MooreCave(enemy, levels, localPlayer), VNCave(enemy, levels),
-            Tunnel(), SpawnPtMap(Bat(status, playerGrp, enemyDrop)) };
+            Tunnel(), SpawnPtMap(Bat(status, playerGrp, batDrop)) };
     }
 
     /// <summary>A walking enemy: idle far off, catching nearer, attacking close.</summary>

@@ -101,7 +101,7 @@ public static class MainScene
         // A map per generator: dungeon, Moore cave, von Neumann cave, tunnel, spawn-point map (Levels.Build groups
         // them into chapters with the boss maps).
         var (oil, onMap) = Items.Build(root.transform, itemDic, gameStatus);
-        var maps = Maps.Build(gameStatus, playerGrp, levelList, localPlayer, oil, gold, onMap);
+        var maps = Maps.Build(gameStatus, playerGrp, levelList, localPlayer, oil, gold, weaponDic.cfgs[1], onMap);
         var lobby = Asset<DungeonRoom>();
         lobby.playerMoveType = PlayerMoveType.Lobby;
         lobby.minRoomSize = 4;

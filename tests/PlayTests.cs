@@ -110,7 +110,7 @@ public class PlayTests : SceneTest
         Assert.IsType<AttackState>(State(near));
         Assert.True(P.playerHP.Value < 100);
         Assert.Equal(Mathf.RoundToInt(P.playerHP.Value) + "/100", Txt("GameUI/InfoCanvas/TopBar/HP"));
-        // The spawn-point map's bat sleeps far off, circles the player within 5.
+        // The spawn-point map's bat sleeps far off, circles the player within 5 and, killed, drops a rifle.
         Cmd("enter 5");
         EngineLoop.RunFrames(10);
         var bat = GameManager.Instance.mapDispatch.current.GetComponentInChildren<EnemyController>();
@@ -118,6 +118,8 @@ public class PlayTests : SceneTest
         P.transform.position = bat.transform.position + Vector3.right * 4;
         EngineLoop.RunFrames(10);
         Assert.IsType<PatrolState>(State(bat));
+        bat.OnHit(20);
+        Assert.Same(MainManager.Instance.weaponDic.cfgs[1], Live<WeaponOnMap>().Single().cfg);
     }
 
     [Fact]
