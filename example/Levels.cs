@@ -57,6 +57,10 @@ public static class Levels
         var show = MainScene.Go<StartShow>(root, "BossShow");
         show.director = show.gameObject.AddComponent<PlayableDirector>();
         show.showStream = MainScene.Asset<StartShowCfgValue>();
+        // The shows' camera focus: their activation track shows it, standing where the boss is.
+        var focus = MainScene.Go<FollowPosOnEnable>(show.transform, "Focus");
+        focus.gameObject.SetActive(false);
+        focus.posStream = MainScene.Asset<PositionValue>();
         var hp = MainScene.Add<BossHpUI>(root.Find("GameUI"), "BossHp");
         hp.bossHP = MainScene.Asset<FloatValue>();
         hp.bossMaxHP = MainScene.Asset<FloatValue>();
@@ -64,7 +68,8 @@ public static class Levels
         hp.hpBar = MainScene.Add<Image>(hp.hpCanvas.transform, "Bar");
         hp.hpText = MainScene.Tmp(hp.hpCanvas.transform, "Text");
         object[] boss = { "bossHP", hp.bossHP, "bossMaxHP", hp.bossMaxHP, "showStream", show.showStream,
-            "bossStartShow", Timeline(), "bossEndShow", Timeline(), "gameStatus", main.gameStatus, "bossPosition", MainScene.Asset<PositionValue>() };
+            "bossStartShow", Timeline(show.director, focus.gameObject), "bossEndShow", Timeline(show.director, focus.gameObject),
+            "gameStatus", main.gameStatus, "bossPosition", focus.posStream };
 
         var gun1 = MainScene.Asset<Boss1GunCfg>();
         gun1.attack2bulletNum = 12;
@@ -139,13 +144,14 @@ public static class Levels
         return t.gameObject;
     }
 
-    // A 2 s timeline with the tracks StartShow binds.
-    static PlayableAsset Timeline()
+    // A 2 s timeline with the tracks StartShow binds, and the focus's activation track bound in the director.
+    static PlayableAsset Timeline(PlayableDirector director, GameObject focus)
     {
         var t = MainScene.Asset<PlayableAsset>();
         t.duration = 2;
-        foreach (var n in new[] { "Activation Track Black", "Cinemachine Track" })
+        foreach (var n in new[] { "Activation Track Black", "Cinemachine Track", "Activation Track Focus" })
             t.outputs.Add(new PlayableBinding { streamName = n, sourceObject = MainScene.Asset<PlayableAsset>() });
+        director.SetGenericBinding(t.outputs[2].sourceObject, focus);
         return t;
     }
 

@@ -103,9 +103,13 @@ public class LevelTests : SceneTest
         Assert.False(boss.gameObject.activeSelf);
         Assert.Single(director.played);
         Assert.Contains(director.bindings, b => b.Value == MainManager.Instance.bindObjs.blackBarObj);
+        // The show's focus is shown where the boss stands, and hidden when the show ends.
+        Assert.True(Active("BossShow/Focus"));
+        Assert.Equal(Current.transform.Find("BossPt").position, At("BossShow/Focus").position);
         EngineLoop.RunFrames(100);
         Assert.Equal(GameState.InLevel, State);
         Assert.True(boss.gameObject.activeSelf);
+        Assert.False(Active("BossShow/Focus"));
         Assert.True(At("GameUI/BossHp/Canvas").gameObject.activeSelf);
         Assert.Equal("150/150", At("GameUI/BossHp/Canvas/Text").GetComponent<TMP_Text>().text);
         P.transform.position = boss.transform.position + Vector3.left * 3;
