@@ -10,11 +10,11 @@ using UnityEngine.Tilemaps;
 public static class Maps
 {
     public static MapManager[] Build(GameStatus status, PositionGroupValue playerGrp, PlayerConfigLevelList levels,
-        LocalPlayerValue localPlayer, ItemCfg enemyDrop, ItemCfg boxDrop, SpawnableBase[] objs)
+        LocalPlayerValue localPlayer, ItemCfg enemyDrop, ItemCfg boxDrop, ItemCfg batDrop, SpawnableBase[] objs)
     {
         var enemy = Enemy("Slime", status, playerGrp, enemyDrop);
         return new[] { DungeonMap(enemy, Box(boxDrop), objs), MooreCave(enemy, levels, localPlayer), VNCave(enemy, levels),
-            Tunnel(), SpawnPtMap(enemy) };
+            Tunnel(), SpawnPtMap(Bat(status, playerGrp, batDrop)) };
     }
 
     /// <summary>A walking enemy: idle far off, catching nearer, attacking close.</summary>
@@ -26,6 +26,23 @@ public static class Maps
         cfg.item = drop;
         cfg.minSpawnCount = 3;
         cfg.maxSpawnCount = 5;
+        return cfg;
+    }
+
+    /// <summary>
+    /// A walking enemy that sleeps while the player is over 8 away, catches nearer, circles it within 5 and attacks
+    /// within 2 (a tie keeps the earlier state).
+    /// </summary>
+    public static EnemyCfg Bat(GameStatus status, PositionGroupValue playerGrp, ItemCfg drop)
+    {
+        var cfg = Enemy("Bat", status, playerGrp, drop);
+        var move = cfg.prefab.GetComponent<EnemyMove>();
+        var patrol = MainScene.Asset<PatrolState>();
+        patrol.PatrolRange = 5;
+        patrol.moveInterval = 0.5f;
+        var sleep = MainScene.Asset<SleepState>();
+        sleep.range = 8;
+        move.states = new[] { move.states[2], patrol, move.states[1], sleep };
         return cfg;
     }
 
@@ -136,12 +153,12 @@ public static class Maps
         cfg.roughness = 50;
         cfg.windyness = 50;
         var m = Map("Tunnel", cfg, 30, 40, 0);
-        // Row 0 is left floor by the generator.
-        m.bornPt.position = new Vector3(1.5f, 0.5f, 0);
+        // Rows 0 to 2 are carved in the middle (x 13 to 15) by the generator.
+        m.bornPt.position = new Vector3(14.5f, 0.5f, 0);
         return EngineLoop.MakePrefab(m);
     }
 
-    /// <summary>A Moore cave with an EnemySpawnPt on a floor cell near its middle.</summary>
+    /// <summary>A Moore cave with an EnemySpawnPt on a floor cell near its middle, the born point on the first.</summary>
     public static MapManager SpawnPtMap(EnemyCfg enemy)
     {
         var cfg = MainScene.Asset<CelluarAutomataMoore>();
@@ -152,6 +169,7 @@ public static class Maps
         p.enemy = enemy;
         var cells = FloorCells(m, 1);
         p.transform.position = Centre(cells[cells.Count / 3]);
+        m.bornPt.position = Centre(cells[0]);
         return EngineLoop.MakePrefab(m);
     }
 
@@ -201,13 +219,13 @@ public static class Maps
 
     static Vector3 Centre(Vector3Int c) => new Vector3(c.x + 0.5f, c.y + 0.5f, 0);
 
-    // Marks up to count floor cells SwarmDifficulty and puts the born point on the first floor cell.
+    // Marks up to count floor cells SwarmDifficulty (none of them the first) and puts the born point on the first floor cell.
     static void Mark(MapManager m, int count)
     {
         var info = m.GetComponent<GridInformation>();
         var cells = FloorCells(m, 4);
         for (int i = 0; i < cells.Count && i < count; i++)
-            info.SetPositionProperty(cells[i * cells.Count / count], SwarmSpawner.k_SwarmDifficultyProperty, 1);
+            info.SetPositionProperty(cells[(i + 1) * cells.Count / (count + 1)], SwarmSpawner.k_SwarmDifficultyProperty, 1);
         m.bornPt.position = Centre(FloorCells(m, 1)[0]);
     }
 

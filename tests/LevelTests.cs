@@ -29,6 +29,16 @@ public class LevelTests : SceneTest
     public void PlainDoorTakesThePlayerToItsTargetMap()
     {
         NewGame(clear: false);
+        // A dungeon side door, off the target's floor: the tunnel or the spawn-point map at its born point, whose
+        // cover door leads on.
+        Map("DungeonMap(Clone)").Find("Door(Clone)").position = new Vector3(-5, -5);
+        Cmd("goto DungeonMap(Clone)/Door(Clone)");
+        EngineLoop.RunFrames(2);
+        Assert.Contains(Current.name, new[] { "Tunnel(Clone)", "SpawnPtMap(Clone)" });
+        Assert.Equal(Current.bornPt.position, P.transform.position);
+        Cmd("goto " + Current.name + "/Exit");
+        EngineLoop.RunFrames(5);
+        Assert.Equal("1 - 2", Map("CoverMap(Clone)").Find("Text").GetComponent<TMP_Text>().text);
         LM.chapterNum.Value = 1;
         Cmd("enter 1");
         EngineLoop.RunFrames(3);
@@ -40,6 +50,23 @@ public class LevelTests : SceneTest
         Assert.Equal("VNCave(Clone)", Current.name);
         Assert.False(cave.gameObject.activeSelf);
         Assert.Equal(door - Vector3.right, P.transform.position);
+    }
+
+    [Fact]
+    public void EveryStageStartsOnFloorClearOfEnemiesAndItsDoorsStandApart()
+    {
+        NewGame(clear: false);
+        for (int c = 0; c < LM.levels.Length; c++)
+            for (int n = 1; n <= LM.levels[c].doorCfgs.Length; n++)
+            {
+                LM.chapterNum.Value = c;
+                Cmd("enter " + n);
+                EngineLoop.RunFrames(3);
+                Assert.True(GameManager.Instance.mapDispatch.IsFloor(P.transform.position), Current.name);
+                Assert.DoesNotContain(Current.GetComponentsInChildren<EnemyController>(), e => (e.transform.position - P.transform.position).magnitude < 1);
+                var doors = Current.GetComponentsInChildren<MapDoor>().Select(d => d.transform.position).ToList();
+                Assert.Equal(doors.Count, doors.Distinct().Count());
+            }
     }
 
     [Fact]
@@ -76,9 +103,13 @@ public class LevelTests : SceneTest
         Assert.False(boss.gameObject.activeSelf);
         Assert.Single(director.played);
         Assert.Contains(director.bindings, b => b.Value == MainManager.Instance.bindObjs.blackBarObj);
+        // The show's focus is shown where the boss stands, and hidden when the show ends.
+        Assert.True(Active("BossShow/Focus"));
+        Assert.Equal(Current.transform.Find("BossPt").position, At("BossShow/Focus").position);
         EngineLoop.RunFrames(100);
         Assert.Equal(GameState.InLevel, State);
         Assert.True(boss.gameObject.activeSelf);
+        Assert.False(Active("BossShow/Focus"));
         Assert.True(At("GameUI/BossHp/Canvas").gameObject.activeSelf);
         Assert.Equal("150/150", At("GameUI/BossHp/Canvas/Text").GetComponent<TMP_Text>().text);
         P.transform.position = boss.transform.position + Vector3.left * 3;
@@ -149,6 +180,7 @@ public class LevelTests : SceneTest
         EngineLoop.RunFrames(3);
         Assert.Equal("Boss1Map(Clone)", Current.name);
         Assert.Equal((0, 1, 5), (LM.chapterNum.Value, LM.travelBossCount.Value, P.cfgCtrl.playerExp.Value));
+        Assert.Equal("LevelStart 0_1", log.Last());
     }
 
     [Fact]
@@ -158,7 +190,7 @@ public class LevelTests : SceneTest
         Cmd("goto DungeonMap(Clone)/Exit(Clone)");
         EngineLoop.RunFrames(110);
         P.OnHit(1000);
-        Assert.Equal(new[] { "GameStart", "LevelComplete 0_0", "LevelStart 0_1", "GameOver 0_1", "LevelFail 0_1" },
+        Assert.Equal(new[] { "GameStart", "LevelStart 0_0", "LevelComplete 0_0", "LevelStart 0_1", "GameOver 0_1", "LevelFail 0_1" },
             log.Select(s => s.Split(' ')[0] + (s.Contains(' ') ? " " + s.Split(' ')[1] : "")));
     }
 

@@ -98,7 +98,7 @@ public class PlayTests : SceneTest
     }
 
     [Fact]
-    public void FarEnemyIdlesNearOneChasesAndItsBulletsLowerHP()
+    public void EnemiesIdleChaseAttackSleepAndCircleAndTheirBulletsLowerHP()
     {
         NewGame();
         var far = Enemy(0, 20);
@@ -118,6 +118,16 @@ public class PlayTests : SceneTest
         Cmd("key Escape");
         EngineLoop.RunFrames(100);
         Assert.True(P.playerHP.Value < hp);
+        // The spawn-point map's bat sleeps far off, circles the player within 5 and, killed, drops a rifle.
+        Cmd("enter 5");
+        EngineLoop.RunFrames(10);
+        var bat = GameManager.Instance.mapDispatch.current.GetComponentInChildren<EnemyController>();
+        Assert.IsType<SleepState>(State(bat));
+        P.transform.position = bat.transform.position + Vector3.right * 4;
+        EngineLoop.RunFrames(10);
+        Assert.IsType<PatrolState>(State(bat));
+        bat.OnHit(20);
+        Assert.Same(MainManager.Instance.weaponDic.cfgs[1], Live<WeaponOnMap>().Single().cfg);
     }
 
     [Fact]
