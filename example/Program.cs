@@ -86,8 +86,11 @@ public static class ExampleProgram
                 else if (a[0] == "tiles") Console.Write(t.GetComponent<MapManager>() is MapManager m ? Maps.TileRows(m) : "no map at " + a[1] + "\n");
                 else if (!t.gameObject.activeInHierarchy) Console.WriteLine(a[1] + " is not active");
                 else if (a[0] == "goto") MainPlayer.Instance.transform.position = t.position;
-                else if (a[0] == "click" && t.GetComponent<Button>() is Button b && !b.enabled) Console.WriteLine(a[1] + " is disabled");
-                else if (a[0] == "click" && t.GetComponent<Button>() is Button c) c.onClick.Invoke();
+                else if (a[0] == "click" && t.GetComponent<Button>() is Button b)
+                {
+                    if (b.enabled) b.onClick.Invoke();
+                    else Console.WriteLine(a[1] + " is disabled");
+                }
                 else if (a[0] == "toggle" && t.GetComponent<Toggle>() is Toggle g) g.isOn = a[2] == "on";
                 else if (a[0] == "slider" && t.GetComponent<Slider>() is Slider s) s.value = F(a[2]);
                 else if (a[0] == "click" || a[0] == "toggle" || a[0] == "slider") Console.WriteLine("no " + a[0] + " control at " + a[1]);

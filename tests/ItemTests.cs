@@ -11,7 +11,6 @@ public class ItemTests : SceneTest
     const string Hud = "GameUI/InfoCanvas/ItemScroll/";
 
     static PlayerItem PI => P.playerItem;
-    static T Cfg<T>() where T : ItemCfg => MainManager.Instance.itemDic.cfgs.OfType<T>().First();
 
     [Fact]
     public void DropsLandTowardTheFloorAreTakenOnTouchAndGoldAndOilFly()

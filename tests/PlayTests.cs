@@ -170,7 +170,7 @@ public class PlayTests : SceneTest
         var onMap = Live<ItemOnMap>();
         Assert.NotEmpty(onMap);
         P.playerItem.AddItem(ScriptableObject.CreateInstance<IncreaseProtect>(), 2);
-        P.playerItem.AddItem(MainManager.Instance.itemDic.cfgs.OfType<IncreaseSpeedCfg>().First(), 1);
+        P.playerItem.AddItem(Cfg<IncreaseSpeedCfg>(), 1);
         P.playerMoney.Value = 500;
         Cmd("click GameUI/EndLose/Restart");
         Assert.All(onMap, i => Assert.False(i.gameObject.activeSelf));

@@ -31,6 +31,7 @@ public abstract class SceneTest : IDisposable
     protected static bool Active(string path) => At(path).gameObject.activeInHierarchy;
     protected static string Txt(string path) => At(path).GetComponent<TMP_Text>().text;
     protected static float Fill(string path) => At(path).GetComponent<Image>().fillAmount;
+    protected static T Cfg<T>() where T : ItemCfg => MainManager.Instance.itemDic.cfgs.OfType<T>().First();
     protected static T[] Live<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Where(x => x.gameObject.activeInHierarchy).ToArray();
 
     // Starts the game as the example does and waits for the login check to answer; with claim, the day's prize
