@@ -156,10 +156,10 @@ public class ItemTests : SceneTest
         Cmd("pointer " + Hud + "Slot1 drop 0 0");
         Assert.Same(key, At(Hud + "Slot0/Item").GetComponent<ItemOnUI>().cfg);
         Assert.Same(hp, At(Hud + "Slot1/Item").GetComponent<ItemOnUI>().cfg);
-        Cmd("click " + Hud + "Slot0/Item");
-        Assert.Equal((true, "Key", I18n.__("key_des")), (Active("GameUI/ItemDesc/Note"), Txt("GameUI/ItemDesc/Note/Name"), Txt("GameUI/ItemDesc/Note/Desc")));
+        Cmd("click " + Hud + "Slot1/Item");
+        Assert.Equal((true, "Max HP", "Max HP +30"), (Active("GameUI/ItemDesc/Note"), Txt("GameUI/ItemDesc/Note/Name"), Txt("GameUI/ItemDesc/Note/Desc")));
         Cmd("frames 10");
-        Cmd("click " + Hud + "Slot0/Item");
+        Cmd("click " + Hud + "Slot1/Item");
         Assert.False(Active("GameUI/ItemDesc/Note"));
         Cmd("click GameUI/InfoCanvas/Ability");
         var rows = At("GameUI/PackageCanvas/Grid").GetComponentsInChildren<AbillityItem>();
