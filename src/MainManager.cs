@@ -147,11 +147,9 @@ public class MainManager : MonoBehaviour
         GameManager.Instance.gameUI.OnBack();
         GameManager.Instance.gameUI.gameObject.SetActive(false);
         menuObj.SetActive(true);
-        // The menu comes back as at a start: the start screen, without the intro or the mode choice.
+        // The menu comes back as at a start (its own BackToStart), and without the intro.
         var menu = menuObj.GetComponent<MenuUI>();
-        menu.StartObj.SetActive(true);
-        menu.SingleOrMultiObj.SetActive(false);
-        menu.SingleModeSelectObj.SetActive(false);
+        menu.BackToStart();
         menu.director.gameObject.SetActive(false);
         gameStatus.gameState.Value = GameState.Pause;
     }

@@ -139,7 +139,7 @@ public class MenuUI : MonoBehaviour
         StartObj.SetActive(false);
         SingleOrMultiObj.SetActive(true);
     }
-    void BackToStart()
+    public void BackToStart()
     {
         StartObj.SetActive(true);
         SingleOrMultiObj.SetActive(false);
