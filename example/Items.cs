@@ -19,10 +19,6 @@ public static class Items
         var oil = MainScene.Item<OilCfg>(4, "oil", dic.cfgs[1].itemOnMapPrefab);
         oil.amount = 20;
         var maxHp = Item<IncreaseMaxHpCfg>(dic, 6, "maxhp");
-        // The bonus is an absolute amount of HP.
-        maxHp.effectRatio = 20;
-        maxHp.nextRatio = 10;
-        maxHp.maxRatio = 50;
         var speed = Item<IncreaseSpeedCfg>(dic, 7, "speed");
         speed.effectPrefab = Fx<AnimEffect>(root, "SpeedTrail");
         var cure = Item<IncreaseCureCfg>(dic, 10, "cure");

@@ -110,6 +110,7 @@ public static class Levels
         var cfg = Maps.Walker<T>(name, main.gameStatus, player.playerGrp, 1, 64, 16, 6, (e, c) =>
         {
             e.gameObject.AddComponent<PlayableDirector>();
+            e.gameObject.layer = Items.EnemyLayer;
             MainScene.Go<Transform>(e.transform.Find("BossBody"), "attack2firept");
             Set(gun, "gameStatus", main.gameStatus, "bulletPrefab", ((Boss1GunCfg)c.weaponCfg).bulletPrefab, "attackCoolTime", 2f,
                 "bossAttack1Shake", MainScene.Asset<CameraShakeValue>(), "bossAttack2Shake", MainScene.Asset<CameraShakeValue>(),

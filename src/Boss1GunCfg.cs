@@ -54,7 +54,7 @@ public class Boss1GunCfg : EnemyWeaponCfg
     {
         gun.anim.SetTrigger(attack1Id);
         // Delay lines bullets up with the attack animation.
-        Observable.Timer(TimeSpan.FromSeconds(attack1delay)).Subscribe(_ =>
+        Observable.Timer(TimeSpan.FromSeconds(attack1delay)).TakeWhile(_ => gun.controller.hp.Value > 0).TakeUntilDisable(gun).Subscribe(_ =>
         {
             Attack1fire(gun);
         });
@@ -66,7 +66,7 @@ public class Boss1GunCfg : EnemyWeaponCfg
         gun.weapon = gun.transform.Find("BossBody/attack1firept");
         // One bullet every 0.1 s, attack1bulletNum in all; n becomes the slot index.
         Observable.Interval(TimeSpan.FromSeconds(0.1f)).Take(attack1bulletNum)
-          .Subscribe(n =>
+          .TakeWhile(_ => gun.controller.hp.Value > 0).TakeUntilDisable(gun).Subscribe(n =>
           {
               Attack1FireOne(gun, (int)n);
           });
@@ -92,7 +92,7 @@ public class Boss1GunCfg : EnemyWeaponCfg
         gun.GetComponent<UnityEngine.Playables.PlayableDirector>().Play();
         // The slam waits 0.8 s after the timeline starts, then runs the move-and-shake and the
         // ring fire one after the other.
-        Observable.Timer(TimeSpan.FromSeconds(0.8f)).SelectMany(MoveThenShakeCamera(gun)).SelectMany(Attack2Fire(gun)).Subscribe();
+        Observable.Timer(TimeSpan.FromSeconds(0.8f)).TakeWhile(_ => gun.controller.hp.Value > 0).SelectMany(MoveThenShakeCamera(gun)).SelectMany(Attack2Fire(gun)).TakeUntilDisable(gun).Subscribe();
     }
     IEnumerator MoveThenShakeCamera(EnemyWeapon gun)
     {
@@ -136,7 +136,7 @@ public class Boss1GunCfg : EnemyWeaponCfg
         {
             var hit = hit2Ds[0];
             // Only a player is damaged; any other body found first blocks the slam.
-            var player = hit.rigidbody.GetComponent<PlayerControl>();
+            var player = hit.transform.GetComponent<PlayerControl>();
             if (player != null)
             {
                 var damage = landDamage * DataStore.Instance.finishRoundRatio;

@@ -53,7 +53,7 @@ public class Boss2GunCfg : EnemyWeaponCfg
     void attack1(EnemyWeapon gun)
     {
         gun.anim.SetTrigger(attack1Id);
-        Observable.Timer(TimeSpan.FromSeconds(attack1delay)).Subscribe(_ =>
+        Observable.Timer(TimeSpan.FromSeconds(attack1delay)).TakeWhile(_ => gun.controller.hp.Value > 0).TakeUntilDisable(gun).Subscribe(_ =>
         {
             Attack1fire(gun);
         });
@@ -64,7 +64,7 @@ public class Boss2GunCfg : EnemyWeaponCfg
     {
         gun.weapon = gun.transform.Find("BossBody/attack1firept");
         Observable.Interval(TimeSpan.FromSeconds(0.1f)).Take(attack1bulletNum)
-          .Subscribe(n =>
+          .TakeWhile(_ => gun.controller.hp.Value > 0).TakeUntilDisable(gun).Subscribe(n =>
           {
               Attack1FireOne(gun, (int)n);
           });
@@ -101,7 +101,7 @@ public class Boss2GunCfg : EnemyWeaponCfg
         // Map is captured now so minions spawn into the boss's map when the delay ends.
         var map = gun.GetComponentInParent<MapManager>();
         gun.anim.SetTrigger(attack2Id);
-        Observable.Timer(TimeSpan.FromSeconds(attack2delay)).Subscribe(_ =>
+        Observable.Timer(TimeSpan.FromSeconds(attack2delay)).TakeWhile(_ => gun.controller.hp.Value > 0).TakeUntilDisable(gun).Subscribe(_ =>
         {
             Attack2Fire(gun, map);
         });
@@ -157,8 +157,8 @@ public class Boss2GunCfg : EnemyWeaponCfg
         if (hitCount > 0)
         {
             var hit = hit2Ds[0];
-            var hitable = hit.rigidbody.GetComponent<IHitable>();
-            hitable.OnHit(Damage());
+            var hitable = hit.transform.GetComponent<IHitable>();
+            hitable?.OnHit(Damage());
         }
     }
     public override float Damage()

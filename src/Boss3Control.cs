@@ -49,9 +49,9 @@ public class Boss3Control : EnemyController, IAfterEnter
         WaitTimeLine(bossStartShow).Subscribe(_ =>
         {
             gameObject.SetActive(true);
-            // Subscription lives as long as this component, so HP keeps flowing to the shared
-            // value until the boss is destroyed.
-            hp.Subscribe(h => { bossHP.prop.Value = h; }).AddTo(this);
+            // Subscription lasts until the next Init or the boss's destroy, so a reused boss
+            // mirrors its HP once.
+            hp.Subscribe(h => { bossHP.prop.Value = h; }).AddTo(disposables).AddTo(this);
             gameStatus.gameState.Value = GameState.InLevel;
         });
     }

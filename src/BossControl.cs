@@ -47,7 +47,7 @@ public class BossControl : EnemyController, IAfterEnter
         WaitTimeLine(bossStartShow).Subscribe(_ =>
         {
             gameObject.SetActive(true);
-            hp.Subscribe(h => { bossHP.prop.Value = h; }).AddTo(this);
+            hp.Subscribe(h => { bossHP.prop.Value = h; }).AddTo(disposables).AddTo(this);
             gameStatus.gameState.Value = GameState.InLevel;
         });
     }

@@ -15,7 +15,7 @@ public class CatchState : MoveState {
 		if (distance > attackRange && distance <= catchRange) {
 			v = 1;
 		} 
-		else {
+		else if (distance > catchRange) {
 			v = 0.2f;
 		}
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UniRx;
 
 [CreateAssetMenu(fileName = "DeadBombCfg", menuName = "Item/DeadBombCfg", order = 0)]
 public class DeadBombCfg : ItemCfg
@@ -31,7 +32,7 @@ public class DeadBombCfg : ItemCfg
             for (var i = 0; i < n; i++)
             {
                 var rb = hit2Ds[i].rigidbody;
-                rb.AddForce(hit2Ds[i].normal * bombForce, ForceMode2D.Impulse);
+                rb.AddForce((rb.position - (Vector2)pos).normalized * bombForce, ForceMode2D.Impulse);
                 // Every body the filter lets through must carry EnemyController and EnemyMove, or
                 // GetComponent returns null here.
                 rb.GetComponent<EnemyController>().OnAttacked(damage, playerItem);
@@ -47,7 +48,7 @@ public class DeadBombCfg : ItemCfg
         if (bombEffectPool == null)
         {
             bombEffectPool = new ObjectPooler<AnimEffect>(bombPrefab);
-            bombEffectPool.PreloadAsync(3, 3);
+            bombEffectPool.PreloadAsync(3, 3).Subscribe();
         }
     }
 

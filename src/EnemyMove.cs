@@ -69,17 +69,20 @@ public class EnemyMove : MonoBehaviour {
 		// A fixed target overrides picking the nearest player in PlayerDistance.
 		if( targetTrans !=  null)
 		{
-			targetPos = targetTrans.ObserveEveryValueChanged(s=>s.position).ToReactiveProperty();
+			targetPos = targetTrans.ObserveEveryValueChanged(s=>s.position).ToReactiveProperty().AddTo(controller.disposables);
 		}
 
 
-		// Every distance sample picks the best-scoring state. DistinctUntilChanged emits only real
-		// changes, and the stream stops once hp reaches zero.
+		// Every distance sample picks the best-scoring state; a sample where none scores keeps the
+		// current one. DistinctUntilChanged emits only real changes, and the stream stops once hp
+		// reaches zero. Both properties end at the next Init.
 		stateStream = PlayerDistanceStream (acontroller)
 			.Select (d => ChooseStateBaseOnUtility (d))
+			.Where (s => s != null)
 			.DistinctUntilChanged ()
 			.TakeWhile(_=>controller.hp.Value > 0)
-			.ToReactiveProperty ();
+			.ToReactiveProperty ()
+			.AddTo (controller.disposables);
 
 		// Switch keeps only the current state's signal. Each tick reads the velocity from the
 		// state that is current at that moment.
@@ -88,7 +91,8 @@ public class EnemyMove : MonoBehaviour {
 			.Switch ()
 			.Where(_=>cfg.gameStatus.gameState.Value == GameState.InLevel )
 			.Select (_ => stateStream.Value.SpeedMap (this))
-			.ToReactiveProperty ();
+			.ToReactiveProperty ()
+			.AddTo (controller.disposables);
 
 		speedVectorStream
 			.Subscribe(v =>{
@@ -223,16 +227,16 @@ public class EnemyMove : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Removes the part of v that lies along the wall normal. For v=(0.6,0.8) and normal (0,-1),
-	/// cos=-0.8 and the result is (0.6,0). When cos is within 0.2 of 1, v is turned 90° with a
-	/// cross product instead.
+	/// Removes the part of v that heads into the wall. For v=(0.8,0.6) and normal (0,-1),
+	/// cos=-0.6 and the result is (0.8,0). When cos is within 0.2 of -1 (head-on), v is turned 90°
+	/// with a cross product instead; moving away from the wall (cos above 0) is left as it is.
 	/// </summary>
 	private Vector2 AddReflect (Vector2 v) {
 		var cos = Vector2.Dot (v, reflectVectorStream.Value);
-		if (Mathf.Abs (1 - cos) < 0.2f) {
+		if (Mathf.Abs (1 + cos) < 0.2f) {
 			return ((Vector2)Vector3.Cross (v, Vector3.forward));
 		}
-		return v - (cos) * reflectVectorStream.Value;
+		return v - Mathf.Min (cos, 0) * reflectVectorStream.Value;
 	}
 
 	/// <summary>

@@ -21,7 +21,7 @@ public class IdleState : MoveState {
 
 		if (distance > range && distance <= sleepRange) {
 			v = 1;
-		} else {
+		} else if (distance > sleepRange) {
 			v = 0.1f;
 		}
 

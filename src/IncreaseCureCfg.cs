@@ -21,7 +21,7 @@ public class IncreaseCureCfg : ItemCfg
         if (effectPool == null)
         {
             effectPool = new ObjectPooler<ItemTextEffect>(effectPrefab);
-            effectPool.PreloadAsync(3, 1);
+            effectPool.PreloadAsync(3, 1).Subscribe();
         }
     }
     public override float EffectRatio(int itemCount)

@@ -13,20 +13,20 @@ public class IncreaseMaxHpCfg : ItemCfg
     }
     public override float EffectRatio(int itemCount)
     {
-        // Clamped to maxRatio, so max HP rises by at most that absolute amount.
+        // Clamped to maxRatio, so max HP rises by at most that share of the base hp.
         return Mathf.Clamp(effectRatio + nextRatio * (itemCount - 1), 0, maxRatio);
     }
 
     public override void OnAdd(PlayerItem player, int count)
     {
         var ctrl = player.GetComponent<PlayerControl>();
-        // The bonus is added to the configured base hp and not to the current max, so repeated
+        // The bonus is a share of the configured base hp and not of the current max, so repeated
         // OnAdd calls do not stack.
-        ctrl.playerMaxHP.Value = ctrl.playerConfigValue.Value.hp + EffectRatio(count);
+        ctrl.playerMaxHP.Value = ctrl.playerConfigValue.Value.hp * (1 + EffectRatio(count));
     }
 
     public override string EffectStr(PlayerConfig config, int count)
     {
-        return EffectRatio(count).ToString();
+        return Mathf.RoundToInt(config.hp * EffectRatio(count)).ToString();
     }
 }

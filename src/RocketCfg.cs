@@ -55,12 +55,12 @@ public class RocketCfg : ItemCfg
         if (RocketEffectPool == null)
         {
             RocketEffectPool = new ObjectPooler<RocketEffect>(rocketPrefab);
-            RocketEffectPool.PreloadAsync(3, 3);
+            RocketEffectPool.PreloadAsync(3, 3).Subscribe();
         }
         if (bombEffectPool == null)
         {
             bombEffectPool = new ObjectPooler<AnimEffect>(bombPrefab);
-            bombEffectPool.PreloadAsync(3, 3);
+            bombEffectPool.PreloadAsync(3, 3).Subscribe();
         }
     }
 

@@ -16,7 +16,7 @@ public class StickCfg : ItemCfg
         if (effectPool == null)
         {
             effectPool = new ObjectPooler<AnimEffect>(effectPrefab);
-            effectPool.PreloadAsync(3, 3);
+            effectPool.PreloadAsync(3, 3).Subscribe();
         }
     }
     public override float EffectRatio(int itemCount)

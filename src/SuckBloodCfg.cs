@@ -17,7 +17,7 @@ public class SuckBloodCfg : ItemCfg
         if (effectPool == null)
         {
             effectPool = new ObjectPooler<ItemTextEffect>(effectPrefab);
-            effectPool.PreloadAsync(3, 1);
+            effectPool.PreloadAsync(3, 1).Subscribe();
         }
     }
 

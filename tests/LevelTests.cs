@@ -129,6 +129,27 @@ public class LevelTests : SceneTest
     }
 
     [Fact]
+    public void Boss1SlamStopsAtAStaticBodyAndStillFiresItsRing()
+    {
+        NewGame(clear: false);
+        Cmd("enter 2");
+        EngineLoop.RunFrames(103);
+        var boss = Current.GetComponentInChildren<BossControl>();
+        ((Boss1GunCfg)boss.cfg.weaponCfg).attack1weight = 0;
+        var wall = new GameObject("Wall") { layer = P.gameObject.layer }.AddComponent<CircleCollider2D>();
+        // Once the slam starts the player steps far off, leaving the static body alone under it.
+        P.transform.position = boss.transform.position + Vector3.left * 3;
+        for (int i = 0; i < 300 && boss.GetComponent<PlayableDirector>().played.Count == 0; i++) EngineLoop.RunFrames(1);
+        P.transform.position += Vector3.up * 100;
+        for (int i = 0; i < 300 && Live<EnemyBullet>().Length == 0; i++)
+        {
+            wall.transform.position = boss.transform.position;
+            EngineLoop.RunFrames(1);
+        }
+        Assert.Equal(12, Live<EnemyBullet>().Length);
+    }
+
+    [Fact]
     public void Boss2SwingHurtsThePlayerWithinItsRange()
     {
         NewGame(clear: false);

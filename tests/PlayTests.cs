@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -201,7 +202,7 @@ public class PlayTests : SceneTest
     }
 
     [Fact]
-    public void MoveStatesScoreByDistanceAndTheBestWins()
+    public void MoveStatesScoreByDistanceTheBestWinsAndWallsTurnTheMove()
     {
         var idle = ScriptableObject.CreateInstance<IdleState>();
         var chase = ScriptableObject.CreateInstance<CatchState>();
@@ -211,8 +212,8 @@ public class PlayTests : SceneTest
         attack.range = 2;
         var sleep = ScriptableObject.CreateInstance<SleepState>();
         sleep.range = 18;
-        Assert.Equal(new[] { 0.1f, 0.1f, 1f, 0.1f }, new[] { 1f, 5f, 10f, 20f }.Select(idle.ComputeDistanceUtility));
-        Assert.Equal(new[] { 0.2f, 1f, 0.2f }, new[] { 1f, 5f, 10f }.Select(chase.ComputeDistanceUtility));
+        Assert.Equal(new[] { 0.4f, 0.4f, 1f, 0.1f }, new[] { 1f, 5f, 10f, 20f }.Select(idle.ComputeDistanceUtility));
+        Assert.Equal(new[] { 0.3f, 1f, 0.2f }, new[] { 1f, 5f, 10f }.Select(chase.ComputeDistanceUtility));
         Assert.Equal(new[] { 1f, 0f }, new[] { 2f, 3f }.Select(attack.ComputeDistanceUtility));
         Assert.Equal(new[] { 0.1f, 1f }, new[] { 18f, 19f }.Select(sleep.ComputeDistanceUtility));
         var move = new GameObject("m").AddComponent<EnemyMove>();
@@ -224,6 +225,19 @@ public class PlayTests : SceneTest
         Assert.Same(chase, Choose(20)); // 0.2 beats 0.1 beyond idle's sleep range
         move.states = new MoveState[] { attack };
         Assert.Null(Choose(5));
+        // At a wall above, a move into it slides along it, head-on turns aside, and away is kept.
+        ((ReactiveProperty<Vector2>)typeof(EnemyMove).GetField("reflectVectorStream", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(move)).Value = new Vector2(0, -1);
+        var reflect = typeof(EnemyMove).GetMethod("AddReflect", BindingFlags.NonPublic | BindingFlags.Instance);
+        Assert.Equal(new[] { new Vector2(0.8f, 0), Vector2.right, new Vector2(0, -1) },
+            new[] { new Vector2(0.8f, 0.6f), new Vector2(0, 1), new Vector2(0, -1) }.Select(v => (Vector2)reflect.Invoke(move, new object[] { v })));
+        // A far sample where no state scores keeps the enemy's stream going.
+        NewGame();
+        var e = Enemy(10, 0);
+        e.GetComponent<EnemyMove>().states = new[] { e.GetComponent<EnemyMove>().states[2] };
+        EngineLoop.RunFrames(10);
+        P.transform.position = e.transform.position + Vector3.left;
+        EngineLoop.RunFrames(10);
+        Assert.IsType<AttackState>(State(e));
     }
 
     [Fact]
@@ -247,6 +261,13 @@ public class PlayTests : SceneTest
         P.gameStatus.gameState.Value = GameState.InLevelPause;
         EngineLoop.RunFrames(100);
         Assert.Equal(2, gun.fired);
+        // Killed within its gun's delay, an enemy fires nothing.
+        P.gameStatus.gameState.Value = GameState.InLevel;
+        var shooter = Enemy(-1.5f, 0);
+        for (int i = 0; i < 50 && !(State(shooter) is AttackState); i++) EngineLoop.RunFrames(1);
+        shooter.OnHit(100);
+        EngineLoop.RunFrames(25);
+        Assert.Empty(Live<EnemyBullet>());
     }
 
     [Fact]

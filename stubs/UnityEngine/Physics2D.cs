@@ -31,6 +31,7 @@ namespace UnityEngine
         public Vector2 point, normal;
         public float distance;
         public Rigidbody2D rigidbody => collider == null ? null : collider.attachedRigidbody;
+        public Transform transform => rigidbody != null ? rigidbody.transform : collider == null ? null : collider.transform;
     }
 
     public class Collision2D
@@ -223,7 +224,8 @@ namespace UnityEngine
                 if (float.IsPositiveInfinity(t) || t > distance) continue;
                 var at = origin + dir * t;
                 var q = s.Closest(at);
-                hits.Add(new RaycastHit2D { collider = c, point = q, normal = Dir(at - q, at - s.c), distance = t });
+                // As the engine does, a shape already overlapped at the start has the reverse direction as its normal.
+                hits.Add(new RaycastHit2D { collider = c, point = q, normal = t == 0 ? -dir : Dir(at - q, at - s.c), distance = t });
             }
             hits.Sort((x, y) => x.distance.CompareTo(y.distance));
             int n = Math.Min(hits.Count, results.Length);
