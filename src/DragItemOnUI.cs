@@ -16,13 +16,9 @@ public class DragItemOnUI : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
     public void OnBeginDrag(PointerEventData eventData)
     {
-        // The source slot is recorded only when the item sits inside a DropSlot. Otherwise the
-        // previous value stays.
+        // The source slot is recorded, or null when the item sits inside no DropSlot.
         DropSlot slot = GetComponentInParent<DropSlot>();
-        if (slot != null)
-        {
-            dropSlotValue.prop.Value = slot;
-        }
+        dropSlotValue.prop.Value = slot;
 
         // DropSlot.OnDrop reads this shared value to find which item landed.
         dragItemOnUIValue.prop.Value = itemOnUI;
@@ -41,6 +37,10 @@ public class DragItemOnUI : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
     public void OnEndDrag(PointerEventData eventData)
     {
-
+        // Dropped outside any slot, the item goes back to the slot it came from.
+        if (GetComponentInParent<DropSlot>() == null && dropSlotValue.prop.Value != null)
+        {
+            dropSlotValue.prop.Value.SetItem(itemOnUI);
+        }
     }
 }

@@ -21,10 +21,17 @@ public class DropSlot : MonoBehaviour, IDropHandler
     public void OnDrop(PointerEventData eventData)
     {
         // When the slot is occupied, its current item is sent back to the slot the drag came from,
-        // swapping the two. This relies on dragFromSlot having been set when the drag began.
+        // swapping the two (with no such slot the drop is refused); when it is empty, the slot the
+        // drag came from is left empty.
+        DropSlot from = dragFromSlot.prop.Value;
         if (itemOnUI != null)
         {
-            dragFromSlot.prop.Value.SetItem(itemOnUI);
+            if (from == null) return;
+            from.SetItem(itemOnUI);
+        }
+        else if (from != null)
+        {
+            from.itemOnUI = null;
         }
         SetItem(dragItemOnUI.prop.Value);
     }

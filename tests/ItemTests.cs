@@ -156,6 +156,11 @@ public class ItemTests : SceneTest
         Cmd("pointer " + Hud + "Slot1 drop 0 0");
         Assert.Same(key, At(Hud + "Slot0/Item").GetComponent<ItemOnUI>().cfg);
         Assert.Same(hp, At(Hud + "Slot1/Item").GetComponent<ItemOnUI>().cfg);
+        // Dropped outside any slot, the item is back in its slot when the drag ends.
+        Cmd("pointer " + Hud + "Slot0/Item begin 0 0");
+        Cmd("pointer " + Hud + "Item drag 40 40");
+        At(Hud + "Item").GetComponent<DragItemOnUI>().OnEndDrag(null);
+        Assert.Same(key, At(Hud + "Slot0/Item").GetComponent<ItemOnUI>().cfg);
         Cmd("click " + Hud + "Slot1/Item");
         Assert.Equal((true, "Max HP", "Max HP +30"), (Active("GameUI/ItemDesc/Note"), Txt("GameUI/ItemDesc/Note/Name"), Txt("GameUI/ItemDesc/Note/Desc")));
         Cmd("frames 10");

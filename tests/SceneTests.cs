@@ -155,7 +155,12 @@ public class SceneTests : SceneTest
         Cmd("click Menu/StartObj/Start");
         Cmd("click Menu/SingleOrMulti/Single");
         EngineLoop.RunFrames(160);
+        // A drop with no slot to send the occupant back to is refused, the occupant kept.
+        var held = At("GameUI/InfoCanvas/ItemScroll/Slot2/Item");
         Cmd("pointer GameUI/InfoCanvas/ItemScroll/Slot2 drop 0 0");
-        Assert.Contains(log, s => s.StartsWith("System.NullReferenceException"));
+        Assert.Same(held, At("GameUI/InfoCanvas/ItemScroll/Slot2/Item"));
+        Assert.DoesNotContain(log, s => s.StartsWith("System.NullReferenceException"));
+        Cmd("frames x");
+        Assert.Contains(log, s => s.StartsWith("System.FormatException"));
     }
 }
