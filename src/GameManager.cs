@@ -64,7 +64,7 @@ public class GameManager : MonoBehaviour {
         mainCam = Camera.main;
         gameUI = FindObjectOfType<GameUI>();
         // Waits one frame after a Restart message so other handlers see it first.
-        MessageBroker.Default.Receive<GameState>().Where(s => s == GameState.Restart).DelayFrame(1).Subscribe(s => this.OnRestart());
+        MessageBroker.Default.Receive<GameState>().Where(s => s == GameState.Restart).DelayFrame(1).Subscribe(s => this.OnRestart()).AddTo(this);
     }
 
     void Start() {

@@ -79,8 +79,14 @@ public class ScreenTests : SceneTest
         Cmd("click " + pause + "Buttons/Home");
         Cmd("frames 11");
         Time.timeScale = 0.5f;
-        Cmd("click " + pause + "BackQuery/Yes");
-        Cmd("frames 2");
+        var heard = new List<GameState>();
+        using (GameManager.Instance.gameStatus.gameState.Subscribe(heard.Add))
+        {
+            Cmd("click " + pause + "BackQuery/Yes");
+            Cmd("frames 2");
+        }
+        // One switch to the menu: the GameManager of Play's earlier scene no longer hears the restart.
+        Assert.Equal(new[] { GameState.InLevelPause, GameState.Restart, GameState.InLevel, GameState.Pause }, heard);
         Assert.Equal(1, Time.timeScale);
         Assert.True(Active("Menu"));
         Assert.False(Active("GameUI"));
