@@ -182,16 +182,18 @@ public class MenuUI : MonoBehaviour
 
         // The wait uses the asset's duration in real time, so it does not track pausing or speed
         // changes on the director.
+        IDisposable skip = null;
         IDisposable cancel = WaitTimeLine(director.playableAsset)
             .Subscribe(_ =>
             {
+                skip.Dispose();
                 AfterStory();
             })
             .AddTo(this);
 
-        // Each call adds another skip subscription. Only the timer from the same call is disposed,
-        // so a later skip can also trigger AfterStory.
-        skipBtn.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(2))
+        // Whichever comes first ends the other, and skip is taken once, so each call starts the
+        // game once.
+        skip = skipBtn.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(2)).First()
             .Subscribe(_ => 
                 { 
                     cancel.Dispose();
