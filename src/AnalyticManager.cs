@@ -39,6 +39,10 @@ public class AnalyticManager : MonoBehaviour {
         RemoteSettings.Updated += new RemoteSettings.UpdatedEventHandler(HandleRemoteUpdate);
     }
 
+    void OnDestroy() {
+        RemoteSettings.Updated -= new RemoteSettings.UpdatedEventHandler(HandleRemoteUpdate);
+    }
+
     void HandleRemoteUpdate() {
         // Falls back to the inspector defaults when a key is missing from the remote set.
         adsEnable = RemoteSettings.GetBool("AdsEnable", defaultAdsEnable);

@@ -128,7 +128,7 @@ public class DataStore : ScriptableObject {
 
     private static void LoadFromJSON(string path) {
         Debug.Log("LoadFromJSON " + path);
-        if (!_instance) {
+        if (_instance) {
             DestroyImmediate(_instance);
         }
         _instance = CreateInstance<DataStore>();

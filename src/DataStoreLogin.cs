@@ -78,7 +78,7 @@ public class DataStoreLogin : ScriptableObject {
 
     private static void LoadFromJSON(string path) {
         Debug.Log("LoadFromJSON " + path);
-        if (!_instance) {
+        if (_instance) {
             DestroyImmediate(_instance);
         }
         _instance = CreateInstance<DataStoreLogin>();

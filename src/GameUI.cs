@@ -408,11 +408,14 @@ public partial class GameUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs on both suspend and resume. OnPause skips the work when the game is already paused.
+    /// Pauses a running level on suspend; resuming leaves the pause screen for the player to close.
     /// </summary>
     void OnApplicationPause(bool pauseStatus)
     {
-        OnPause();
+        if (pauseStatus && gameStatus.gameState.Value == GameState.InLevel)
+        {
+            OnPause();
+        }
     }
     #endregion
     #region drag frogger

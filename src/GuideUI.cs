@@ -53,7 +53,7 @@ public class GuideUI : MonoBehaviour
         }
 
         // The next button reappears after one second, so a step cannot be skipped at once.
-        Observable.Timer(TimeSpan.FromSeconds(1)).Subscribe(_ => { nextButton.gameObject.SetActive(true); });
+        Observable.Timer(TimeSpan.FromSeconds(1)).Subscribe(_ => { nextButton.gameObject.SetActive(true); }).AddTo(this);
     }
 
     void OnClickNext()

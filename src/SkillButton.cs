@@ -9,7 +9,7 @@ public class SkillButton : MonoBehaviour
 
     void Start()
     {
-        gameStatus.stayStream.Subscribe(_ => { InLevelUpdate(); });
+        gameStatus.stayStream.Subscribe(_ => { InLevelUpdate(); }).AddTo(this);
     }
 
     private void InLevelUpdate()
