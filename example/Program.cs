@@ -130,6 +130,7 @@ public static class ExampleProgram
         if (kind == "begin") foreach (var h in g.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(e);
         if (kind == "drag") foreach (var h in g.GetComponents<IDragHandler>()) h.OnDrag(e);
         if (kind == "drop") foreach (var h in g.GetComponents<IDropHandler>()) h.OnDrop(e);
+        if (kind == "end") foreach (var h in g.GetComponents<IEndDragHandler>()) h.OnEndDrag(e);
         if (kind == "up") foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(e);
     }
 

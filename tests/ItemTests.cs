@@ -159,7 +159,7 @@ public class ItemTests : SceneTest
         // Dropped outside any slot, the item is back in its slot when the drag ends.
         Cmd("pointer " + Hud + "Slot0/Item begin 0 0");
         Cmd("pointer " + Hud + "Item drag 40 40");
-        At(Hud + "Item").GetComponent<DragItemOnUI>().OnEndDrag(null);
+        Cmd("pointer " + Hud + "Item end 40 40");
         Assert.Same(key, At(Hud + "Slot0/Item").GetComponent<ItemOnUI>().cfg);
         Cmd("click " + Hud + "Slot1/Item");
         Assert.Equal((true, "Max HP", "Max HP +30"), (Active("GameUI/ItemDesc/Note"), Txt("GameUI/ItemDesc/Note/Name"), Txt("GameUI/ItemDesc/Note/Desc")));
