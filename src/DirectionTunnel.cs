@@ -6,7 +6,7 @@ public class DirectionTunnel : MapSettings
     public override int[,] GenerateMap(int width, int height, float seed)
     {
         int[,] map = MapFunctions.GenerateArray(width, height, false);
-        map = DirectionTunnelGen(map, minPathWidth, maxPathWidth, maxPathChange, roughness, windyness);
+        map = DirectionTunnelGen(map, minPathWidth, maxPathWidth, maxPathChange, roughness, windyness, seed);
         return map;
     }
 
@@ -14,7 +14,7 @@ public class DirectionTunnel : MapSettings
     /// Carves a vertical path one row per y, starting from row 0 and the middle column.
     /// </summary>
     int[,] DirectionTunnelGen(int[,] map, int minPathWidth, int maxPathWidth, int maxPathChange, int roughness,
-        int windyness)
+        int windyness, float seed)
     {
         int pathWidth = 1;
 
@@ -22,7 +22,7 @@ public class DirectionTunnel : MapSettings
         int posX = map.GetUpperBound(0) / 2; //set a starting point(top middle)
 
         //making sure the starting point is in the middle and not going off the range when undefined,so it does not have to be a even number
-        System.Random psuedoRandom = new System.Random(Time.time.GetHashCode());
+        System.Random psuedoRandom = new System.Random(seed.GetHashCode());
         //create the starting posion of the path with size pathwidth
         for (int x = -pathWidth; x <= pathWidth; x++)
         {
@@ -48,9 +48,9 @@ public class DirectionTunnel : MapSettings
                 if (psuedoRandom.Next(0, 100) > roughness)
                 {
                     //if it satisfy the rough and windyness, change the width
-                    int rowChange = Random.Range(-maxPathWidth, maxPathWidth);
+                    int rowChange = psuedoRandom.Next(-maxPathWidth, maxPathWidth);
                     // Reached when Next(0, 100) exceeds roughness, so roughness 70 gives 29
-                    // chances in 100. Integer Random.Range excludes its upper bound, so the step
+                    // chances in 100. Next excludes its upper bound, so the step
                     // runs from -maxPathWidth to maxPathWidth - 1.
                     pathWidth += rowChange;
                     if (pathWidth < minPathWidth)
@@ -69,7 +69,7 @@ public class DirectionTunnel : MapSettings
                 {
                     // Reached when Next(0, 100) exceeds windyness, so a higher windyness means
                     // fewer shifts.
-                    int pathChange = Random.Range(-maxPathChange, maxPathChange);
+                    int pathChange = psuedoRandom.Next(-maxPathChange, maxPathChange);
                     //change and check range
                     posX = posX + pathChange;
                     // Keeping posX at least maxPathWidth from both ends keeps posX ± pathWidth

@@ -145,9 +145,9 @@ public class MapTests : SceneTest
                 if (x == 0 || y == 0 || x == w - 2 || y == h - 2) Assert.Equal(1, g[x, y]);
             }
             var rows = Maps.TileRows(map).TrimEnd('\n').Split('\n');
-            Assert.Equal(h - 1, rows.Length);
-            Assert.All(rows, r => Assert.Equal(w - 1, r.Length));
-            Assert.Equal(new string('#', w - 1), rows[0]);
+            Assert.Equal(h, rows.Length);
+            Assert.All(rows, r => Assert.Equal(w, r.Length));
+            Assert.Equal(new string('#', w), rows[0]);
         }
     }
 
@@ -170,6 +170,15 @@ public class MapTests : SceneTest
             else if (y % 3 != 0) Assert.Equal(runs[y - y % 3], runs[y]);
         }
         Assert.Contains(runs, r => r != runs[1]);
+    }
+
+    [Fact]
+    public void TunnelOfOneSeedIsOneMap()
+    {
+        var cfg = Maps.Tunnel().cfg;
+        var a = cfg.GenerateMap(30, 40, 3).Cast<int>().ToList();
+        Assert.Equal(a, cfg.GenerateMap(30, 40, 3).Cast<int>());
+        Assert.NotEqual(a, cfg.GenerateMap(30, 40, 4).Cast<int>());
     }
 
     [Fact]
@@ -290,6 +299,17 @@ public class MapTests : SceneTest
         // Wall codes by side: 8 floor at y-1, 9 at x-1, 10 at y+1, 11 at x+1.
         foreach (var (x, y) in Cells(1, 1, d.map_size_x - 1, d.map_size_y - 1).Where(c => d.map[c.Item1, c.Item2].type >= 8))
             Assert.Contains(new[] { d.map[x, y - 1], d.map[x - 1, y], d.map[x, y + 1], d.map[x + 1, y] }[d.map[x, y].type - 8].type, Dungeon.roomsandfloors);
+    }
+
+    [Fact]
+    public void DungeonGenerateBranchesFromTheFirstRoomOnceEveryRoomIsADeadEnd()
+    {
+        // With seed 140 every placed room turns a dead end; the walk back stops at the first room.
+        Random.InitState(140);
+        var d = new Dungeon { min_size = 4, max_size = 12, maximumRoomCount = 10, roomMargin = 2 };
+        d.Generate();
+        Assert.Equal(10, d.rooms.Count);
+        Assert.True(d.rooms[0].dead_end);
     }
 
     [Fact]

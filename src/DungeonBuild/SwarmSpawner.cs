@@ -251,8 +251,9 @@ namespace DungeonBuild
 
                     //Just got to find something to branch from. Regarding to the above.
                     int d = 1;
-                    // Walks back from the newest room until it finds one that is not a dead end.
-                    while (spawn_at.dead_end)
+                    // Walks back from the newest room until it finds one that is not a dead end, or
+                    // to the first room when every room is one.
+                    while (spawn_at.dead_end && d < rooms.Count)
                     {
                         d++;
                         spawn_at = rooms[rooms.Count - d];
@@ -343,6 +344,7 @@ namespace DungeonBuild
                 {
                     room.room_id = n;
                     rooms.Add(room);
+                    collision = 0;
                     prev2 = prev;
                     prev = "set";
                 }
@@ -661,8 +663,12 @@ namespace DungeonBuild
                 goalRoom.y = goalRoom.y + goalRoom.h / 2;
             }
             startRoom = rooms[0];
-            startRoom.x = startRoom.x + startRoom.w / 2;
-            startRoom.y = startRoom.y + startRoom.h / 2;
+            // With one room, startRoom is goalRoom and already moved to its centre.
+            if (startRoom != goalRoom)
+            {
+                startRoom.x = startRoom.x + startRoom.w / 2;
+                startRoom.y = startRoom.y + startRoom.h / 2;
+            }
 
         }
 
@@ -734,15 +740,14 @@ public class DungeonBrush : IMapBrush
     //Initial dungeon original surface type by number
     public override void PaintMap(int[,] map)
     {
-        // GetUpperBound returns the last index, and the loops use <, so the last column is not
-        // painted. The y loop starts at maxY - 1, so the last row is not painted either.
+        // GetUpperBound returns the last index, so the loops run up to and including it.
         int maxX = map.GetUpperBound(0);
         int maxY = map.GetUpperBound(1);
         // Painting top to bottom lets each wall clear the face of the wall above. In a vertical
         // run, only the lowest cell keeps its wall tile and the rest show only the top tile.
-        for (int y = maxY - 1; y >= 0; --y)
+        for (int y = maxY; y >= 0; --y)
         {
-            for (int x = 0; x < maxX; ++x)
+            for (int x = 0; x <= maxX; ++x)
             {
                 if (map[x, y] == 0)
                 {
@@ -832,8 +837,9 @@ public class DungeonBrush : IMapBrush
         Vector3Int p = pos;
         p.z = 0;
         // z is reset to 0 to look up the floor painted from z 0 entries. A floor entry must appear
-        // earlier in the list than the wall above it, or the wall is not treated as bottom.
-        return floor.GetTile(p + Vector3Int.down) == null;
+        // earlier in the list than the wall above it, or the wall is not treated as bottom. Without
+        // the optional floor layer there is no floor below, so every wall is bottom.
+        return floor == null || floor.GetTile(p + Vector3Int.down) == null;
     }
     #region initial dungeon original bg and outline
     private bool IsWall(int x, int y, int maxX, int maxY, int[,] map)
@@ -855,7 +861,8 @@ public class DungeonBrush : IMapBrush
         {
             walls.ClearAllTiles();
             foreground.ClearAllTiles();
-            floor.ClearAllTiles();
+            if (floor != null)
+                floor.ClearAllTiles();
         }
     #endregion
     #endregion
