@@ -302,8 +302,13 @@ public class MapTests : SceneTest
     }
 
     [Fact]
-    public void DungeonGenerateBranchesFromTheFirstRoomOnceEveryRoomIsADeadEnd()
+    public void DungeonGenerateKeepsItsRoomsOnTheMapAndBranchesFromTheFirstRoomOnceEveryRoomIsADeadEnd()
     {
+        // With the lobby's sizes and a margin under 2, seed 2869 walks its rooms a gap of 4 apart in one line.
+        Random.InitState(2869);
+        var lobby = new Dungeon { min_size = 4, max_size = 8, maximumRoomCount = 5, roomMargin = 1 };
+        lobby.Generate();
+        Assert.Equal(5, lobby.rooms.Count);
         // With seed 140 every placed room turns a dead end; the walk back stops at the first room.
         Random.InitState(140);
         var d = new Dungeon { min_size = 4, max_size = 12, maximumRoomCount = 10, roomMargin = 2 };

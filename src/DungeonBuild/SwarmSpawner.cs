@@ -192,10 +192,10 @@ namespace DungeonBuild
 
             if (roomMargin < 2)
             {
-                // Example: 10 rooms of max size 8 give a 160 by 160 map. With roomMargin 3 the
-                // other branch gives 2 * (10 * (8 + 6)) = 280. Memory grows with the square of
-                // this.
-                map_size = maximumRoomCount * max_size * 2;
+                // Example: 10 rooms of max size 8 give a 240 by 240 map, room for the gap of up to
+                // 4 between rooms. With roomMargin 3 the other branch gives 2 * (10 * (8 + 6)) = 280.
+                // Memory grows with the square of this.
+                map_size = maximumRoomCount * (max_size + 4) * 2;
             }
             else
             {
