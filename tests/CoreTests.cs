@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the build issue writes and the first-commit rules they rest on.
+/// The core rules the jobs rest on: saving, levels, maps, pools, game state, player levels and strings.
 /// </summary>
 public class CoreTests : SceneTest
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The item jobs (issue 6), each driven through the example's scene and commands, then the rules they rest on.
+/// The item jobs, each driven through the example's scene and commands, then the rules they rest on.
 /// </summary>
 public class ItemTests : SceneTest
 {

@@ -7,7 +7,7 @@ using UnityEngine.Playables;
 using Xunit;
 
 /// <summary>
-/// The level jobs (issue 7), each driven through the example's scene and commands, then the rules they rest on.
+/// The level jobs, each driven through the example's scene and commands, then the rules they rest on.
 /// </summary>
 public class LevelTests : SceneTest
 {

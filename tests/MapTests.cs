@@ -9,7 +9,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
-// Issue 4: each kind of map made from the example's prefabs (example/Maps.cs), then the rules they rest on.
+// Each kind of map made from the example's prefabs (example/Maps.cs), then the rules they rest on.
 public class MapTests : SceneTest
 {
     readonly List<string> errors = new List<string>();

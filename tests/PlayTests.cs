@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The playing jobs (issue 5), each driven through the example's scene and commands, then the rules they rest on.
+/// The playing jobs, each driven through the example's scene and commands, then the rules they rest on.
 /// </summary>
 public class PlayTests : SceneTest
 {

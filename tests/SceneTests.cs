@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The jobs of the start (issue 3), each driven through the example's scene and commands.
+/// The jobs of the start, each driven through the example's scene and commands.
 /// </summary>
 public class SceneTests : SceneTest
 {

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The screens (issue 8), each driven through the example's scene and commands.
+/// The screens, each driven through the example's scene and commands.
 /// </summary>
 public class ScreenTests : SceneTest
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace UniRx
 {
-    public static class AysnOperationObservableExtensions
+    public static class AsyncOperationObservableExtensions
     {
         /// <summary>
         /// Converts UnityEngine.AsyncOperation to Observable. IObserver.OnNext is called with the progress every frame until AsyncOperation.isDone.
