@@ -15,7 +15,7 @@ public class AbillityPanel : MonoBehaviour
     /// </summary>
     public void Show()
     {
-        var coutDic = localPlayer.prop.Value.playerItem.itemCountDic;
+        var countDic = localPlayer.prop.Value.playerItem.itemCountDic;
 
         // The pool only grows to match the config count and never shrinks. Extra rows keep
         // whatever they showed last.
@@ -24,9 +24,10 @@ public class AbillityPanel : MonoBehaviour
             int addNum = itemDic.cfgs.Length - items.Count;
             for (int i = 0; i < addNum; i++)
             {
-                var a = Instantiate<AbillityItem>(prefab);
-                a.transform.SetParent(grid, false);
-                items.Add(a);
+                var item = Instantiate<AbillityItem>(prefab);
+                item.transform.SetParent(grid, false);
+                items.Add(item);
+
             }
         }
 
@@ -38,9 +39,9 @@ public class AbillityPanel : MonoBehaviour
             {
                 int num = 0;
                 // Configs the player has never picked up count as 0.
-                if(coutDic.ContainsKey(c.id))
+                if(countDic.ContainsKey(c.id))
                 {
-                    num = coutDic[c.id].num.Value; 
+                    num = countDic[c.id].num.Value; 
                 }
                 items[index].Init(localPlayer.prop.Value.playerConfigValue.Value, c, num);
                 index++;

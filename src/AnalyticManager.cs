@@ -36,11 +36,12 @@ public class AnalyticManager : MonoBehaviour {
         // unset.
         adsEnable = defaultAdsEnable;
         updateUrl = defaultUpdateUrl;
-        RemoteSettings.Updated += new RemoteSettings.UpdatedEventHandler(HandleRemoteUpdate);
+        RemoteSettings.Updated += HandleRemoteUpdate;
     }
 
     void OnDestroy() {
-        RemoteSettings.Updated -= new RemoteSettings.UpdatedEventHandler(HandleRemoteUpdate);
+        RemoteSettings.Updated -= HandleRemoteUpdate;
+
     }
 
     void HandleRemoteUpdate() {
@@ -55,12 +56,10 @@ public class AnalyticManager : MonoBehaviour {
     /// </summary>
     string SetPara() {
         para["Lv"] = localPlayer.prop.Value.cfgCtrl.playerLevel.Value;
-        var tmp = MainPlayer.Instance.player.weaponManager.weaponList;
-        foreach (var item in tmp) {
-            para["Wp_" + item.cfg.id] = item.num.Value;
+        foreach (var weapon in MainPlayer.Instance.player.weaponManager.weaponList) {
+            para["Wp_" + weapon.cfg.id] = weapon.num.Value;
         }
-        var mapName = string.Format(levelFmt, levelModel.chapterNum.Value, levelModel.travelBossCount.Value);
-        return mapName;
+        return string.Format(levelFmt, levelModel.chapterNum.Value, levelModel.travelBossCount.Value);
     }
 
     void SetAdsPara(AdsType type) {

@@ -115,23 +115,22 @@ public class Boss1GunCfg : EnemyWeaponCfg
         // Slam lands 0.6 s after the shake, i.e. about 1.2 s into the dash sequence.
         yield return new WaitForSeconds(0.6f);
         LandAttack(gun);
-        List<EnemyBullet> items = new List<EnemyBullet>();
+        List<EnemyBullet> bullets = new List<EnemyBullet>();
         for (int i = 0; i < attack2bulletNum; i++)
         {
-            var bullet = bulletPooler.Rent();
-            items.Add(bullet);
+            bullets.Add(bulletPooler.Rent());
         }
-        MakeItemsOnCircle(items, 1f, gun.weapon.transform, attack2bulletNum);
-        foreach (var item in items)
+        MakeItemsOnCircle(bullets, 1f, gun.weapon.transform, attack2bulletNum);
+        foreach (var bullet in bullets)
         {
-            FlyOneBullet(item);
+            FlyOneBullet(bullet);
         }
     }
     void LandAttack(EnemyWeapon gun)
     {
         // Zero-direction cast acts as an overlap test; the one-slot buffer means only the first
         // hit counts.
-        int hitCount = Physics2D.CircleCast((Vector2)gun.transform.position, landAttackRadius, Vector2.zero, filter2D, hit2Ds);
+        int hitCount = Physics2D.CircleCast(gun.transform.position, landAttackRadius, Vector2.zero, filter2D, hit2Ds);
         if (hitCount > 0)
         {
             var hit = hit2Ds[0];
@@ -162,11 +161,12 @@ public class Boss1GunCfg : EnemyWeaponCfg
         }
     }
 
-    void MakeItemsOnCircle(List<EnemyBullet> gameObjcects, float radius, Transform center, int count)
+    void MakeItemsOnCircle(List<EnemyBullet> bullets, float radius, Transform center, int count)
     {
-        for (int i = 0; i < gameObjcects.Count; i++)
+        for (int i = 0; i < bullets.Count; i++)
         {
-            PutOneItem(gameObjcects[i].gameObject, radius, center, count, i);
+            PutOneItem(bullets[i].gameObject, radius, center, count, i);
+
         }
     }
 

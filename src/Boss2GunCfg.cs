@@ -93,7 +93,7 @@ public class Boss2GunCfg : EnemyWeaponCfg
     float GetAngle(int i, float angleBetweenBullet, int numPerFire)
     {
         // Centers the fan on the fire point: 36° spacing and 8 shots run from -126° to +126°.
-        return angleBetweenBullet * i - (angleBetweenBullet * (float)(numPerFire - 1)) / 2.0f;
+        return angleBetweenBullet * i - angleBetweenBullet * (numPerFire - 1) / 2.0f;
     }
     void attack2(EnemyWeapon gun)
     {
@@ -153,7 +153,8 @@ public class Boss2GunCfg : EnemyWeaponCfg
         }
         // Swing sweeps a hitRadius circle hitRange units toward the target; only the first hit is
         // used.
-        int hitCount = Physics2D.CircleCast((Vector2)weapon.transform.position, hitRadius, dir, filter2D, hit2Ds, hitRange);
+        int hitCount = Physics2D.CircleCast(weapon.transform.position,
+ hitRadius, dir, filter2D, hit2Ds, hitRange);
         if (hitCount > 0)
         {
             var hit = hit2Ds[0];

@@ -24,7 +24,7 @@ public class BossHpUI : MonoBehaviour
         bossHP.prop.Select(n => n > 0)
         .Subscribe(b =>
         {
-            hpCanvas.gameObject.SetActive(b);
+            hpCanvas.SetActive(b);
         }).AddTo(this);
 
         // HP is clamped to 0..max, so overkill damage never shows a negative number.
@@ -43,8 +43,9 @@ public class BossHpUI : MonoBehaviour
             }).AddTo(this);
     }
 
-    void OnHPChange(float x)
+    void OnHPChange(float fillAmount)
     {
-        hpBar.DOFillAmount(x, 0.1f);
+        hpBar.DOFillAmount(fillAmount, 0.1f);
+
     }
 }

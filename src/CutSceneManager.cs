@@ -27,21 +27,20 @@ public class CutSceneManager : MonoBehaviour {
         }
         else {
             // Without an ad the scene just waits durationTime seconds before ending.
-            IObservable<long> ob = Observable.Timer(TimeSpan.FromSeconds(durationTime));
-            ob.Subscribe(_ => OnEnd());
+            Observable.Timer(TimeSpan.FromSeconds(durationTime)).Subscribe(_ => OnEnd());
         }
     }
 
-    void OnAdsStateChange(AdsState item1, AdsResult item2) {
+    void OnAdsStateChange(AdsState state, AdsResult result) {
         // The end timer only starts once the ad closes, so the scene lasts the ad plus
         // durationTime.
-        if (item1 == AdsState.Closed) {
+        if (state == AdsState.Closed) {
             if (AnalyticManager.Instance != null) {
                 AnalyticManager.Instance.AdFinish(AdsType.end);
             }
-            IObservable<long> ob = Observable.Timer(TimeSpan.FromSeconds(durationTime));
-            ob.Subscribe(_ => OnEnd());
+            Observable.Timer(TimeSpan.FromSeconds(durationTime)).Subscribe(_ => OnEnd());
         }
+
     }
 
     void OnEnd() {

@@ -32,26 +32,26 @@ public class DataStore : ScriptableObject {
         money = player.playerMoney.Value;
         chapterNum = levelModel.chapterNum.Value;
         travelTime = levelModel.travelBossCount.Value;
-        var newL = new List<ItemIdAndNum>();
-        newL.AddRange(player.playerItem.itemCountDic.Select(x => new ItemIdAndNum(x.Value)));
+        var entries = new List<ItemIdAndNum>();
+        entries.AddRange(player.playerItem.itemCountDic.Select(x => new ItemIdAndNum(x.Value)));
         for (var i = 0; i < player.weaponManager.weaponList.Count; i++) {
-            var w = player.weaponManager.weaponList[i];
-            var wP = new ItemIdAndNum();
-            wP.id = w.cfg.id;
-            wP.num = w.num.Value;
-            newL.Add(wP);
+            var weapon = player.weaponManager.weaponList[i];
+            var weaponEntry = new ItemIdAndNum();
+            weaponEntry.id = weapon.cfg.id;
+            weaponEntry.num = weapon.num.Value;
+            entries.Add(weaponEntry);
         }
-        var petP = new ItemIdAndNum();
-        petP.id = player.playerItem.petItemCfg.id;
-        petP.num = player.playerItem.petNum;
-        newL.Add(petP);
-        this.itemIdNumArray = newL.ToArray();
+        var petEntry = new ItemIdAndNum();
+        petEntry.id = player.playerItem.petItemCfg.id;
+        petEntry.num = player.playerItem.petNum;
+        entries.Add(petEntry);
+        this.itemIdNumArray = entries.ToArray();
         Debug.Log("DataStore SaveDatas chapter " + chapterNum + " travel " + travelTime + " level " + level + " exp " + exp + " money " + money);
         SaveToJSON();
     }
-    public void SaveAtFinish(LevelModel levelModel, PlayerControl value) {
+    public void SaveAtFinish(LevelModel levelModel, PlayerControl player) {
         finishRound++;
-        SaveDatas(levelModel, value);
+        SaveDatas(levelModel, player);
     }
 
     /// <summary>
@@ -87,7 +87,7 @@ public class DataStore : ScriptableObject {
     /// about 1.69.
     /// </summary>
     void SetFinishRatio() {
-        _finishRatio = 1f + Mathf.Log((float)(finishRound) / 2f + 1);
+        _finishRatio = 1f + Mathf.Log(finishRound / 2f + 1);
     }
 
     public static DataStore Instance {
@@ -105,7 +105,7 @@ public class DataStore : ScriptableObject {
     /// Must run before Instance is used, so the finish ratio is computed from the loaded round
     /// count.
     /// </summary>
-    public static void LoadFromJSONorDefault(DataStore temple) {
+    public static void LoadFromJSONorDefault(DataStore template) {
         string savedDataPath = Utility.SavedDataPath("DataStore" + version);
 
         if (File.Exists(savedDataPath)) {
@@ -113,7 +113,7 @@ public class DataStore : ScriptableObject {
         }
         else {
             Debug.Log("LoadDefault , file not exist" + savedDataPath);
-            InitializeFromDefault(temple);
+            InitializeFromDefault(template);
         }
         if (_instance != null) {
             _instance.SetFinishRatio();
@@ -142,11 +142,12 @@ public class DataStore : ScriptableObject {
     public void SaveToJSON() {
         string savedDataPath = Utility.SavedDataPath("DataStore" + version);
         Debug.LogFormat("Saving DataStore to {0}", savedDataPath);
-        string contents = JsonUtility.ToJson(this);
-        string content = EncryptorDecryptor.EncryptDecrypt(contents);
+        string json = JsonUtility.ToJson(this);
+        string encrypted = EncryptorDecryptor.EncryptDecrypt(json);
         FileInfo fileInfo = new FileInfo(savedDataPath);
         // Creates the save directory on first save so the write does not fail.
         fileInfo.Directory.Create();
-        File.WriteAllText(savedDataPath, content);
+        File.WriteAllText(savedDataPath, encrypted);
+
     }
 }

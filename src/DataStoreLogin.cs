@@ -19,17 +19,17 @@ public class DataStoreLogin : ScriptableObject {
     /// </summary>
     public bool CheckDayPass(string dateTime) {
         // Throws on a string that does not parse as a date.
-        DateTime datetime = DateTime.Parse(dateTime);
-        DateTime dayTime = ResetTimeToStartOfDay(datetime);
-        System.DateTime last = DateTime.Parse(lastLoginDayStr);
+        DateTime now = DateTime.Parse(dateTime);
+        DateTime today = ResetTimeToStartOfDay(now);
+        DateTime last = DateTime.Parse(lastLoginDayStr);
 
         Debug.Log("saved day" + lastLoginDayStr);
-        Debug.Log("start day " + dayTime);
+        Debug.Log("start day " + today);
         // Compares whole days, so a second login the same day changes nothing.
-        if (dayTime > last) {
+        if (today > last) {
             // Stored in the current culture's format and parsed back the same way on the next
             // check.
-            lastLoginDayStr = dayTime.ToString();
+            lastLoginDayStr = today.ToString();
             loginDayCount++;
             SaveToJSON();
             return true;
@@ -37,9 +37,9 @@ public class DataStoreLogin : ScriptableObject {
         return false;
     }
 
-    public void SaveInitData(int gold, int wNum) {
+    public void SaveInitData(int gold, int weaponFrameNum) {
         this.initGold = gold;
-        this.weaponFrameNum = wNum;
+        this.weaponFrameNum = weaponFrameNum;
         SaveToJSON();
     }
 
@@ -59,7 +59,7 @@ public class DataStoreLogin : ScriptableObject {
             return _instance;
         }
     }
-    public static void LoadFromJSONorDefault(DataStoreLogin temple) {
+    public static void LoadFromJSONorDefault(DataStoreLogin template) {
         string savedDataPath = Utility.SavedDataPath("DataStoreLogin" + version);
 
         if (File.Exists(savedDataPath)) {
@@ -67,7 +67,7 @@ public class DataStoreLogin : ScriptableObject {
         }
         else {
             Debug.Log("LoadDefault , file not exist" + savedDataPath);
-            InitializeFromDefault(temple);
+            InitializeFromDefault(template);
         }
     }
 
@@ -91,10 +91,11 @@ public class DataStoreLogin : ScriptableObject {
     public void SaveToJSON() {
         string savedDataPath = Utility.SavedDataPath("DataStoreLogin" + version);
         Debug.LogFormat("Saving DataStoreLogin to {0}", savedDataPath);
-        string contents = JsonUtility.ToJson(this);
-        string content = EncryptorDecryptor.EncryptDecrypt(contents);
+        string json = JsonUtility.ToJson(this);
+        string encrypted = EncryptorDecryptor.EncryptDecrypt(json);
         FileInfo fileInfo = new FileInfo(savedDataPath);
         fileInfo.Directory.Create();
-        File.WriteAllText(savedDataPath, content);
+        File.WriteAllText(savedDataPath, encrypted);
+
     }
 }

@@ -26,10 +26,11 @@ public class DeadBombCfg : ItemCfg
         bomb.Init(bombEffectPool, pos);
         // A zero-distance cast acts as an overlap test. At most hit2Ds.Length (10) hits are
         // written, so any enemies beyond that get no force or damage.
-        var n = Physics2D.CircleCast(pos, bombRadius, Vector2.zero, filter2D, hit2Ds, 0f);
-        if (n > 0)
+        var hitCount = Physics2D.CircleCast(pos, bombRadius, Vector2.zero, filter2D, hit2Ds, 0f);
+        if (hitCount > 0)
         {
-            for (var i = 0; i < n; i++)
+            for (var i = 0; i < hitCount; i++)
+
             {
                 var rb = hit2Ds[i].rigidbody;
                 rb.AddForce((rb.position - (Vector2)pos).normalized * bombForce, ForceMode2D.Impulse);
