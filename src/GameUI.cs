@@ -114,10 +114,10 @@ public partial class GameUI : MonoBehaviour
 
         InitExpAndLv();
         //持有money
-        playerMoney.Select(h => Mathf.CeilToInt(h))
-        .Subscribe(h =>
+        playerMoney
+        .Subscribe(money =>
         {
-            moneyText.text = h.ToString();
+            moneyText.text = money.ToString();
         }).AddTo(disposables).AddTo(this);
 
         // First() reacts only to the first loss per Init, which prevents stacked restart
@@ -181,10 +181,10 @@ public partial class GameUI : MonoBehaviour
 
                     }).AddTo(disposables).AddTo(this);
 
-            // Emits whenever exp or the level config changes. Here c.exp is the threshold for the
-            // next level.
+            // Emits whenever exp or the level config changes. Here levelCfg.exp is the threshold
+            // for the next level.
             playerCfgCtrl.playerExp.CombineLatest(playerCfgCtrl.prop,
-                (exp, c) => ExpPercent(exp, c.exp, playerCfgCtrl))
+                (exp, levelCfg) => ExpPercent(exp, levelCfg.exp, playerCfgCtrl))
                             .TakeWhile(l => !playerCfgCtrl.fullLevel.Value)
                     .Subscribe(x =>
                     {
@@ -203,16 +203,17 @@ public partial class GameUI : MonoBehaviour
 
     /// <summary>
     /// Progress within the current level. lastExp is a float, so the division is not integer
-    /// division. For example, lastExp=100, c=200 and exp=150 give 0.5. Returns 0 when exp is below
-    /// the previous threshold or the range is empty.
+    /// division. For example, lastExp=100, nextLevelExp=200 and exp=150 give 0.5. Returns 0 when
+    /// exp is below the previous threshold or the range is empty.
     /// </summary>
-    float ExpPercent(int exp, int c, PlayerConfigControl playerCfgCtrl)
+    float ExpPercent(int exp, int nextLevelExp, PlayerConfigControl playerCfgCtrl)
     {
         float lastExp = playerCfgCtrl.LastLevelExp();
 
-        if (exp >= lastExp && c > lastExp)
+        if (exp >= lastExp && nextLevelExp > lastExp)
         {
-            return (exp - lastExp) / (c - lastExp);
+            return (exp - lastExp) / (nextLevelExp - lastExp);
+
         }
         return 0;
     }

@@ -14,7 +14,8 @@ public class GoldCfg : ItemCfg
         if (goldPool == null && itemOnMapPrefab is GoldOnMap goldOnMap)
         {
             Debug.Log("goldPool init");
-            goldPool = new ActorPooler<GoldOnMap>(itemOnMapPrefab as GoldOnMap);
+            goldPool = new ActorPooler<GoldOnMap>(goldOnMap)
+;
             goldPool.PreloadAsync(3, 1).Subscribe();
         }
     }
@@ -35,9 +36,11 @@ public class GoldCfg : ItemCfg
     {
         return itemCount;
     }
-    public override void OnEatItem(PlayerControl other, int num)
+    public override void OnEatItem(PlayerControl player, int num)
     {
-        other.GetComponent<PlayerItem>().PlaySound(getSound);
-        other.playerMoney.Value += amount * num;
+        player.GetComponent
+<PlayerItem>().PlaySound(getSound);
+        player.playerMoney
+.Value += amount * num;
     }
 }

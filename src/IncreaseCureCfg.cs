@@ -46,9 +46,10 @@ public class IncreaseCureCfg : ItemCfg
         });
     }
 
-    public override string EffectStr(PlayerConfig config, int count)
+    public override string EffectStr(PlayerConfig config, int itemCount)
     {
         // Shows the heal amount without advancing the counter, unlike EffectRatio.
-        return (hpEffectRatio + hpNextRatio * (count - 1)).ToString();
+        return (hpEffectRatio + hpNextRatio * (itemCount - 1)).ToString();
+
     }
 }

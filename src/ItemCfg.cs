@@ -46,9 +46,10 @@ public abstract class ItemCfg : SpawnableBase
     {
         itemPool.Return(item);
     }
-    public virtual void OnEatItem(PlayerControl other, int num)
+    public virtual void OnEatItem(PlayerControl player, int num)
     {
-        other.GetComponent<PlayerItem>().AddItem(this, num);
+        player.GetComponent
+<PlayerItem>().AddItem(this, num);
     }
 
     public virtual void OnAdd(PlayerItem player, int count)

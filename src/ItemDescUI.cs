@@ -21,19 +21,20 @@ public class ItemDescUI : MonoBehaviour
         .Subscribe(t => { Show(t); })
         .AddTo(this);
         itemDescSignal.count
-        .Select(j => j > 0)
+        .Select(count => count > 0)
         .Subscribe(b => ShowNote(b))
         .AddTo(this);
     }
 
-    public void ShowNote(bool t)
+    public void ShowNote(bool visible)
     {
-        node.SetActive(t);
+        node.SetActive(visible);
     }
 
-    public void Show(ItemDes cfg)
+    public void Show(ItemDes des)
     {
-        nameText.text = I18n.__(cfg.nameKey);
-        descText.text = I18n.__(cfg.desKey);
+        nameText.text = I18n.__(des.nameKey);
+        descText.text = I18n.__(des.desKey);
+
     }
 }

@@ -138,7 +138,7 @@ public class ItemOnMap : PoolableBase
     public bool FloorTest(Vector3 startPos, Vector2 dir, float scale)
     {
         var offset = dir * scale;
-        bool isFloor = GameManager.Instance.mapDispatch.IsFloor(startPos + (Vector3)offset);
-        return isFloor;
+        return GameManager.Instance.mapDispatch.IsFloor(startPos + (Vector3)offset);
+
     }
 }

@@ -13,9 +13,9 @@ public class ItemScroll : MonoBehaviour
     List<ItemOnUI> itemList = new List<ItemOnUI>();
     ReactiveDictionary<int, ItemCfgAndNum> itemCountDic;
 
-    public void Init(PlayerControl p, CompositeDisposable disposables)
+    public void Init(PlayerControl player, CompositeDisposable disposables)
     {
-        var playerItem = p.GetComponent<PlayerItem>();
+        var playerItem = player.GetComponent<PlayerItem>();
         itemCountDic = playerItem.itemCountDic;
         // Slots of an earlier game are freed: its dictionary reset came after GameUI dropped these subscriptions.
         Clear();
@@ -59,8 +59,7 @@ public class ItemScroll : MonoBehaviour
 
     void OnAddItemEvent(DictionaryAddEvent<int, ItemCfgAndNum> s)
     {
-        var cfgNum = s.Value;
-        OnAddItem(cfgNum);
+        OnAddItem(s.Value);
     }
 
     void OnAddItem(ItemCfgAndNum cfgNum)
@@ -75,11 +74,11 @@ public class ItemScroll : MonoBehaviour
 
     void OnRemoveItem(DictionaryRemoveEvent<int, ItemCfgAndNum> s)
     {
-        var cfgNum = s.Value;
         // GetItem returns null when the item had no slot; Remove and Return both accept that.
-        ItemOnUI rec = GetItem(cfgNum.cfg);
-        itemList.Remove(rec);
-        Return(rec);
+        ItemOnUI slot = GetItem(s.Value.cfg);
+        itemList.Remove(slot);
+        Return(slot);
+
     }
 
     ItemOnUI GetItem(ItemCfg acfg)

@@ -44,8 +44,7 @@ public class LevelModel : ScriptableObject {
     }
 
     public MapManager GetGameMap() {
-        var bN = travelBossCount.Value;
-        var nmap = mapLevel.Value.GetMapDoorCfg(bN).RandomMap();
-        return nmap;
+        return mapLevel.Value.GetMapDoorCfg(travelBossCount.Value).RandomMap();
+
     }
 }

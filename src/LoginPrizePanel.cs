@@ -25,9 +25,10 @@ public class LoginPrizePanel : MonoBehaviour
             var createCount = cfg.prizes.Length - items.Count;
             for (int i = 0; i < createCount; i++)
             {
-                var go = GameObject.Instantiate(prefab);
-                go.transform.SetParent(grid, false);
-                items.Add(go);
+                var item = GameObject.Instantiate(prefab);
+                item.transform.SetParent(grid, false);
+                items.Add(item);
+
             }
         }
         var indexToShow = 0;

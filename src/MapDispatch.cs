@@ -24,7 +24,7 @@ public class MapDispatch : ScriptableObject
         MainPlayer.Instance.transform.position = pos == Vector3.zero || !IsFloor(pos) ? target.bornPt.position : pos;
         Observable.TimerFrame(1).Where(_ => target != null).Subscribe(_ =>
         {
-            foreach (var a in target.GetComponentsInChildren<IAfterEnter>()) a.AfterEnter(target);
+            foreach (var afterEnter in target.GetComponentsInChildren<IAfterEnter>()) afterEnter.AfterEnter(target);
         });
     }
 

@@ -11,7 +11,8 @@ public class OilCfg : ItemCfg
         if (oilPool == null && itemOnMapPrefab is GoldOnMap goldOnMap)
         {
             // Oil reuses the GoldOnMap component but has its own static pool.
-            oilPool = new ActorPooler<GoldOnMap>(itemOnMapPrefab as GoldOnMap);
+            oilPool = new ActorPooler<GoldOnMap>(goldOnMap)
+;
             oilPool.PreloadAsync(3, 1).Subscribe();
         }
     }

@@ -40,9 +40,11 @@ public class WeaponCfg : ItemCfg
         return itemCount;
     }
 
-    public override void OnEatItem(PlayerControl other, int num)
+    public override void OnEatItem(PlayerControl player, int num)
     {
-        other.GetComponent<PlayerItem>().PlaySound(getSound);
-        other.GetComponent<WeaponManager>().AddWeapon(this, num);
+        player.GetComponent
+<PlayerItem>().PlaySound(getSound);
+        player.GetComponent
+<WeaponManager>().AddWeapon(this, num);
     }
 }

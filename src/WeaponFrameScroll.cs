@@ -16,26 +16,26 @@ public class WeaponFrameScroll : MonoBehaviour
             item.gameObject.SetActive(i < n);
             if (i < n)
             {
-                string txt = GetText(i);
-                item.Init(txt);
+                item.Init(GetText(i));
             }
         }
     }
 
-    string GetText(int ind)
+    string GetText(int index)
     {
         string text = string.Empty;
         if (DataStoreLogin.Instance != null)
         {
-            if (ind >= DataStoreLogin.Instance.weaponFrameNum)
+            if (index >= DataStoreLogin.Instance.weaponFrameNum)
             {
-                // Example: with initWeaponFrame 2, index 3 asks the config for entry 2.
-                int cfgInt = cfg.GetFrameCfg(ind - cfg.initWeaponFrame + 1);
-                if (cfgInt > 0)
+                // Example: with initWeaponFrame 2, index 3 asks the config for its second frame prize.
+                int prizeIndex = cfg.GetFramePrizeIndex(index - cfg.initWeaponFrame + 1);
+                if (prizeIndex > 0)
                 {
-                    // Empty text unless the config value is positive; the shown number is that
-                    // value plus one.
-                    text = I18n.__("WeaponSlot3", cfgInt + 1);
+                    // Empty text unless the prize index is positive; the shown number is that
+                    // index plus one, the prize's day.
+                    text = I18n.__("WeaponSlot3", prizeIndex + 1);
+
                 }
             }
         }

@@ -63,37 +63,36 @@ public class WeaponScroll : MonoBehaviour
         OnSelectWeaponChange(wMgr.weapon.Value);
     }
 
-    void OnSelectWeaponChange(Weapon s)
+    void OnSelectWeaponChange(Weapon selected)
     {
         foreach (var item in itemList)
         {
             // Compares ids, so any slot with the same weapon id is highlighted.
-            item.SetSelect(s != null && item.cfg != null && item.cfg.id == s.cfg.id);
+            item.SetSelect(selected != null && item.cfg != null && item.cfg.id == selected.cfg.id);
         }
 
     }
 
     void OnRemoveWeapon(CollectionRemoveEvent<Weapon> s)
     {
-        var cfg = s.Value.cfg;
         // Matches by reference to the config; null when the weapon had no slot.
-        ItemOnUI rec = GetItem(cfg);
-        itemList.Remove(rec);
-        Return(rec);
+        ItemOnUI slot = GetItem(s.Value.cfg);
+        itemList.Remove(slot);
+        Return(slot);
     }
 
     void OnAddWeaponEvent(CollectionAddEvent<Weapon> s)
     {
-        var w = s.Value;
-        OnAddItem(w);
+        OnAddItem(s.Value);
     }
 
-    void InitItem(Weapon s)
+    void InitItem(Weapon weapon)
     {
         ItemOnUI item = Rent();
         if (item != null)
         {
-            item.Set(s);
+            item.Set(weapon);
+
             itemList.Add(item);
         }
     }

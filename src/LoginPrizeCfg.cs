@@ -24,8 +24,8 @@ public class LoginPrizeCfg : ScriptableObject
     /// </summary>
     public int GetInitGold(int day)
     {
-        var toLimit = Mathf.Min(prizes.Length - 1, day - 1);
-        return prizes[toLimit].gold;
+        var index = Mathf.Min(prizes.Length - 1, day - 1);
+        return prizes[index].gold;
     }
 
     /// <summary>
@@ -34,24 +34,25 @@ public class LoginPrizeCfg : ScriptableObject
     /// </summary>
     public int GetInitWeaponFrameNum(int day)
     {
-        var toLimit = Mathf.Min(prizes.Length, day);
-        var initNum = initWeaponFrame;
-        for (int i = 0; i < toLimit; i++)
+        var dayCount = Mathf.Min(prizes.Length, day);
+        var frameNum = initWeaponFrame;
+        for (int i = 0; i < dayCount; i++)
         {
             if (prizes[i].weaponFrame)
             {
-                initNum += 1;
+                frameNum += 1;
             }
         }
-        Debug.Log("GetInitWeaponFrameNum " + initNum);
-        return initNum;
+        Debug.Log("GetInitWeaponFrameNum " + frameNum);
+        return frameNum;
     }
 
     /// <summary>
     /// Returns the 0-based index of the targetCount-th prize that grants a frame, or 0 when there
     /// are fewer such prizes.
     /// </summary>
-    public int GetFrameCfg(int targetCount)
+    public int GetFramePrizeIndex(int targetCount)
+
     {
         var count = 0;
         for (int i = 0; i < prizes.Length; i++)
