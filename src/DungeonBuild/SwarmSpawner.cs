@@ -19,17 +19,17 @@ public class SwarmSpawner : MonoBehaviour, IPutable
     int fuzzPara = 5;
     public void PutOn(MapManager map)
     {
-        var grid = map.GetComponent<GridInformation>();
-        var grid2 = map.GetComponent<Grid>();
+        var info = map.GetComponent<GridInformation>();
+        var grid = map.GetComponent<Grid>();
         // Both components are needed: GridInformation holds the marked cells and Grid turns a cell
         // into a position, so a map lacking either gets no enemies.
-        if (grid2 == null || grid == null)
+        if (grid == null || info == null)
         {
             return;
         }
         // Every cell that carries this property is a spawn point, whatever value the property
         // holds.
-        var list = grid.GetAllPositions(k_SwarmDifficultyProperty);
+        var list = info.GetAllPositions(k_SwarmDifficultyProperty);
         foreach (var pos in list)
         {
             // with 15 or more spawn points, decide spawn by level
@@ -40,18 +40,18 @@ public class SwarmSpawner : MonoBehaviour, IPutable
                 // at player level 12, level is 2, so rolls 0..2 spawn, a 3 in 10 chance per cell.
                 int lenBase = levelList.LevelLength() / fuzzPara;
                 int level = DataStore.Instance.level / fuzzPara;
-                int randpara = Random.Range(0, lenBase);
+                int roll = Random.Range(0, lenBase);
                 // Integer division means levels 0..4 still spawn on a roll of 0. Once level
                 // reaches lenBase - 1, every cell spawns.
-                if (randpara <= level)
+                if (roll <= level)
                 {
-                    SpawnOneEnemy(map, grid2, pos);
+                    SpawnOneEnemy(map, grid, pos);
                 }
             }
             // otherwise spawn directly.
             else
             {
-                SpawnOneEnemy(map, grid2, pos);
+                SpawnOneEnemy(map, grid, pos);
             }
         }
 
@@ -130,7 +130,7 @@ namespace DungeonBuild
         public GameObject cornerPrefab;
     }
 
-    #region 3179
+    #region Dungeon generation
     /// <summary>
     /// Generate also writes 4-7 for corners and 8-11 for walls, and never writes 2.
     /// </summary>
@@ -187,8 +187,6 @@ namespace DungeonBuild
         {
 
             int roomCount = maximumRoomCount;
-            int Min_Size = min_size;
-            int Max_Size = max_size;
 
             if (roomMargin < 2)
             {
@@ -230,10 +228,10 @@ namespace DungeonBuild
 
                 if (rooms.Count == 0) // This means it's the first room we're creating.
                 {
-                    room.x = (int)Mathf.Floor(map_size / 2); //Middle of the map x axis
-                    room.y = (int)Mathf.Floor(map_size / 2); //Middle of the map y axis
-                    room.w = Min_Size;
-                    room.h = Min_Size;
+                    room.x = map_size / 2; //Middle of the map x axis
+                    room.y = map_size / 2; //Middle of the map y axis
+                    room.w = min_size;
+                    room.h = min_size;
                     room.branch = 0;
                     spawn_at = room;
 
@@ -261,13 +259,11 @@ namespace DungeonBuild
 
                     if (prev == "set")
                     {
-                        string now = directions[UnityEngine.Random.Range(0, directions.Count)];
-                        prev = now;
+                        prev = directions[UnityEngine.Random.Range(0, directions.Count)];
                         // Redraws until the direction differs from the previous attempt's.
                         while (prev == prev2)
                         {
-                            now = directions[UnityEngine.Random.Range(0, directions.Count)];
-                            prev = now;
+                            prev = directions[UnityEngine.Random.Range(0, directions.Count)];
                         }
                     }
                     //Small offset in the variable above.
@@ -302,14 +298,14 @@ namespace DungeonBuild
                     if (n == roomCount - 1)
                     {
                         // The last room, later goalRoom, is always the minimum size.
-                        room.w = Min_Size;
-                        room.h = Min_Size;
+                        room.w = min_size;
+                        room.h = min_size;
                     }
                     else
                     {
-                        // Max_Size is exclusive, so sizes run from Min_Size to Max_Size - 1.
-                        room.w = UnityEngine.Random.Range(Min_Size, Max_Size);
-                        room.h = UnityEngine.Random.Range(Min_Size, Max_Size);
+                        // max_size is exclusive, so sizes run from min_size to max_size - 1.
+                        room.w = UnityEngine.Random.Range(min_size, max_size);
+                        room.h = UnityEngine.Random.Range(min_size, max_size);
                     }
 
                     //Room is done. Have to remember where the room spawn from, and a reference of the room itself.
@@ -357,7 +353,7 @@ namespace DungeonBuild
                 {
                     for (int roomY = room.y; roomY < room.y + room.h; roomY++)
                     {
-                        map[roomX, roomY].type = 1; //Writing as a Room
+                        map[roomX, roomY].type = Dungeon.floor; //Writing as a Room
                         map[roomX, roomY].room = room; //Including reference
                     }
                 }
@@ -378,11 +374,11 @@ namespace DungeonBuild
                 Room corridor2 = new Room();
 
                 //Settings for corridor. 2 points so we can draw lines between them. 
-                corridor.x = current.x + (int)Mathf.Floor(current.w / 2);
-                corridor2.x = target.x + (int)Mathf.Floor(target.w / 2);
+                corridor.x = current.x + current.w / 2;
+                corridor2.x = target.x + target.w / 2;
 
-                corridor.y = current.y + (int)Mathf.Floor(current.h / 2);
-                corridor2.y = target.y + (int)Mathf.Floor(target.h / 2);
+                corridor.y = current.y + current.h / 2;
+                corridor2.y = target.y + target.h / 2;
 
                 //This decides which room will be the lead.
                 if (Mathf.Abs(corridor.x - corridor2.x) > Mathf.Abs(corridor.y - corridor2.y))
@@ -438,21 +434,21 @@ namespace DungeonBuild
 
                     if (map[corridor2.x, corridor2.y].room == null) //Checking against colliding with a room. Fixes the "walls"
                     {
-                        map[corridor2.x, corridor2.y].type = 3;
+                        map[corridor2.x, corridor2.y].type = Dungeon.corridor;
 
                         // Widens the corridor to 3 tiles across the direction of travel. The cell
                         // that reaches current's centre gets no widening.
                         if (corridor2.x != corridor.x)
                         {
-                            map[corridor2.x, corridor2.y + 1].type = 3;
-                            map[corridor2.x, corridor2.y - 1].type = 3;
+                            map[corridor2.x, corridor2.y + 1].type = Dungeon.corridor;
+                            map[corridor2.x, corridor2.y - 1].type = Dungeon.corridor;
                         }
                         else
                         {
                             if (corridor2.y != corridor.y)
                             {
-                                map[corridor2.x + 1, corridor2.y].type = 3;
-                                map[corridor2.x - 1, corridor2.y].type = 3;
+                                map[corridor2.x + 1, corridor2.y].type = Dungeon.corridor;
+                                map[corridor2.x - 1, corridor2.y].type = Dungeon.corridor;
                             }
                         }
                     }
@@ -584,7 +580,7 @@ namespace DungeonBuild
                     if (map[x, y].type != 0)
                         continue;
                     //Right
-                    if (map[x + 1, y].type == 1 || map[x + 1, y].type == 3)
+                    if (map[x + 1, y].type == Dungeon.floor || map[x + 1, y].type == Dungeon.corridor)
                     {
                         map[x, y].type = 11;
                         map[x, y].room = map[x + 1, y].room;
@@ -593,7 +589,7 @@ namespace DungeonBuild
                     if (x > 0)
                     {
                         //Left
-                        if (map[x - 1, y].type == 1 || map[x - 1, y].type == 3)
+                        if (map[x - 1, y].type == Dungeon.floor || map[x - 1, y].type == Dungeon.corridor)
                         {
                             map[x, y].type = 9;
                             map[x, y].room = map[x - 1, y].room;
@@ -601,7 +597,7 @@ namespace DungeonBuild
                     }
 
                     //Down
-                    if (map[x, y + 1].type == 1 || map[x, y + 1].type == 3)
+                    if (map[x, y + 1].type == Dungeon.floor || map[x, y + 1].type == Dungeon.corridor)
                     {
                         map[x, y].type = 10;
                         map[x, y].room = map[x, y + 1].room;
@@ -610,7 +606,7 @@ namespace DungeonBuild
                     if (y > 0)
                     {
                         //Up
-                        if (map[x, y - 1].type == 1 || map[x, y - 1].type == 3)
+                        if (map[x, y - 1].type == Dungeon.floor || map[x, y - 1].type == Dungeon.corridor)
                         {
                             map[x, y].type = 8;
                             map[x, y].room = map[x, y - 1].room;
@@ -775,14 +771,15 @@ public class DungeonBrush : IMapBrush
             for (int x = 0; x < maxX; ++x)
             {
                 int type = map[x, y].type;
-                if (type == 1 || type == 3)
+                if (DungeonBuild.Dungeon.roomsandfloors.Contains(type))
                 {
                     // The -1 offset puts map index 1 on tile 0, matching room coordinates after
                     // Generate.
                     Vector3Int position = new Vector3Int(x - 1, y - 1, 0);
                     PaintFloor(position);
                 }
-                else if (type == 2 || type == 4 || type == 5 || type == 6 || type == 7 || DungeonBuild.Dungeon.walls.Contains(type))
+                else if (type == 2 || DungeonBuild.Dungeon.corners.Contains(type) || DungeonBuild.Dungeon.walls.Contains(type))
+
                 {
                     Vector3Int position = new Vector3Int(x - 1, y - 1, 0);
                     PaintWall(position, IsBottom(map[x, y]));
