@@ -5,13 +5,13 @@ public static class EncryptorDecryptor
     /// XOR with the same key is its own inverse, so one call both encodes and decodes. Null input
     /// throws.
     /// </summary>
-    public static string EncryptDecrypt(string textToEncrypt)
+    public static string EncryptDecrypt(string text)
     {
-        var sb = new System.Text.StringBuilder(textToEncrypt);
-        var outSB = new System.Text.StringBuilder(textToEncrypt.Length);
-        for (int i = 0; i < textToEncrypt.Length; i++)
+        var outSB = new System.Text.StringBuilder(text.Length);
+        for (int i = 0; i < text.Length; i++)
         {
-            char c = sb[i];
+            char c = text[i];
+
             // Only the low bits within the key's range change, so the output has the same length
             // as the input.
             c = (char)(c ^ key);

@@ -32,7 +32,7 @@ public class EnemyMove : MonoBehaviour {
 	public LayerMask bulletMask;
 	public LayerMask wallMask;
 
-	Color[] ces = new Color[]{ Color.green, Color.yellow, Color.red, Color.blue ,Color.cyan};
+	Color[] stateColors = new Color[]{ Color.green, Color.yellow, Color.red, Color.blue ,Color.cyan};
 
 	/// <summary>
 	/// Caches components and animator parameter hashes so per-frame calls skip the string lookups.
@@ -155,7 +155,7 @@ public class EnemyMove : MonoBehaviour {
 			.Where (col => Utility.CheckLayer (col, wallMask))
 			.Subscribe (col => {
 
-				ClearReflectector( col);
+				ClearReflectVector( col);
 
 			})
 			.AddTo (controller.disposables)
@@ -170,7 +170,7 @@ public class EnemyMove : MonoBehaviour {
 		}
 	}
 
-	private void ClearReflectector(Collision2D col) {
+	private void ClearReflectVector(Collision2D col) {
 		reflectVectorStream.Value = Vector2.zero;
 	}
 
@@ -234,7 +234,7 @@ public class EnemyMove : MonoBehaviour {
 	private Vector2 AddReflect (Vector2 v) {
 		var cos = Vector2.Dot (v, reflectVectorStream.Value);
 		if (Mathf.Abs (1 + cos) < 0.2f) {
-			return ((Vector2)Vector3.Cross (v, Vector3.forward));
+			return Vector3.Cross (v, Vector3.forward);
 		}
 		return v - Mathf.Min (cos, 0) * reflectVectorStream.Value;
 	}
@@ -267,7 +267,7 @@ public class EnemyMove : MonoBehaviour {
 	public void SetColor (MoveState s) {
 		for(int i = 0 ; i < states.Length ; i++) {
 			if (s == states [i]) {
-				GetComponentInChildren<SpriteRenderer> ().color = ces [i];
+				GetComponentInChildren<SpriteRenderer> ().color = stateColors [i];
 			}
 		}
 	}
@@ -279,11 +279,11 @@ public class EnemyMove : MonoBehaviour {
 	private float PlayerDistance () {
 		if( targetTrans != null )
 		{
-			return Utility.MyNormal (trans.position, targetPos.Value);
+			return Utility.Distance2D (trans.position, targetPos.Value);
 		}
 		float min = 32f;
 		foreach (ReactiveProperty<Vector3> player in cfg.playerGrp.props) {
-			var distance = Utility.MyNormal (trans.position, player.Value);
+			var distance = Utility.Distance2D (trans.position, player.Value);
 			if (distance < min) {
 				min = distance;
 				targetPos = player;

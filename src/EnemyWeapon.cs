@@ -113,8 +113,8 @@ public class EnemyWeapon : MonoBehaviour {
 		if( enemyMove.targetPos  != null)
 		{
 			var dir = Utility.Direction (enemyMove.targetPos.Value, transform.position);
-			var n = Vector3.Cross (Vector3.forward, dir);
-			weapon.localRotation = Quaternion.LookRotation (Vector3.forward, n);
+			var up = Vector3.Cross (Vector3.forward, dir);
+			weapon.localRotation = Quaternion.LookRotation (Vector3.forward, up);
 		}
 	}
 

@@ -5,8 +5,8 @@ using UnityEngine;
 public class FollowBehavior : MonoBehaviour
 {
     public FollowCfg cfg;
-    Vector3 v;
-    float tempTime;
+    Vector3 velocity;
+    float followTime;
     IObservable<Vector3> targetPosStream;
     Transform targetTrans;
     Transform selfTrans;
@@ -20,8 +20,8 @@ public class FollowBehavior : MonoBehaviour
         reachCallBack = callBack;
         state = FollowState.idle;
         // Random drift direction with length up to 1, used during the idle phase.
-        v = UnityEngine.Random.insideUnitCircle;
-        tempTime = 0;
+        velocity = UnityEngine.Random.insideUnitCircle;
+        followTime = 0;
         // Idle lasts idleTime ±0.1 s so drops don't all turn at once.
         Observable.Timer(TimeSpan.FromSeconds(cfg.idleTime + UnityEngine.Random.Range(-0.1f, 0.1f)))
             .Subscribe(_ => state = FollowState.follow);
@@ -37,11 +37,11 @@ public class FollowBehavior : MonoBehaviour
     {
         if (state == FollowState.idle)
         {
-            transform.Translate(v * Time.fixedDeltaTime);
+            transform.Translate(velocity * Time.fixedDeltaTime);
         }
         else if (state == FollowState.follow)
         {
-            tempTime += Time.fixedDeltaTime;
+            followTime += Time.fixedDeltaTime;
             if (targetTrans != null)
             {
                 var toTarget = targetTrans.position - selfTrans.position;
@@ -54,8 +54,8 @@ public class FollowBehavior : MonoBehaviour
                 }
                 // Speed ramps from 2 to maxVelocity. With accelery 2 it reaches full speed after
                 // 0.5 s.
-                v = toTarget.normalized * Mathf.Lerp(2f, cfg.maxVelocity, tempTime * cfg.accelery);
-                selfTrans.Translate(v * Time.fixedDeltaTime);
+                velocity = toTarget.normalized * Mathf.Lerp(2f, cfg.maxVelocity, followTime * cfg.accelery);
+                selfTrans.Translate(velocity * Time.fixedDeltaTime);
             }
             else
             {

@@ -8,7 +8,8 @@ public partial class GameUI
     /// </summary>
     public void IncreaseAttackpeed()
     {
-        var w = _player.weaponManager.weapon.Value;
-        if (w != null) w.fireInterval *= 0.8f;
+        var weapon = _player.weaponManager.weapon.Value;
+        if (weapon != null) weapon.fireInterval *= 0.8f;
+
     }
 }

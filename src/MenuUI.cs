@@ -55,7 +55,7 @@ public class MenuUI : MonoBehaviour
 	void Start ()
     {
         // An update URL that is empty or equals the literal "null" hides the update button.
-        var checkUpdata = !string.IsNullOrEmpty(AnalyticManager.updateUrl) && !(AnalyticManager.updateUrl).Equals("null");
+        var showUpdateButton = !string.IsNullOrEmpty(AnalyticManager.updateUrl) && !(AnalyticManager.updateUrl).Equals("null");
         ContinueBtn.OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(2))
             .Subscribe(_ => { OnContinueClick(); })
             .AddTo(this);
@@ -76,7 +76,7 @@ public class MenuUI : MonoBehaviour
             .Subscribe(_ => { OnCancelQuitClick(); })
             .AddTo(this);
 
-        updateButton.SetActive(checkUpdata);
+        updateButton.SetActive(showUpdateButton);
         SingleOrMultiObj.SetActive(false);
         SingleModeSelectObj.SetActive(false);
 

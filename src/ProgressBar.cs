@@ -16,9 +16,10 @@ public class ProgressBar : MonoBehaviour
         }).AddTo(this);
     }
 
-    void OnValueChange(float prop)
+    void OnValueChange(float fillAmount)
     {
         // Fill amount eases to the new value over 0.1 seconds.
-        foregroundImage.DOFillAmount(prop, 0.1f);
+        foregroundImage.DOFillAmount(fillAmount, 0.1f);
+
     }
 }

@@ -67,12 +67,12 @@ public class ReverseFireButton : MonoBehaviour, IDragHandler, IPointerUpHandler,
     public void OnDrag(PointerEventData eventData)
     {
         CurrentEventCamera = eventData.pressEventCamera ?? CurrentEventCamera;
-        Vector3 localWorldPos;
-        RectTransformUtility.ScreenPointToWorldPointInRectangle(_stickTransform, eventData.position, CurrentEventCamera, out localWorldPos);
-        _stickTransform.position = localWorldPos;
+        Vector3 stickWorldPos;
+        RectTransformUtility.ScreenPointToWorldPointInRectangle(_stickTransform, eventData.position, CurrentEventCamera, out stickWorldPos);
+        _stickTransform.position = stickWorldPos;
         Vector2 clampedPos = _stickTransform.anchoredPosition;
         _stickTransform.anchoredPosition = clampedPos;
-        Vector2 diff = (new Vector2(clampedPos.x, clampedPos.y) - _intermediateStickPosition);
+        Vector2 diff = clampedPos - _intermediateStickPosition;
         float distance = diff.magnitude;
         // trimmedDiff is NaN when distance is zero, but it is only read once distance exceeds
         // MovementRange.
@@ -94,8 +94,8 @@ public class ReverseFireButton : MonoBehaviour, IDragHandler, IPointerUpHandler,
 
         if (handFocusValue.prop.Value)
         {
-            Vector2 result = _stickTransform.anchoredPosition;
-            Vector2 fireDir = new Vector2(result.x, result.y) - _intermediateStickPosition;
+            Vector2 fireDir = _stickTransform.anchoredPosition - _intermediateStickPosition;
+
             // Aim points opposite the drag. A plain Value write notifies only when the direction
             // changes.
             playerFireAxis.prop.Value = -fireDir.normalized;
@@ -112,12 +112,12 @@ public class ReverseFireButton : MonoBehaviour, IDragHandler, IPointerUpHandler,
         if (SnapsToFinger)
         {
             CurrentEventCamera = eventData.pressEventCamera ?? CurrentEventCamera;
-            Vector3 localWorldPos;
-            Vector3 localWorldPos2;
-            RectTransformUtility.ScreenPointToWorldPointInRectangle(_stickTransform, eventData.position, CurrentEventCamera, out localWorldPos);
-            RectTransformUtility.ScreenPointToWorldPointInRectangle(_baseTransform, eventData.position, CurrentEventCamera, out localWorldPos2);
-            _baseTransform.position = localWorldPos2;
-            _stickTransform.position = localWorldPos;
+            Vector3 stickWorldPos;
+            Vector3 baseWorldPos;
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(_stickTransform, eventData.position, CurrentEventCamera, out stickWorldPos);
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(_baseTransform, eventData.position, CurrentEventCamera, out baseWorldPos);
+            _baseTransform.position = baseWorldPos;
+            _stickTransform.position = stickWorldPos;
             _intermediateStickPosition = _stickTransform.anchoredPosition;
         }
         else

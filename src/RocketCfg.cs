@@ -5,7 +5,7 @@ using UniRx;
 [CreateAssetMenu(fileName = "RocketCfg", menuName = "Item/RocketCfg", order = 0)]
 public class RocketCfg : ItemCfg
 {
-    ObjectPooler<RocketEffect> RocketEffectPool;
+    ObjectPooler<RocketEffect> rocketEffectPool;
     public RocketEffect rocketPrefab;
     ObjectPooler<AnimEffect> bombEffectPool;
     public AnimEffect bombPrefab;
@@ -28,8 +28,8 @@ public class RocketCfg : ItemCfg
     }
     public void RocketEffect(Transform firePt, PlayerItem playerItem)
     {
-        var rocket = RocketEffectPool.Rent();
-        rocket.Init(RocketEffectPool, bombEffectPool);
+        var rocket = rocketEffectPool.Rent();
+        rocket.Init(rocketEffectPool, bombEffectPool);
         // TakeUntilDisable ends both timers if the rocket is disabled first, so a rocket already
         // returned is not flown or returned twice by these timers.
         Observable.Timer(TimeSpan.FromSeconds(delayToFly)).TakeUntilDisable(rocket)
@@ -43,7 +43,7 @@ public class RocketCfg : ItemCfg
         Observable.Timer(TimeSpan.FromSeconds(3)).TakeUntilDisable(rocket)
             .Subscribe(_ =>
             {
-                RocketEffectPool.Return(rocket);
+                rocketEffectPool.Return(rocket);
             })
             .AddTo(playerItem.disposables);
     }
@@ -52,10 +52,10 @@ public class RocketCfg : ItemCfg
     {
         player.itemDic[typeof(RocketCfg)] = this;
         // Both pools live on the asset and are built only on the first Init.
-        if (RocketEffectPool == null)
+        if (rocketEffectPool == null)
         {
-            RocketEffectPool = new ObjectPooler<RocketEffect>(rocketPrefab);
-            RocketEffectPool.PreloadAsync(3, 3).Subscribe();
+            rocketEffectPool = new ObjectPooler<RocketEffect>(rocketPrefab);
+            rocketEffectPool.PreloadAsync(3, 3).Subscribe();
         }
         if (bombEffectPool == null)
         {

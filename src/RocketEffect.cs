@@ -14,9 +14,10 @@ public class RocketEffect : PoolableBase
     ItemCfg cfg;
     Vector3 dir;
 
-    public void Init(ObjectPooler<RocketEffect> self, ObjectPooler<AnimEffect> bombPool)
+    public void Init(ObjectPooler<RocketEffect> pool, ObjectPooler<AnimEffect> bombPool)
     {
-        pool = self;
+        this.pool = pool;
+
         this.bombPool = bombPool;
     }
 
@@ -48,9 +49,9 @@ public class RocketEffect : PoolableBase
 
     void Hit(EnemyController enemy)
     {
-        var playerItem = owner;
         bombPool.Rent().Init(bombPool, enemy.transform.position);
-        enemy.OnAttacked(playerItem.ItemDamage(cfg), playerItem);
+        enemy.OnAttacked(owner.ItemDamage(cfg), owner);
+
         pool.Return(this);
     }
 

@@ -28,19 +28,18 @@ public class SettingUIMobile : MonoBehaviour
     void OnEnable()
     {
         // Volumes are mixer levels in decibels; 0 is the default.
-        var m = PlayerPrefs.GetFloat("musicVol", 0);
-        musicSlider.value = m;
-        var s = PlayerPrefs.GetFloat("sfxVol", 0);
-        sfxSlider.value = s;
+        musicSlider.value = PlayerPrefs.GetFloat("musicVol", 0);
+        sfxSlider.value = PlayerPrefs.GetFloat("sfxVol", 0);
     }
 
     void OnDisable()
     {
         // Reads back from the mixer, so values set by the toggles are the ones saved.
-        mixer.GetFloat("musicVol", out var m);
-        mixer.GetFloat("sfxVol", out var s);
-        PlayerPrefs.SetFloat("musicVol", m);
-        PlayerPrefs.SetFloat("sfxVol", s);
+        mixer.GetFloat("musicVol", out var musicVol);
+        mixer.GetFloat("sfxVol", out var sfxVol);
+        PlayerPrefs.SetFloat("musicVol", musicVol);
+        PlayerPrefs.SetFloat("sfxVol", sfxVol);
+
 
         DataStore.Instance.SaveSetting(fixJoyStickValue.prop.Value, handFocusValue.prop.Value, enable8dirValue.prop.Value);
 

@@ -21,14 +21,14 @@ public class SettingUITextProOnly : MonoBehaviour
             .Receive<SystemLanguage>()
             .Subscribe(x=>
                 {
-                    SetText();
+                    SetFont();
                 })
             .AddTo(this);
         // Applies the font once immediately, since no language message may arrive before this
         // object is shown.
-        SetText();
+        SetFont();
     }
-    void SetText()
+    void SetFont()
     {
         if(textList != null)
         {

@@ -21,9 +21,10 @@ public class StartShow : MonoBehaviour
         // A ReactiveProperty emits its current value on subscribe, so a timeline set before Start
         // also plays.
         showStream.prop
-        .Subscribe(cfg =>
+        .Subscribe(timeline =>
         {
-            Show(cfg);
+            Show(timeline);
+
         })
         .AddTo(this);
     }

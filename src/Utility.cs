@@ -14,7 +14,7 @@ public static class Utility
     /// <summary>
     /// Distance between a and b in the 2D plane.
     /// </summary>
-    public static float MyNormal(Vector3 a, Vector3 b)
+    public static float Distance2D(Vector3 a, Vector3 b)
     {
         return ((Vector2)(a - b)).magnitude;
     }
