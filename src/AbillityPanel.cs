@@ -27,7 +27,6 @@ public class AbillityPanel : MonoBehaviour
                 var item = Instantiate<AbillityItem>(prefab);
                 item.transform.SetParent(grid, false);
                 items.Add(item);
-
             }
         }
 

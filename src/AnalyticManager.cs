@@ -41,7 +41,6 @@ public class AnalyticManager : MonoBehaviour {
 
     void OnDestroy() {
         RemoteSettings.Updated -= HandleRemoteUpdate;
-
     }
 
     void HandleRemoteUpdate() {

@@ -166,7 +166,6 @@ public class Boss1GunCfg : EnemyWeaponCfg
         for (int i = 0; i < bullets.Count; i++)
         {
             PutOneItem(bullets[i].gameObject, radius, center, count, i);
-
         }
     }
 

@@ -153,8 +153,7 @@ public class Boss2GunCfg : EnemyWeaponCfg
         }
         // Swing sweeps a hitRadius circle hitRange units toward the target; only the first hit is
         // used.
-        int hitCount = Physics2D.CircleCast(weapon.transform.position,
- hitRadius, dir, filter2D, hit2Ds, hitRange);
+        int hitCount = Physics2D.CircleCast(weapon.transform.position, hitRadius, dir, filter2D, hit2Ds, hitRange);
         if (hitCount > 0)
         {
             var hit = hit2Ds[0];

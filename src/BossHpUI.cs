@@ -46,6 +46,5 @@ public class BossHpUI : MonoBehaviour
     void OnHPChange(float fillAmount)
     {
         hpBar.DOFillAmount(fillAmount, 0.1f);
-
     }
 }

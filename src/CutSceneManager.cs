@@ -40,7 +40,6 @@ public class CutSceneManager : MonoBehaviour {
             }
             Observable.Timer(TimeSpan.FromSeconds(durationTime)).Subscribe(_ => OnEnd());
         }
-
     }
 
     void OnEnd() {

@@ -148,6 +148,5 @@ public class DataStore : ScriptableObject {
         // Creates the save directory on first save so the write does not fail.
         fileInfo.Directory.Create();
         File.WriteAllText(savedDataPath, encrypted);
-
     }
 }

@@ -96,6 +96,5 @@ public class DataStoreLogin : ScriptableObject {
         FileInfo fileInfo = new FileInfo(savedDataPath);
         fileInfo.Directory.Create();
         File.WriteAllText(savedDataPath, encrypted);
-
     }
 }

@@ -30,7 +30,6 @@ public class DeadBombCfg : ItemCfg
         if (hitCount > 0)
         {
             for (var i = 0; i < hitCount; i++)
-
             {
                 var rb = hit2Ds[i].rigidbody;
                 rb.AddForce((rb.position - (Vector2)pos).normalized * bombForce, ForceMode2D.Impulse);

@@ -48,13 +48,11 @@ public class DirectionTunnel : MapSettings
                 if (psuedoRandom.Next(0, 100) > roughness)
                 {
                     //if it satisfy the rough and windyness, change the width
-                    int widthChange
- = psuedoRandom.Next(-maxPathWidth, maxPathWidth);
+                    int widthChange = psuedoRandom.Next(-maxPathWidth, maxPathWidth);
                     // Reached when Next(0, 100) exceeds roughness, so roughness 70 gives 29
                     // chances in 100. Next excludes its upper bound, so the step
                     // runs from -maxPathWidth to maxPathWidth - 1.
-                    pathWidth += widthChange
-;
+                    pathWidth += widthChange;
                     if (pathWidth < minPathWidth)
                     {
                         pathWidth = minPathWidth;

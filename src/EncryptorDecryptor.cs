@@ -11,7 +11,6 @@ public static class EncryptorDecryptor
         for (int i = 0; i < text.Length; i++)
         {
             char c = text[i];
-
             // Only the low bits within the key's range change, so the output has the same length
             // as the input.
             c = (char)(c ^ key);

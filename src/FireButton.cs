@@ -98,7 +98,6 @@ public class FireButton : MonoBehaviour, IDragHandler, IPointerUpHandler, IPoint
         if (handFocusValue.prop.Value)
         {
             Vector2 fireDir = _stickTransform.anchoredPosition - _intermediateStickPosition;
-
             playerFireAxis.prop.SetValueAndForceNotify(fireDir.normalized);
         }
     }

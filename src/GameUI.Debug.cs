@@ -10,6 +10,5 @@ public partial class GameUI
     {
         var weapon = _player.weaponManager.weapon.Value;
         if (weapon != null) weapon.fireInterval *= 0.8f;
-
     }
 }

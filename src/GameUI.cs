@@ -213,7 +213,6 @@ public partial class GameUI : MonoBehaviour
         if (exp >= lastExp && nextLevelExp > lastExp)
         {
             return (exp - lastExp) / (nextLevelExp - lastExp);
-
         }
         return 0;
     }

@@ -14,8 +14,7 @@ public class GoldCfg : ItemCfg
         if (goldPool == null && itemOnMapPrefab is GoldOnMap goldOnMap)
         {
             Debug.Log("goldPool init");
-            goldPool = new ActorPooler<GoldOnMap>(goldOnMap)
-;
+            goldPool = new ActorPooler<GoldOnMap>(goldOnMap);
             goldPool.PreloadAsync(3, 1).Subscribe();
         }
     }
@@ -38,9 +37,7 @@ public class GoldCfg : ItemCfg
     }
     public override void OnEatItem(PlayerControl player, int num)
     {
-        player.GetComponent
-<PlayerItem>().PlaySound(getSound);
-        player.playerMoney
-.Value += amount * num;
+        player.GetComponent<PlayerItem>().PlaySound(getSound);
+        player.playerMoney.Value += amount * num;
     }
 }

@@ -7,7 +7,6 @@ public class GoldOnMap : ItemOnMap
 
     }
     public override void FlyOut(PlayerControl player, Vector3 endPos)
-
     {
         // With no player the item never starts following.
         if (player != null)

@@ -50,6 +50,5 @@ public class IncreaseCureCfg : ItemCfg
     {
         // Shows the heal amount without advancing the counter, unlike EffectRatio.
         return (hpEffectRatio + hpNextRatio * (itemCount - 1)).ToString();
-
     }
 }

@@ -48,8 +48,7 @@ public abstract class ItemCfg : SpawnableBase
     }
     public virtual void OnEatItem(PlayerControl player, int num)
     {
-        player.GetComponent
-<PlayerItem>().AddItem(this, num);
+        player.GetComponent<PlayerItem>().AddItem(this, num);
     }
 
     public virtual void OnAdd(PlayerItem player, int count)

@@ -35,6 +35,5 @@ public class ItemDescUI : MonoBehaviour
     {
         nameText.text = I18n.__(des.nameKey);
         descText.text = I18n.__(des.desKey);
-
     }
 }

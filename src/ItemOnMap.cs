@@ -139,6 +139,5 @@ public class ItemOnMap : PoolableBase
     {
         var offset = dir * scale;
         return GameManager.Instance.mapDispatch.IsFloor(startPos + (Vector3)offset);
-
     }
 }

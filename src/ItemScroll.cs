@@ -78,7 +78,6 @@ public class ItemScroll : MonoBehaviour
         ItemOnUI slot = GetItem(s.Value.cfg);
         itemList.Remove(slot);
         Return(slot);
-
     }
 
     ItemOnUI GetItem(ItemCfg acfg)

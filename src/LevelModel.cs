@@ -45,6 +45,5 @@ public class LevelModel : ScriptableObject {
 
     public MapManager GetGameMap() {
         return mapLevel.Value.GetMapDoorCfg(travelBossCount.Value).RandomMap();
-
     }
 }

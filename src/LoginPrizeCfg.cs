@@ -52,7 +52,6 @@ public class LoginPrizeCfg : ScriptableObject
     /// are fewer such prizes.
     /// </summary>
     public int GetFramePrizeIndex(int targetCount)
-
     {
         var count = 0;
         for (int i = 0; i < prizes.Length; i++)

@@ -28,7 +28,6 @@ public class LoginPrizePanel : MonoBehaviour
                 var item = GameObject.Instantiate(prefab);
                 item.transform.SetParent(grid, false);
                 items.Add(item);
-
             }
         }
         var indexToShow = 0;

@@ -11,8 +11,7 @@ public class OilCfg : ItemCfg
         if (oilPool == null && itemOnMapPrefab is GoldOnMap goldOnMap)
         {
             // Oil reuses the GoldOnMap component but has its own static pool.
-            oilPool = new ActorPooler<GoldOnMap>(goldOnMap)
-;
+            oilPool = new ActorPooler<GoldOnMap>(goldOnMap);
             oilPool.PreloadAsync(3, 1).Subscribe();
         }
     }

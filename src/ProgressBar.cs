@@ -20,6 +20,5 @@ public class ProgressBar : MonoBehaviour
     {
         // Fill amount eases to the new value over 0.1 seconds.
         foregroundImage.DOFillAmount(fillAmount, 0.1f);
-
     }
 }

@@ -95,7 +95,6 @@ public class ReverseFireButton : MonoBehaviour, IDragHandler, IPointerUpHandler,
         if (handFocusValue.prop.Value)
         {
             Vector2 fireDir = _stickTransform.anchoredPosition - _intermediateStickPosition;
-
             // Aim points opposite the drag. A plain Value write notifies only when the direction
             // changes.
             playerFireAxis.prop.Value = -fireDir.normalized;

@@ -17,7 +17,6 @@ public class RocketEffect : PoolableBase
     public void Init(ObjectPooler<RocketEffect> pool, ObjectPooler<AnimEffect> bombPool)
     {
         this.pool = pool;
-
         this.bombPool = bombPool;
     }
 
@@ -51,7 +50,6 @@ public class RocketEffect : PoolableBase
     {
         bombPool.Rent().Init(bombPool, enemy.transform.position);
         enemy.OnAttacked(owner.ItemDamage(cfg), owner);
-
         pool.Return(this);
     }
 

@@ -40,7 +40,6 @@ public class SettingUIMobile : MonoBehaviour
         PlayerPrefs.SetFloat("musicVol", musicVol);
         PlayerPrefs.SetFloat("sfxVol", sfxVol);
 
-
         DataStore.Instance.SaveSetting(fixJoyStickValue.prop.Value, handFocusValue.prop.Value, enable8dirValue.prop.Value);
 
     }

@@ -24,7 +24,6 @@ public class StartShow : MonoBehaviour
         .Subscribe(timeline =>
         {
             Show(timeline);
-
         })
         .AddTo(this);
     }

@@ -42,9 +42,7 @@ public class WeaponCfg : ItemCfg
 
     public override void OnEatItem(PlayerControl player, int num)
     {
-        player.GetComponent
-<PlayerItem>().PlaySound(getSound);
-        player.GetComponent
-<WeaponManager>().AddWeapon(this, num);
+        player.GetComponent<PlayerItem>().PlaySound(getSound);
+        player.GetComponent<WeaponManager>().AddWeapon(this, num);
     }
 }

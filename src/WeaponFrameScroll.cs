@@ -35,7 +35,6 @@ public class WeaponFrameScroll : MonoBehaviour
                     // Empty text unless the prize index is positive; the shown number is that
                     // index plus one, the prize's day.
                     text = I18n.__("WeaponSlot3", prizeIndex + 1);
-
                 }
             }
         }

@@ -92,7 +92,6 @@ public class WeaponScroll : MonoBehaviour
         if (item != null)
         {
             item.Set(weapon);
-
             itemList.Add(item);
         }
     }

@@ -779,7 +779,6 @@ public class DungeonBrush : IMapBrush
                     PaintFloor(position);
                 }
                 else if (type == 2 || DungeonBuild.Dungeon.corners.Contains(type) || DungeonBuild.Dungeon.walls.Contains(type))
-
                 {
                     Vector3Int position = new Vector3Int(x - 1, y - 1, 0);
                     PaintWall(position, IsBottom(map[x, y]));
